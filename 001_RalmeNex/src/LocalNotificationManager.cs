@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LocalNotificationManager : MonoBehaviour
+{
+	void Start ()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty placeholder class with no members.
+/// </summary>
+public class TODO
+{
+}
