@@ -62,7 +62,7 @@ public class BundleLoader : MonoBehaviour
     /// Requests sit on a stack, so the newest request is served first. The callback gets null when
     /// loading fails.
     /// </summary>
-    public BundleLoadQueue LoadBundle(string shortUrl, int version, System.Action<AssetBundle> callback)
+    public BundleLoadQueue LoadBundle(string shortUrl, int version = 0, System.Action<AssetBundle> callback = null)
     {
         BundleLoadQueue loadQueue = new BundleLoadQueue(shortUrl, version, callback);
         loadQueues.Push(loadQueue);

@@ -47,7 +47,7 @@ public class ConsumableViewController : UIViewController
 
     void OnReceiptHandler(Receipt receipt)
     {
-        if (receipt.Status == Receipt.ReceiptStatus.SUCCESS)
+        if (receipt.Status == PurchaseStatus.OK)
         {
             Finish(true);
         }

@@ -288,12 +288,12 @@ public class ExternalAnalytics
 
 	static void LogUnityEvent(string name)
 	{
-		Analytics.CustomEvent (name);
+		UnityEngine.Analytics.Analytics.CustomEvent (name);
 	}
 
 	static void LogUnityEvent(string name, Dictionary<string, object> param)
 	{
-		Analytics.CustomEvent (name, param);
+		UnityEngine.Analytics.Analytics.CustomEvent (name, param);
 	}
 
 	public static void LogNoMoreShots(int completedLevels)

@@ -1,5 +1,5 @@
 using UnityEngine;
-using User;
+using static User;
 
 public class GameExperienceController : MonoBehaviour {
 

@@ -96,7 +96,7 @@ public class InviteFriendsViewController : UIViewController
 		}
 		SocialNetwork.GetFriendsToInvite((state, friendList) =>
 		{
-			if(state.state != SocialNetworkRequestState.SUCCESS)
+			if(state.state != SocialNetworkRequestState.RequestState.Completed)
 			{
 				// On failure the user goes back to network selection, and loading still finishes
 				// below.
@@ -158,7 +158,7 @@ public class InviteFriendsViewController : UIViewController
         friendViews[friend].SetLoadingState();
 		SocialNetwork.InviteFriend (friend, InviteFriendMessage, (SocialNetworkRequestState state) =>
 		{
-			if (state.state == SocialNetworkRequestState.SUCCESS) {
+			if (state.state == SocialNetworkRequestState.RequestState.Completed) {
 				friendViews [friend].SetInvitedState ();
                 this.invitedFriendsIds[selectedSocialNetwork].Add(friend.Id);
                 // The award is paid only on success, once per invited friend in this session.

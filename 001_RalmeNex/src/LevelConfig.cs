@@ -65,7 +65,7 @@ public class LevelConfig : RemoteConfigObject {
 			string title = string.Empty;
 			// Non-step levels get the seconds wording; the term's format takes stepsCount as its
 			// {0}.
-			string term = type == LevelType.InSteps ? "InTapsStep" : "InSecondsStep";
+			string term = type == LevelType.Steps ? "InTapsStep" : "InSecondsStep";
 			title = string.Empty;
 			LocalizationManager.TryGetTermTranslation(term, out title);
 			return LikesTargetDescription + " " + string.Format(title, GetGameConfig(false).stepsCount);

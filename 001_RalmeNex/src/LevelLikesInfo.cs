@@ -61,7 +61,7 @@ public class LevelLikesInfo
 	/// Pays only the difference between the new and previous rating tiers, never below zero, so
 	/// replays at the same rating earn nothing.
 	/// </summary>
-	public int GetFollowersAward(int rating, int prevRating)
+	public int GetFollowersAward(int rating, int prevRating = 0)
 	{
 		int prevPoints = GetFollowersByRating(prevRating);
 		int points = GetFollowersByRating(rating);

@@ -129,7 +129,7 @@ public class LevelResultViewController : UIViewController
 		socialNetwork.Repost(repostConfig.ObjectId, repostConfig.Message, (result) => {
 			switch(result.state)
 			{
-				case SocialNetworkRequestState.RequestState.Complete:
+				case SocialNetworkRequestState.RequestState.Completed:
 					User.Player.Wallet.Deposit(inviteAward);
 					ExternalAnalytics.LogEventEarnVirtualCurrency(inviteAward.currency.ToString(), inviteAward.amount);
 					if (inviteAwardSfx != null && audioSource != null)

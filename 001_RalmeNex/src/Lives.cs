@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using RalmeNex;
+using RealDateTime = RalmeNex.RealDateTime;
 
 /// <summary>
 /// Ten life slots; each spent life refills 20 minutes after the latest pending refill, so refills

@@ -1,4 +1,3 @@
-using User;
 
 /// <summary>
 /// Balances are stored as whole integers in PlayerPrefs under one key per currency.

@@ -89,7 +89,7 @@ public class SettingsViewController : UIViewController
 		audioSource.PlayOneShot(disappearSFX);
 		// After joining, the social panels refresh so their status reflects the new membership.
 		RalmeNex.Social.SocialNetworks.GetSocialNetworkByType(SocialNetworkType.VKontakte).JoinCommunity("74056115", (state)=>{
-			if (state.state == SocialNetworkRequestState.RequestState.Complete)
+			if (state.state == SocialNetworkRequestState.RequestState.Completed)
 			{
 				joinToCommunityCtrl.Init("https://vk.com/myselfiestory");
 				foreach(var p in socialPanelsCtrls)
@@ -104,7 +104,7 @@ public class SettingsViewController : UIViewController
 	{
 		audioSource.PlayOneShot(disappearSFX);
 		RalmeNex.Social.SocialNetworks.GetSocialNetworkByType(SocialNetworkType.VKontakte).JoinCommunity("78616012", (state) => {
-			if(state.state == SocialNetworkRequestState.RequestState.Complete)
+			if(state.state == SocialNetworkRequestState.RequestState.Completed)
 			{
 				joinToCommunityCtrl.Init("https://vk.com/vkgames");
 			}

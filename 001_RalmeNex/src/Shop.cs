@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MiniJSON;
 
 /// <summary>
 /// Lazy singleton that holds the shop configuration asset loaded from Resources.

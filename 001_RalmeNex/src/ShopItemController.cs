@@ -71,7 +71,7 @@ public class ShopItemController: MonoBehaviour
         {
             loadingViewController.FinishLoading();
         }
-        if (r.Status == Receipt.ReceiptStatus.SUCCESS)
+        if (r.Status == PurchaseStatus.OK)
         {
             if (shopItem.purchaseSound != null)
             {

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using RALMENEX;
 
 public class SoundManager : MonoBehaviour
 {

@@ -21,7 +21,7 @@ namespace RalmeNex.FirebaseCloud
             // records.
             mergedData.highscores = Mathf.Max(first.highscores, second.highscores);
             mergedData.rating = Mathf.Max(first.rating, second.rating);
-            mergedData.Attempts = first.Attempts;
+            foreach (var item in first.Attempts) mergedData.Attempts[item.Key] = item.Value;
             // When both records hold the same key, the attempt from first is kept.
             foreach (string itemKey in second.Attempts.Keys)
             {

@@ -78,7 +78,7 @@ namespace RalmeNex.Social
 				if (callback != null) callback(pair.first, pair.second); 
 				// Analytics sees a login only after the caller's callback has run, and only on
 				// Complete, which includes a cached profile.
-				if (pair.first.state == SocialNetworkRequestState.State.Complete)
+				if (pair.first.state == SocialNetworkRequestState.RequestState.Completed)
 					ExternalAnalytics.LogEventLogin("Facebook");
 			});
 		}
@@ -130,7 +130,7 @@ namespace RalmeNex.Social
 		{
 			SocialNetworkRequestState requestState = FB.IsInitialized ? SocialNetworkRequestState.Completed() : SocialNetworkRequestState.Failed(string.Empty);
 
-			if (requestState.state != SocialNetworkRequestState.State.Complete)
+			if (requestState.state != SocialNetworkRequestState.RequestState.Completed)
 			{
 				Debug.Log ("-1");
 				yield return new Async((next)=> 
@@ -156,7 +156,7 @@ namespace RalmeNex.Social
 			yield return initStateAsync;
 			SocialNetworkRequestState requestState = initStateAsync.Value;
 			Debug.Log ("2");
-			if (requestState.state == SocialNetworkRequestState.State.Complete)
+			if (requestState.state == SocialNetworkRequestState.RequestState.Completed)
 			{
 				// An existing session is reused, so a logged-in user sees no permission dialog.
 				if (!FB.IsLoggedIn)
@@ -190,14 +190,14 @@ namespace RalmeNex.Social
 		{
 			// A cached, still-valid profile short-circuits the whole login and Graph request.
 			SocialNetworkRequestState requestState = UserProfile != null ? SocialNetworkRequestState.Completed() : SocialNetworkRequestState.Failed(string.Empty);
-			if (requestState.state != SocialNetworkRequestState.State.Complete)
+			if (requestState.state != SocialNetworkRequestState.RequestState.Completed)
 			{
 				Debug.Log ("!!! 1");
 				var task = new Async<SocialNetworkRequestState>(LoginAsync());
 				yield return task;
 				Debug.Log ("!!! 2");
 				requestState = task.Value;
-				if (requestState.state == SocialNetworkRequestState.State.Complete)
+				if (requestState.state == SocialNetworkRequestState.RequestState.Completed)
 				{
 					Async<IGraphResult> meAsync = new Async<IGraphResult>((done) =>
 					{
@@ -254,7 +254,7 @@ namespace RalmeNex.Social
 			Async<Pair<SocialNetworkRequestState, ISocialProfile>> profileAsync = new Async<Pair<SocialNetworkRequestState, ISocialProfile>>(GetUserProfileAsync());
 			yield return profileAsync;
 			var requestState = profileAsync.Value.first;
-			if (requestState.state == SocialNetworkRequestState.State.Complete)
+			if (requestState.state == SocialNetworkRequestState.RequestState.Completed)
 			{
 				Debug.Log("Invite 1");
 				Async<IAppInviteResult> inviteAsync = new Async<IAppInviteResult>((done) =>
@@ -282,7 +282,7 @@ namespace RalmeNex.Social
 			Async<Pair<SocialNetworkRequestState, ISocialProfile>> profileAsync = new Async<Pair<SocialNetworkRequestState, ISocialProfile>>(GetUserProfileAsync());
 			yield return profileAsync;
 			var requestState = profileAsync.Value.first;
-			if (requestState.state == SocialNetworkRequestState.State.Complete)
+			if (requestState.state == SocialNetworkRequestState.RequestState.Completed)
 			{
 				//https://developers.facebook.com/docs/graph-api/reference/v2.7/share
 				Async<IGraphResult> getLinkAsync = new Async<IGraphResult>((done) =>

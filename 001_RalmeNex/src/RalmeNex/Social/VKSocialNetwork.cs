@@ -106,7 +106,7 @@ namespace RalmeNex.Social
         /// </summary>
         public void GetUserProfile(System.Action<SocialNetworkRequestState, ISocialProfile> callback)
         {
-            Async.Run(GetUserProfileAsync(), p =>
+            Async.Run<Pair<SocialNetworkRequestState, ISocialProfile>>(GetUserProfileAsync(), p =>
             {
                 if (callback != null) callback(p.first, p.second);
                 if (p.first.state == SocialNetworkRequestState.RequestState.Completed)
@@ -119,7 +119,7 @@ namespace RalmeNex.Social
         public void GetFriendsToInvite(Action<SocialNetworkRequestState, List<ISocialProfile>> callback)
         {
             // Uses the "invite" list type, so the list comes from VK's invite friends list.
-            Async.Run(
+            Async.Run<Pair<SocialNetworkRequestState, List<ISocialProfile>>>(
                    GetFriendsList("invite"),
                    p =>
                    {

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class BallColorSprite
+{
+    public BallColor color;
+    public Sprite sprite;
+}

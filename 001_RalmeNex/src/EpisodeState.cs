@@ -1,0 +1,8 @@
+public enum EpisodeState
+{
+    Locked,
+    Available,
+    Opened,
+    Unlocked,
+    Completed
+}

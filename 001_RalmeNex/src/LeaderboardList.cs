@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class LeaderboardList : ScriptableObject
+{
+    public List<Leaderboard> leaderboards;
+}

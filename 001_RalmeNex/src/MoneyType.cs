@@ -1,0 +1,6 @@
+public enum MoneyType
+{
+    Coins,
+    Real,
+    Free
+}

@@ -1,0 +1,6 @@
+public enum PurchaseStatus
+{
+    OK,
+    Failed,
+    Cancelled
+}

@@ -1,0 +1,9 @@
+namespace RalmeNex.Analytics.Data
+{
+    public enum UserGender
+    {
+        Unknown,
+        Male,
+        Female
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class SpawnBallColor
+{
+    public BallColor color;
+    public int weight;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class TimeEpisodeLevel
+{
+    public LevelConfig level;
+    public int minutesForUnlock;
+}

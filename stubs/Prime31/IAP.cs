@@ -1,0 +1,168 @@
+// Stand-in for Prime31 IAP Combo (global IAP, IAPProduct): a store that answers unpaid; prices come from the store catalogue (RALMENEX_STORE), purchases are declined unless a test marked the product paid.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
+
+public class IAPProduct
+{
+    public string productId;
+    public string price;
+    public string currencyCode;
+}
+
+public static class IAP
+{
+    public static void init(string androidPublicKey)
+    {
+        Console.WriteLine("Prime31 IAP: init");
+    }
+
+    /// <summary>
+    /// Answers at once with the Android SKUs the catalogue sells.
+    /// </summary>
+    public static void requestProductData(string[] iosProductIdentifiers, string[] androidSkus, Action<List<IAPProduct>> completionHandler)
+    {
+        Dictionary<string, KeyValuePair<string, string>> catalogue = Prime31StoreStandIn.LoadCatalogue();
+        List<IAPProduct> products = new List<IAPProduct>();
+        foreach (string sku in androidSkus ?? new string[0])
+        {
+            KeyValuePair<string, string> price = new KeyValuePair<string, string>("0.99", "USD");
+            if (!string.IsNullOrEmpty(sku) && (catalogue == null || catalogue.TryGetValue(sku, out price)))
+            {
+                products.Add(new IAPProduct { productId = sku, price = price.Key, currencyCode = price.Value });
+            }
+        }
+        Console.WriteLine("Prime31 IAP: " + products.Count + " products");
+        if (completionHandler != null)
+        {
+            completionHandler(products);
+        }
+    }
+
+    public static void purchaseConsumableProduct(string productId, Action<bool, string> completionHandler)
+    {
+        Purchase(productId, true, completionHandler);
+    }
+
+    public static void purchaseNonconsumableProduct(string productId, Action<bool, string> completionHandler)
+    {
+        Purchase(productId, false, completionHandler);
+    }
+
+    /// <summary>
+    /// Calls back with the id of every paid non-consumable.
+    /// </summary>
+    public static void restoreCompletedTransactions(Action<string> completionHandler)
+    {
+        Console.WriteLine("Prime31 IAP: restoring purchases");
+        foreach (string productId in Prime31StoreStandIn.PaidNonConsumables())
+        {
+            Console.WriteLine("Prime31 IAP: restored " + productId);
+            if (completionHandler != null)
+            {
+                completionHandler(productId);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Success gives a JSON receipt; an unpaid product gives (false, "declined").
+    /// </summary>
+    static void Purchase(string productId, bool consumable, Action<bool, string> completionHandler)
+    {
+        bool ok = Prime31StoreStandIn.IsPaid(productId);
+        string answer = "declined";
+        if (ok)
+        {
+            if (!consumable)
+            {
+                Prime31StoreStandIn.MarkNonConsumable(productId);
+            }
+            answer = Prime31StoreStandIn.Receipt(productId);
+        }
+        Console.WriteLine("Prime31 IAP: purchase of " + productId + (ok ? " completed" : " declined"));
+        if (completionHandler != null)
+        {
+            completionHandler(ok, answer);
+        }
+    }
+}
+
+public static class Prime31StoreStandIn
+{
+    static readonly HashSet<string> paid = new HashSet<string>();
+    static readonly HashSet<string> nonConsumables = new HashSet<string>();
+    static int transactions;
+
+    // Test-only: overrides the store catalogue file (RALMENEX_STORE); null uses the setting.
+    public static string CataloguePath;
+
+    // Test-only: the account pays for this product; purchases then succeed, and restore redelivers it when it is not consumable (also learnt from a purchaseNonconsumableProduct call).
+    public static void SetPaid(string productId, bool consumable = true)
+    {
+        paid.Add(productId);
+        if (!consumable)
+        {
+            nonConsumables.Add(productId);
+        }
+    }
+
+    internal static bool IsPaid(string productId)
+    {
+        return productId != null && paid.Contains(productId);
+    }
+
+    internal static void MarkNonConsumable(string productId)
+    {
+        nonConsumables.Add(productId);
+    }
+
+    internal static List<string> PaidNonConsumables()
+    {
+        List<string> ids = new List<string>(paid);
+        ids.RemoveAll(id => !nonConsumables.Contains(id));
+        return ids;
+    }
+
+    internal static string Receipt(string productId)
+    {
+        transactions++;
+        return JsonSerializer.Serialize(new Dictionary<string, string>
+        {
+            { "productId", productId },
+            { "purchaseTime", DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture) },
+            { "orderId", "standin-" + transactions }
+        });
+    }
+
+    /// <summary>
+    /// id → (price, currency); null when there is no catalogue (every product then sells at 0.99 USD).
+    /// </summary>
+    internal static Dictionary<string, KeyValuePair<string, string>> LoadCatalogue()
+    {
+        string file = CataloguePath;
+        if (string.IsNullOrEmpty(file))
+        {
+            file = Environment.GetEnvironmentVariable("RALMENEX_STORE");
+        }
+        if (string.IsNullOrEmpty(file) || !File.Exists(file))
+        {
+            return null;
+        }
+        Dictionary<string, KeyValuePair<string, string>> catalogue = new Dictionary<string, KeyValuePair<string, string>>();
+        using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(file)))
+        {
+            foreach (JsonElement product in document.RootElement.GetProperty("products").EnumerateArray())
+            {
+                JsonElement price = product.GetProperty("price");
+                JsonElement currency;
+                catalogue[product.GetProperty("id").GetString()] = new KeyValuePair<string, string>(
+                    price.ValueKind == JsonValueKind.String ? price.GetString() : price.GetRawText(),
+                    product.TryGetProperty("currency", out currency) ? currency.GetString() : "USD");
+            }
+        }
+        return catalogue;
+    }
+}
