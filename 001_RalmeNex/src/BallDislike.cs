@@ -112,7 +112,7 @@ public class BallDislike : Ball
 
             // The chosen ball cannot spread again until the next combo start. Only the first
             // eligible collider is replaced, in the order the overlap returned.
-            ball.disableOnThisCombo = true;
+            PerformGameChanges(game);
             foreach(Ball b in balls)
             {
                 Ball newBall = game.cupController.ReplaceBall(b, game.ballPrefabs.GetPrefab(BallType.Dislike), BallColor.AnyColor);

@@ -17,6 +17,7 @@ public class CupController : MonoBehaviour
     public Vector3 bottomLeft = new Vector3(-2.7f, -3.5f, 0f);
 
     private int spawnedCount;
+    private List<Ball> finishRewardBalls;
     private Game game;
 
     private Game Game
@@ -32,16 +33,31 @@ public class CupController : MonoBehaviour
     }
 
     /// <summary>
-    /// Waiting balls of the level's bonus types: the steps-bonus type and the combo reward types.
+    /// Waiting balls to fire in the finish phase: balls of the level's steps-bonus type, and reward
+    /// balls (combo reward types). Once play has stopped, only the rewards that were waiting when
+    /// it stopped count; rewards won by the finish combos stay, so the phase comes to an end.
     /// </summary>
     public List<Ball> BonusBalls
     {
         get
         {
+            if (Game.Progress.IsPlaying)
+            {
+                finishRewardBalls = null;
+            }
+            else if (finishRewardBalls == null)
+            {
+                finishRewardBalls = balls.FindAll(ball => IsRewardType(ball.ballType));
+            }
             List<Ball> bonusBalls = new List<Ball>();
             foreach (Ball ball in balls)
             {
-                if (!ball.isActivated && IsBonusType(ball.ballType))
+                if (ball.isActivated)
+                {
+                    continue;
+                }
+                if (ball.ballType == Game.GameConfig.stepsBonusBallType
+                    || (IsRewardType(ball.ballType) && (finishRewardBalls == null || finishRewardBalls.Contains(ball))))
                 {
                     bonusBalls.Add(ball);
                 }
@@ -72,12 +88,12 @@ public class CupController : MonoBehaviour
 
     private bool IsBonusType(BallType ballType)
     {
-        LevelGameConfig config = Game.GameConfig;
-        if (config.stepsBonusBallType == ballType)
-        {
-            return true;
-        }
-        foreach (ComboReward reward in config.comboRewards)
+        return ballType == Game.GameConfig.stepsBonusBallType || IsRewardType(ballType);
+    }
+
+    private bool IsRewardType(BallType ballType)
+    {
+        foreach (ComboReward reward in Game.GameConfig.comboRewards)
         {
             if (reward.ballType == ballType)
             {

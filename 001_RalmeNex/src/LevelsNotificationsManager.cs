@@ -62,6 +62,7 @@ public class LevelsNotificationsManager : MonoBehaviour
 	
 	private void ClearNotifications()
 	{
+		RalmeNex.EtceteraMetro.EtceteraMetro.CancelLocalNotifications();
 		if (NotifictionID != -1) {
 			NotifictionID = -1;
 		}
@@ -70,5 +71,6 @@ public class LevelsNotificationsManager : MonoBehaviour
 	private void ScheduleNotification()
 	{
 		long seconds = (long)(User.Player.GameScenario.TimeEpisode.NextLevelUnlockTime - DateTime.UtcNow).TotalSeconds;
+		RalmeNex.EtceteraMetro.EtceteraMetro.ScheduleLocalNotification(NotificationText, DateTimeOffset.UtcNow.AddSeconds(seconds));
 	}
 }

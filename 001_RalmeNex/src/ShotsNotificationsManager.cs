@@ -62,6 +62,7 @@ public class ShotsNotificationsManager : MonoBehaviour
 	
 	private void ClearNotifications()
 	{
+		RalmeNex.EtceteraMetro.EtceteraMetro.CancelLocalNotifications();
 		if (NotifictionID != -1) {
 			NotifictionID = -1;
 		}
@@ -70,6 +71,6 @@ public class ShotsNotificationsManager : MonoBehaviour
 	private void ScheduleNotification()
 	{
 		long seconds = (long)(User.Player.Inventory.Lives.RefillTime - DateTime.UtcNow).TotalSeconds;
-		seconds = 10;
+		RalmeNex.EtceteraMetro.EtceteraMetro.ScheduleLocalNotification(NotificationText, DateTimeOffset.UtcNow.AddSeconds(seconds));
 	}
 }

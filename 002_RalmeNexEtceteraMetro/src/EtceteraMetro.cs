@@ -3,20 +3,23 @@ using System;
 namespace RalmeNex.EtceteraMetro
 {
 	/// <summary>
-	/// Every method is an empty body, so calls are accepted and ignored.
+	/// Calls are accepted and written to the console; nothing is shown.
 	/// </summary>
 	public class EtceteraMetro
 	{
 		public static void ScheduleLocalNotification (string message, DateTimeOffset deliveryTime)
 		{
+			Console.WriteLine("Local notification at " + deliveryTime.ToString("u") + ": " + message);
 		}
 		
 		public static void CancelLocalNotifications ()
 		{
+			Console.WriteLine("Local notifications cancelled");
 		}
 		
 		public static void OpenWindowsStoreReviewPage (string appId)
 		{
+			Console.WriteLine("Store review page: " + appId);
 		}
 	}
 }
