@@ -245,6 +245,9 @@ public static class Scenes
             ball.score = 2 + (type - BallType.StoneLight) * 2;
         if (ball is BallCrop)
             ((BallCrop)ball).cropRect = new Rect(-2f, -3.8f, 4f, 3f);
+        // Crop and Europe reach the whole cup (balls outside the crop frame, the flag), not only touching balls.
+        if (ball is BallCrop || ball is BallEurope)
+            ball.radius = 10f;
         Fill(ball, true, 1);
         return go;
     }

@@ -27,11 +27,18 @@ public abstract class GameTest : IDisposable
         {
             if (type.ContainsGenericParameters)
                 continue;
+            bool cleared = false;
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
                 if (!field.IsInitOnly && !field.IsLiteral && !field.FieldType.IsValueType && field.FieldType.Assembly == game)
+                {
                     field.SetValue(null, null);
+                    cleared = true;
+                }
             }
+            // Fields with initial values get them back.
+            if (cleared && type.TypeInitializer != null)
+                type.TypeInitializer.Invoke(null, null);
         }
     }
 

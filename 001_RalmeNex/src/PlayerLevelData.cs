@@ -40,10 +40,11 @@ public class PlayerLevelData : LevelData
 			int attempts = PlayerPrefs.GetInt(GetPlayerPrefsKey (id) + ".Attempts", 0);
 			int wins = PlayerPrefs.GetInt(GetPlayerPrefsKey (id) + ".Wins", 0);
 			var attemptsDict = new Dictionary<string, bool>();
+			long now = DateTime.UtcNow.Ticks;
 			for (int i = 0; i < attempts; i++) {
 				// Legacy data kept only counts, so synthetic distinct tick keys are made; the
 				// first "wins" entries are marked won.
-				attemptsDict.Add((DateTime.UtcNow.Ticks - i).ToString(), i < wins);
+				attemptsDict.Add((now - i).ToString(), i < wins);
 			}
 			var levelData = new PlayerLevelData () {
 				ID = id,

@@ -88,7 +88,7 @@ public class ShopItemController: MonoBehaviour
 					{
 						if(success)
 						{
-							shopItem.BeginBuy(User.Player,OnReceipt);
+							OnBuyBtnPressed();
 						}
 					});
             }

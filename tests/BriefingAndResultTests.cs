@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using RalmeNex.RealDateTime;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The level briefing (boosters, lives, Play), the shots screen, lives refills by real time, and the
+/// result screen after a level played on the game screen.
+/// </summary>
+public class BriefingAndResultTests : GameTest
+{
+    [Fact]
+    public void Briefing_ShowsTheLevel_PlaySpendsALifeAndStartsItAfterTheBlades()
+    {
+        LevelDescriptionViewController briefing = OpenBriefing("Level_1_1");
+
+        Assert.Equal("First selfie", briefing.titleText.text);
+        Assert.Same(briefing.levelRatingSprites[0], briefing.ratingImage.sprite);
+        Assert.Same(briefing.targetRatingSprites[1], briefing.targetRatingImage.sprite);
+        Assert.Equal("200", briefing.targetScoreText.text);
+        Assert.Equal("Get 200 likes in 12 taps", briefing.taskDescriptionText.text);
+        Assert.Equal("10", briefing.shotsCountText.text);
+
+        briefing.OnPlayBtn();
+        Host.RunFor(0.1f);
+        Assert.Equal(9, User.Player.Inventory.Lives.AvailableLivesCount);
+        Assert.True(briefing.spendShotEffect.activeSelf);
+        // Back is off while the blades run: the life is already spent.
+        App.Back();
+        Host.RunFor(1.6f);
+        Assert.Same(briefing, App.Current);
+        Assert.Equal("9", briefing.shotsCountText.text);
+
+        Host.RunFor(0.3f);
+        Assert.IsType<GameViewController>(App.Current);
+        Assert.Equal("Level_1_1", UnityEngine.Object.FindObjectOfType<Game>().currentLevel.ID);
+    }
+
+    [Fact]
+    public void Boosters_MissingOneIsBoughtWithCoinsAndSelected_SelectedOneIsSpentIntoTheCup()
+    {
+        App.Start();
+        App.ToMainMenu();
+        App.Call("CompleteAllLevels", "CompleteLastEpisodeLevel");
+        LevelDescriptionViewController briefing = OpenBriefing("Level_1_2");
+        BoosterItemView bomb = GameObject.Find("Booster_Bomb").GetComponent<BoosterItemView>();
+        Assert.Equal("0", bomb.countText.text);
+
+        bomb.OnBoosterClick();
+        Host.RunFor(0.1f);
+        ConsumableViewController buy = Assert.IsType<ConsumableViewController>(App.Current);
+        Assert.Equal("x3", buy.countText.text);
+        buy.shopItemController.OnBuyBtnPressed();
+        Host.RunFor(0.1f);
+        Assert.Same(briefing, App.Current);
+        Assert.Equal("3", bomb.countText.text);
+        Assert.True(bomb.selectedView.activeSelf);
+        Assert.Equal(5f, User.Player.Wallet.Get(MoneyType.Coins).amount);
+
+        // An owned booster toggles on a tap.
+        bomb.OnBoosterClick();
+        Assert.False(bomb.selectedView.activeSelf);
+        bomb.OnBoosterClick();
+        Assert.True(bomb.selectedView.activeSelf);
+
+        briefing.OnPlayBtn();
+        Host.RunFor(2.2f);
+        Game game = UnityEngine.Object.FindObjectOfType<Game>();
+        Assert.Single(game.cupController.balls, b => b.ballType == BallType.Bomb);
+        Assert.Equal(2, User.Player.Inventory.GetConsumableItem("Bomb").Count);
+    }
+
+    [Fact]
+    public void NoLives_PlayOpensTheShotsScreen_AShotsPackRefillsThemAndClosesIt()
+    {
+        App.Start();
+        User.Player.Wallet.Deposit(new Money(70, MoneyType.Coins));
+        Lives lives = User.Player.Inventory.Lives;
+        for (int i = 0; i < 10; i++)
+            lives.SpendLife();
+        LevelDescriptionViewController briefing = OpenBriefing("Level_1_1");
+        Assert.Equal("0", briefing.shotsCountText.text);
+
+        briefing.OnPlayBtn();
+        Host.RunFor(0.1f);
+        ShotsViewController shots = Assert.IsType<ShotsViewController>(App.Current);
+        Assert.True(briefing.IsVisible);
+        Assert.StartsWith("19:5", shots.timeToNextShotText.text);
+
+        shots.shopItemControllers[0].OnBuyBtnPressed();
+        Host.RunFor(1f);
+        Assert.Equal(10, lives.AvailableLivesCount);
+        Assert.Equal(60f, User.Player.Wallet.Get(MoneyType.Coins).amount);
+        Assert.Same(briefing, App.Current);
+        Assert.Equal("10", briefing.shotsCountText.text);
+    }
+
+    [Fact]
+    public void Lives_RefillByRealTime_OneEvery20MinutesAfterThePreviousRefill()
+    {
+        App.Start();
+        for (int i = 0; i < 10; i++)
+            User.Player.Inventory.Lives.SpendLife();
+
+        // 21 minutes of uptime later: the saved real-time reference lies 21 minutes back.
+        const string key = "RalmeNex.RealDateTime.Data";
+        DateTimeData data = JsonUtility.FromJson<DateTimeData>(PlayerPrefs.GetString(key));
+        PlayerPrefs.SetString(key, JsonUtility.ToJson(new DateTimeData(data.lastSystemUptimeTicks - TimeSpan.FromMinutes(21).Ticks, data.LastDateTime)));
+        PlayerPrefs.Save();
+        App.Restart();
+
+        LevelDescriptionViewController briefing = OpenBriefing("Level_1_1");
+        Assert.Equal("1", briefing.shotsCountText.text);
+        // The second life comes 20 minutes after the first, at 40 minutes.
+        Assert.StartsWith("18:5", User.Player.Inventory.Lives.TimeToNextLifeString);
+    }
+
+    [Fact]
+    public void Win_ResultCountsTheScoreUp_ShowsRatingAndFollowers_ContinueShowsTheNewCounts()
+    {
+        UnityEngine.Random.InitState(1);
+        LevelDescriptionViewController briefing = OpenBriefing("Level_1_1");
+        briefing.OnPlayBtn();
+        Host.RunFor(2.2f);
+        Level level = PlayOut(UnityEngine.Object.FindObjectOfType<Game>());
+        LevelResultViewController result = Assert.IsType<LevelResultViewController>(App.Current);
+        int score = level.Data.Highscores;
+        int rating = level.Data.Rating;
+        Assert.True(rating > 0);
+        Assert.Equal("First selfie", result.titleText.text);
+
+        Host.RunFor(4f);
+        int shown = int.Parse(result.scoreText.text);
+        Assert.InRange(shown, 1, score - 1);
+        // Back and Continue stay off until the sequence ends.
+        App.Back();
+        Assert.Same(result, App.Current);
+
+        Host.RunFor(6f);
+        Assert.Equal(score.ToString(), result.scoreText.text);
+        for (int i = 0; i < 3; i++)
+            Assert.Same(i < rating ? result.ratingProgressView.starOnSprite : result.ratingProgressView.starOffSprite, result.ratingProgressView.starImages[i].sprite);
+        int followers = User.Player.Inventory.Followers.Count;
+        Assert.Equal(level.Config.GetGameConfig(false).levelLikes.GetFollowersAward(rating), followers);
+        Assert.Equal("You got " + followers + " new follower" + (followers > 1 ? "s" : ""), result.newFollowersText.text);
+        Assert.True(result.followersPanel.activeSelf);
+        Assert.True(result.continueBtn.gameObject.activeSelf);
+
+        result.OnContinueBtn();
+        Host.RunFor(0.1f);
+        MainMenuViewController menu = App.ToMainMenu();
+        Assert.Equal("1", menu.postsCountText.text);
+        Assert.Equal(followers.ToString(), menu.followersCountText.text);
+        Assert.Equal("First selfie " + rating + "/3", App.Label("Level_Level_1_1"));
+        Assert.Equal("Morning coffee", App.Label("Level_Level_1_2"));
+    }
+
+    [Fact]
+    public void Loss_ByGivingUp_TheBriefingComesBackForTheLevel()
+    {
+        LevelDescriptionViewController briefing = OpenBriefing("Level_1_1");
+        briefing.OnPlayBtn();
+        Host.RunFor(2.2f);
+
+        // Giving up through the game screen's back key.
+        App.Back();
+        App.Screen<QuitGameViewController>().OnQuitBtn();
+        Host.RunFor(1.5f);
+        Assert.IsType<GameViewController>(App.Current);
+        Host.RunFor(0.6f);
+
+        Assert.Same(briefing, App.Current);
+        Assert.Equal("First selfie", briefing.titleText.text);
+        Assert.False(UnityEngine.Object.FindObjectOfType<Game>() != null);
+        Assert.False(User.Player.GameScenario.GetLevelById("Level_1_1").IsCompleted);
+        Assert.Equal(9, User.Player.Inventory.Lives.AvailableLivesCount);
+    }
+
+    // The start, then the level's button in the main menu's level table.
+    static LevelDescriptionViewController OpenBriefing(string levelId)
+    {
+        if (App.Current == null)
+            App.Start();
+        App.ToMainMenu();
+        App.Call("levelTableController", "OnLevelBtn", levelId);
+        return Assert.IsType<LevelDescriptionViewController>(App.Current);
+    }
+
+    // Taps the ball that sets off the most balls until the taps run out, then waits for the next screen.
+    static Level PlayOut(Game game)
+    {
+        Level level = game.currentLevel;
+        while (game.Progress.Steps > 0)
+        {
+            Ball best = null;
+            int bestCount = 0;
+            foreach (Ball ball in game.cupController.balls)
+            {
+                int count = ball.IsTouchable ? Reach(game, ball) : 0;
+                if (count > bestCount)
+                {
+                    best = ball;
+                    bestCount = count;
+                }
+            }
+            Host.SetPointer(best.transform.position);
+            Host.RunFor(1.5f);
+        }
+        for (int i = 0; i < 30 * 30 && App.Current is GameViewController; i++)
+            Host.RunFrame();
+        return level;
+    }
+
+    // The balls a combo from this ball reaches: each reached ball passes on within its radius.
+    static int Reach(Game game, Ball first)
+    {
+        List<Ball> reached = new List<Ball> { first };
+        for (int i = 0; i < reached.Count; i++)
+        {
+            foreach (Ball ball in game.cupController.balls)
+            {
+                if (!reached.Contains(ball) && reached[i].CheckEmission(ball) && Vector3.Distance(ball.transform.position, reached[i].transform.position) <= reached[i].radius)
+                    reached.Add(ball);
+            }
+        }
+        return reached.Count;
+    }
+}

@@ -1,0 +1,389 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using RalmeNex.FirebaseCloud;
+using UnityEngine;
+using Xunit;
+using RealDateTime = RalmeNex.RealDateTime;
+
+/// <summary>
+/// One test per model rule the jobs rest on, driven as the game drives them.
+/// </summary>
+public class ModelTests : GameTest
+{
+    readonly string ntpHost = Environment.GetEnvironmentVariable("RALMENEX_NTP_HOST");
+    readonly string ntpPort = Environment.GetEnvironmentVariable("RALMENEX_NTP_PORT");
+
+    public ModelTests()
+    {
+        // NTP is not reachable: a closed port on this machine, unless a test answers itself.
+        Environment.SetEnvironmentVariable("RALMENEX_NTP_HOST", "localhost");
+        using (UdpClient closed = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            Environment.SetEnvironmentVariable("RALMENEX_NTP_PORT", ((IPEndPoint)closed.Client.LocalEndPoint).Port.ToString());
+    }
+
+    public override void Dispose()
+    {
+        Environment.SetEnvironmentVariable("RALMENEX_NTP_HOST", ntpHost);
+        Environment.SetEnvironmentVariable("RALMENEX_NTP_PORT", ntpPort);
+        base.Dispose();
+    }
+
+    static GameScenario OpenFirstEpisode()
+    {
+        GameScenario scenario = User.Player.GameScenario;
+        scenario.Update(User.Player.Inventory.Followers.Count);
+        scenario.Episodes[0].Unlock();
+        return scenario;
+    }
+
+    // What Game.QuitGame and the main menu do with a finished level.
+    static LevelResult Finish(Level level, bool completed, int score)
+    {
+        LevelResult result = new LevelResult(level, completed, score, new List<bool>(), new List<string>(), 0, false);
+        if (result.FollowersAward > 0)
+            User.Player.Inventory.Followers.Add(level.ID, result.FollowersAward);
+        level.SetResult(result.IsCompleted, result.Score, result.Rating);
+        User.Player.GameScenario.Update(User.Player.Inventory.Followers.Count);
+        return result;
+    }
+
+    static LevelLikesInfo Likes(Level level)
+    {
+        return level.Config.GetGameConfig(false).levelLikes;
+    }
+
+    static void RunUntil(Func<bool> done)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!done() && watch.ElapsedMilliseconds < 5000)
+        {
+            Host.RunFrame();
+            Thread.Sleep(5);
+        }
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void Level_ResultIsSavedAndUnlocksNext_KeptAfterRestart()
+    {
+        GameScenario scenario = OpenFirstEpisode();
+        Level first = scenario.Episodes[0].Levels[0];
+        Assert.True(first.IsUnlocked);
+        Assert.False(scenario.Episodes[0].Levels[1].IsUnlocked);
+
+        LevelLikesInfo likes = Likes(first);
+        Finish(first, false, likes.goldLikeScore);
+        Assert.False(scenario.Episodes[0].Levels[1].IsUnlocked);
+        Finish(first, true, likes.silverLikeScore);
+        Finish(first, true, likes.bronzeLikeScore);
+
+        Host.Reset();
+        GameScenario restarted = new Player().GameScenario;
+        Level saved = restarted.GetLevelById(first.ID);
+        Assert.Equal(3, saved.Data.Attempts.Count);
+        Assert.Equal(2, saved.Data.Wins);
+        Assert.Equal(likes.silverLikeScore, saved.Data.Highscores);
+        Assert.Equal(2, saved.Data.Rating);
+        Assert.True(restarted.Episodes[0].Levels[1].IsUnlocked);
+        Assert.False(restarted.Episodes[0].Levels[2].IsUnlocked);
+    }
+
+    [Fact]
+    public void Episodes_OpenByFollowers_CompletedWhenAllLevelsWon()
+    {
+        GameScenario scenario = User.Player.GameScenario;
+        List<string> notices = new List<string>();
+        scenario.episodeStateUpdated += (s, e) => notices.Add(e.Config.episodeID + ":" + e.State);
+        Episode first = scenario.Episodes[0], second = scenario.Episodes[1];
+        Assert.Equal(EpisodeState.Locked, first.State);
+
+        scenario.Update(0);
+        Assert.Equal(EpisodeState.Opened, first.State);
+        first.Unlock();
+        Assert.Equal(EpisodeState.Unlocked, first.State);
+
+        foreach (Level level in first.Levels)
+        {
+            Assert.Equal(EpisodeState.Locked, second.State);
+            level.SetResult(true, 100, 1);
+            scenario.Update(0);
+        }
+        Assert.Equal(EpisodeState.Completed, first.State);
+        Assert.Equal(EpisodeState.Available, second.State);
+
+        scenario.Update(second.Config.followersToUnlock - 1);
+        Assert.Equal(EpisodeState.Available, second.State);
+        scenario.Update(second.Config.followersToUnlock);
+        Assert.Equal(EpisodeState.Opened, second.State);
+        Assert.Contains("2:Available", notices);
+        Assert.Contains("2:Opened", notices);
+    }
+
+    [Fact]
+    public void TimeEpisode_UnlocksOneLevelAtATime_AfterItsMinutes()
+    {
+        const string updatedKey = "User.Player.TimeEpisodeUpdated.Time";
+        TimeEpisodeConfig config = Resources.Load<GameScenarioConfig>(Player.gameScenarioAssetName).timeEpisode;
+        int minutes = config.levels[1].minutesForUnlock;
+        Assert.True(config.levels[0].minutesForUnlock <= minutes);
+        PlayerPrefs.SetString(updatedKey, DateTime.UtcNow.AddMinutes(-minutes - 1).ToString());
+        TimeEpisode episode = User.Player.GameScenario.TimeEpisode;
+
+        // Its ball types are in no unlocked level yet.
+        episode.Update();
+        Assert.Empty(episode.UnlockedLevels);
+
+        OpenFirstEpisode();
+        episode.Update();
+        episode.Update();
+        Assert.True(episode.Levels[0].IsUnlocked);
+        Assert.False(episode.Levels[1].IsUnlocked);
+
+        Finish(episode.Levels[0], true, Likes(episode.Levels[0]).bronzeLikeScore);
+        episode.Update();
+        Assert.False(episode.Levels[1].IsUnlocked);
+        Assert.InRange((episode.NextLevelUnlockTime - DateTime.UtcNow).TotalMinutes, minutes - 1, minutes);
+
+        // The app starts again once that wait is over.
+        PlayerPrefs.SetString(updatedKey, DateTime.UtcNow.AddMinutes(-minutes - 1).ToString());
+        TimeEpisode later = new Player().GameScenario.TimeEpisode;
+        later.Update();
+        Assert.True(later.Levels[1].IsUnlocked);
+    }
+
+    [Theory]
+    [InlineData(1, -1, 0)]
+    [InlineData(1, 0, 1)]
+    [InlineData(2, 0, 2)]
+    [InlineData(3, 0, 3)]
+    public void LevelResult_RatingByScoreThresholds(int threshold, int offset, int rating)
+    {
+        Level level = OpenFirstEpisode().Episodes[0].Levels[0];
+        LevelLikesInfo likes = Likes(level);
+        int score = (threshold == 1 ? likes.bronzeLikeScore : threshold == 2 ? likes.silverLikeScore : likes.goldLikeScore) + offset;
+        Assert.Equal(rating, new LevelResult(level, true, score, new List<bool>(), new List<string>(), 0, false).Rating);
+    }
+
+    [Fact]
+    public void LevelResult_FollowersPayOnlyTheRatingGained()
+    {
+        Level level = OpenFirstEpisode().Episodes[0].Levels[0];
+
+        LevelLikesInfo likes = Likes(level);
+
+        Assert.Equal(0, Finish(level, false, likes.goldLikeScore).FollowersAward);
+        Assert.Equal(likes.bronzeLikeFollowers, Finish(level, true, likes.bronzeLikeScore).FollowersAward);
+        Assert.Equal(likes.goldLikeFollowers - likes.bronzeLikeFollowers, Finish(level, true, likes.goldLikeScore).FollowersAward);
+        Assert.Equal(0, Finish(level, true, likes.silverLikeScore).FollowersAward);
+        Assert.Equal(likes.goldLikeFollowers, User.Player.Inventory.Followers.Count);
+    }
+
+    [Theory]
+    [InlineData("Level_1_1", 5)]
+    [InlineData("Level_1_3", 10)]
+    public void GameProgress_StepsRunDown_PlayOnGivesMore(string levelId, int playOnSteps)
+    {
+        LevelConfig config = User.Player.GameScenario.GetLevelById(levelId).Config;
+        GameProgress progress = new GameProgress(config.GetGameConfig(false), config.type);
+        int steps = progress.Steps;
+        for (int i = 0; i < steps; i++)
+        {
+            Assert.True(progress.IsPlaying);
+            progress.NextStep();
+        }
+        Assert.False(progress.IsPlaying);
+        progress.NextStep();
+        Assert.Equal(0, progress.Steps);
+
+        progress.PlayOn();
+        Assert.Equal(playOnSteps, progress.Steps);
+        Assert.True(progress.IsPlaying);
+    }
+
+    [Fact]
+    public void GameProgress_TasksCompleteTheLevelAndEndPlay()
+    {
+        // Level_1_2: one task of balls of one colour.
+        LevelGameConfig config = User.Player.GameScenario.GetLevelById("Level_1_2").Config.GetGameConfig(false);
+        LevelTaskConfig task = config.tasks[0];
+        GameProgress progress = new GameProgress(config, config.type);
+        Ball match = new GameObject("match").AddComponent<Ball>();
+        match.ballColor = task.ballColor;
+        Ball other = new GameObject("other").AddComponent<Ball>();
+        other.ballColor = task.ballColor == BallColor.Blue ? BallColor.Red : BallColor.Blue;
+
+        progress.AddScore(config.levelLikes.bronzeLikeScore);
+        progress.UpdateTasks(other);
+        for (int i = 1; i < task.count; i++)
+            progress.UpdateTasks(match);
+        Assert.False(progress.IsCompleted);
+        Assert.True(progress.IsPlaying);
+
+        progress.UpdateTasks(match);
+        Assert.True(progress.IsCompleted);
+        Assert.False(progress.IsPlaying);
+        Assert.False(progress.IsFinished);
+    }
+
+    [Fact]
+    public void Lives_SpentLivesRefillOneAfterAnother_OnLocalTimeWhenNtpFails()
+    {
+        Lives lives = User.Player.Inventory.Lives;
+        StringWriter log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            RunUntil(() => log.ToString().Contains("Got NTP time error"));
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.InRange((RealDateTime.DateTime.UtcNow - DateTime.UtcNow).TotalSeconds, -5, 5);
+
+        Assert.True(lives.SpendLife());
+        Assert.True(lives.SpendLife());
+        Assert.Equal(8, lives.AvailableLivesCount);
+        Assert.InRange(lives.TimeToNextLife.TotalMinutes, 19.5, 20);
+        Assert.InRange((lives.RefillTime - RealDateTime.DateTime.UtcNow).TotalMinutes, 39.5, 40);
+        Assert.Equal(8, Lives.LoadFromPrefs().AvailableLivesCount);
+
+        for (int i = 0; i < 8; i++)
+            Assert.True(lives.SpendLife());
+        Assert.False(lives.SpendLife());
+        Assert.False(lives.IsAnyLives);
+    }
+
+    [Fact]
+    public void Lives_RefillAfter20MinutesEach_ByNetworkTime()
+    {
+        // An NTP server on this machine that says 50 minutes have passed.
+        UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        Environment.SetEnvironmentVariable("RALMENEX_NTP_PORT", ((IPEndPoint)server.Client.LocalEndPoint).Port.ToString());
+        Task answer = Task.Run(() =>
+        {
+            using (server)
+            {
+                IPEndPoint from = null;
+                server.Receive(ref from);
+                ulong seconds = (ulong)(DateTime.UtcNow.AddMinutes(50) - new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+                byte[] data = new byte[48];
+                for (int i = 0; i < 4; i++)
+                    data[40 + i] = (byte)(seconds >> (24 - 8 * i));
+                server.Send(data, data.Length, from);
+            }
+        });
+
+        Lives lives = User.Player.Inventory.Lives;
+        for (int i = 0; i < 3; i++)
+            lives.SpendLife();
+        Assert.Equal(7, lives.AvailableLivesCount);
+
+        RunUntil(() => answer.IsCompleted && lives.AvailableLivesCount == 9);
+        Assert.InRange(lives.TimeToNextLife.TotalMinutes, 9, 10.1);
+    }
+
+    [Fact]
+    public void Lives_UnlimitedHoursAddUp_AndSpendNothing()
+    {
+        Lives lives = User.Player.Inventory.Lives;
+        lives.MakeUnlimited(2);
+        lives.MakeUnlimited(1);
+
+        Assert.True(lives.SpendLife());
+        Assert.Equal(10, lives.AvailableLivesCount);
+        Lives loaded = Lives.LoadFromPrefs();
+        Assert.True(loaded.IsUnlimited);
+        Assert.InRange((loaded.UnlimitedTo - RealDateTime.DateTime.UtcNow).TotalMinutes, 179, 180);
+    }
+
+    [Fact]
+    public void Booster_SpendRefusedWhenShort_CountSaved()
+    {
+        ConsumableItem bombs = User.Player.Inventory.GetConsumableItem(BallType.Bomb.ToString());
+        bombs.Add(2);
+
+        Assert.False(bombs.Spend(3));
+        Assert.True(bombs.Spend(1));
+        Host.Reset();
+        Assert.Equal(1, new Player().Inventory.GetConsumableItem("Bomb").Count);
+    }
+
+    [Fact]
+    public void Legacy_OldLevelKeysBecomeLevelDataAndFollowers()
+    {
+        const string key = "User.Player.Levels.";
+        PlayerPrefs.SetInt("User.Player.Inventory.Followers.Count", 40);
+        PlayerPrefs.SetInt(key + "Level_1_1", 1);
+        PlayerPrefs.SetInt(key + "Level_1_1.Attempts", 3);
+        PlayerPrefs.SetInt(key + "Level_1_1.Wins", 1);
+        PlayerPrefs.SetInt(key + "Level_1_1.Highscores", 60);
+        PlayerPrefs.SetInt(key + "Level_1_1.Raiting", 2);
+        PlayerPrefs.SetInt(key + "Level_1_2", 1);
+        PlayerPrefs.SetInt(key + "Level_1_2.Attempts", 1);
+
+        Legacy.UpdatePlayerData(User.Player);
+        Legacy.UpdatePlayerData(User.Player);
+
+        int silver = Likes(User.Player.GameScenario.GetLevelById("Level_1_1")).silverLikeFollowers;
+        Assert.Equal(silver, User.Player.Inventory.Followers.Count);
+        Host.Reset();
+        Level level = new Player().GameScenario.GetLevelById("Level_1_1");
+        Assert.Equal(1, level.Data.Wins);
+        Assert.Equal(3, level.Data.Attempts.Count);
+        Assert.Equal(60, level.Data.Highscores);
+        Assert.Equal(2, level.Data.Rating);
+        Assert.False(PlayerPrefs.HasKey(key + "Level_1_1.Raiting"));
+        Assert.Equal(silver, Followers.LoadFromPrefs().Count);
+    }
+
+    [Fact]
+    public void CloudMerge_LevelDataKeepsBestOfBoth()
+    {
+        LevelData local = new LevelData("Level_1_1") { highscores = 100, rating = 1 };
+        local.Attempts.Add("1", true);
+        LevelData cloud = new LevelData("Level_1_1") { highscores = 50, rating = 3 };
+        cloud.Attempts.Add("1", false);
+        cloud.Attempts.Add("2", false);
+
+        LevelData merged = Utils.MergeLevelData(local, cloud);
+
+        Assert.Equal(100, merged.Highscores);
+        Assert.Equal(3, merged.Rating);
+        Assert.True(merged.Attempts["1"]);
+        Assert.Equal(2, merged.Attempts.Count);
+        Assert.Single(local.Attempts);
+        Assert.Same(cloud, Utils.MergeLevelData(null, cloud));
+    }
+
+    [Fact]
+    public void CloudMerge_FollowersKeepLargerCountPerSource()
+    {
+        File.WriteAllText(Path.Combine(dir, "database.json"),
+            "{\"Users\":{\"u1\":{\"Followers\":[{\"sourceId\":\"a\",\"count\":3},{\"sourceId\":\"c\",\"count\":4}]}}}");
+        Followers local = User.Player.Inventory.Followers;
+        local.Add("a", 5);
+        local.Add("b", 1);
+        Followers merged = null;
+        ManualResetEventSlim done = new ManualResetEventSlim();
+
+        DatabaseTransaction.RunWithCallback<FollowersDatabaseTransaction>("Users/u1/Followers", local, (obj, e) =>
+        {
+            merged = obj as Followers;
+            done.Set();
+        });
+
+        Assert.True(done.Wait(5000));
+        Assert.Equal(10, merged.Count);
+        Assert.Equal(5, merged.transactions.Find(t => t.sourceId == "a").count);
+        using (System.Text.Json.JsonDocument stored = System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, "database.json"))))
+            Assert.Equal(3, stored.RootElement.GetProperty("Users").GetProperty("u1").GetProperty("Followers").GetArrayLength());
+    }
+}
