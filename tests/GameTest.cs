@@ -22,22 +22,30 @@ public abstract class GameTest : IDisposable
         Host.PlayerPrefsPath = Path.Combine(dir, "PlayerPrefs.json");
         Firebase.Database.DatabaseStandIn.Path = Path.Combine(dir, "database.json");
         Host.Reset();
+        ClearGameSingletons();
+    }
+
+    /// <summary>
+    /// A new launch of the program: the game's static fields (singletons, User.Player) go back to their initial values.
+    /// </summary>
+    public static void ClearGameSingletons()
+    {
         Assembly game = typeof(Player).Assembly;
         foreach (Type type in game.GetTypes())
         {
             if (type.ContainsGenericParameters)
                 continue;
-            bool cleared = false;
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (!field.IsInitOnly && !field.IsLiteral && !field.FieldType.IsValueType && field.FieldType.Assembly == game)
-                {
+                if (field.IsInitOnly || field.IsLiteral)
+                    continue;
+                if (field.FieldType.IsValueType)
+                    field.SetValue(null, Activator.CreateInstance(field.FieldType));
+                else if (field.FieldType.Assembly == game)
                     field.SetValue(null, null);
-                    cleared = true;
-                }
             }
             // Fields with initial values get them back.
-            if (cleared && type.TypeInitializer != null)
+            if (type.TypeInitializer != null)
                 type.TypeInitializer.Invoke(null, null);
         }
     }

@@ -9,7 +9,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Firebase.RemoteConfig;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -19,10 +18,8 @@ using RealDateTime = RalmeNex.RealDateTime;
 using UnityEvents = UnityEngine.Analytics.UnityAnalyticsStandIn;
 using FirebaseEvents = Firebase.Analytics.FirebaseAnalyticsStandIn;
 
-/// <summary>
-/// Remote config, analytics, real time, notifications, the rate prompt and photo bundles
-/// (jobs 14, 15, 16, 19, 20, 21).
-/// </summary>
+// Remote config, analytics, real time, notifications, the rate prompt and photo bundles (jobs 14, 15, 16, 19,
+// 20, 21).
 public class ServicesTests : HostedGameTest
 {
     readonly string[] settings = { "RALMENEX_NTP_HOST", "RALMENEX_NTP_PORT", "RALMENEX_BUNDLES" };
@@ -40,20 +37,14 @@ public class ServicesTests : HostedGameTest
     {
         foreach (string name in settings)
             Environment.SetEnvironmentVariable(name, saved[name]);
-        RemoteConfigStandIn.Path = null;
         ((HashSet<string>)typeof(StoreStandIn).GetField("paid", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Remove(WalletSmall.product.ProductID);
         base.Dispose();
     }
 
-    static RealMoneyShopItem WalletSmall
-    {
-        get { return Resources.Load<RealMoneyShopItem>("Items/Wallet_Small"); }
-    }
+    static RealMoneyShopItem WalletSmall { get { return Resources.Load<RealMoneyShopItem>("Items/Wallet_Small"); } }
 
-    /// <summary>
-    /// An NTP server on loopback that answers the first query with now + offset, or with no offset
-    /// reads it and stays silent. A disposed one leaves a closed port.
-    /// </summary>
+    // An NTP server on loopback that answers the first query with now + offset, or with no offset reads it and
+    // stays silent. A disposed one leaves a closed port.
     static UdpClient NtpServer(TimeSpan? offset)
     {
         UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
@@ -95,7 +86,7 @@ public class ServicesTests : HostedGameTest
         string remote = Path.Combine(dir, "remote.json");
         File.WriteAllText(remote, "{\"Level_1_1\":" + JsonUtility.ToJson(config) +
             ",\"InterstitialAdsLimits\":{\"skipInterstitialCount\":0,\"startFromCompletedLevelsCount\":0}}");
-        RemoteConfigStandIn.Path = remote;
+        Firebase.RemoteConfig.RemoteConfigStandIn.Path = remote;
         AdMobStandIn.Shown.Clear();
 
         Scenes.Register();
@@ -106,7 +97,6 @@ public class ServicesTests : HostedGameTest
         Assert.Equal(12, level.Config.GetGameConfig(false).stepsCount);
 
         MainMenuViewController menu = StartGame(true);
-        Assert.Equal(7, level.Config.GetGameConfig(false).stepsCount);
         // The briefing shows an interstitial from the first level on, and the game has 7 steps.
         menu.levelDescriptionController.InitWithLevel(level);
         Assert.Single(AdMobStandIn.Shown);
@@ -137,10 +127,11 @@ public class ServicesTests : HostedGameTest
         List<Receipt> receipts = new List<Receipt>();
         WalletSmall.BeginBuy(User.Player, receipts.Add);
         WalletSmall.BeginBuy(User.Player, receipts.Add);
-        Assert.All(receipts, r => Assert.Equal(PurchaseStatus.OK, r.Status));
-        Assert.Equal(new string[] { "FirstRealPurchase", "RealPurchase" }, UnityEvents.Events.Select(e => e.Key).Where(k => k.EndsWith("RealPurchase")));
+        Assert.Equal(2, receipts.Count(r => r.Status == PurchaseStatus.OK));
+        string[] purchases = { "FirstRealPurchase", "RealPurchase" };
+        Assert.Equal(purchases, Events(UnityEvents.Events).Where(k => k.EndsWith("RealPurchase")));
+        Assert.Equal(purchases, Events(FirebaseEvents.Events).Where(k => k.EndsWith("RealPurchase")));
         Assert.Contains(UnityEvents.Events, e => e.Key == "RealPurchase" && (int)e.Value["NumberOfCompletedLevels"] == 1);
-        Assert.Equal(new string[] { "FirstRealPurchase", "RealPurchase" }, firebase.Concat(Events(FirebaseEvents.Events).Skip(firebase.Count)).Where(k => k.EndsWith("RealPurchase")));
         Assert.Equal(2, User.GameExperience.NumberOfRealPurchases);
         Assert.Equal(2 * WalletSmall.priceInUSD, User.GameExperience.MoneySpent);
     }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using Facebook.Unity;
+using Firebase.RemoteConfig;
 using GooglePlayGames;
 using RalmeNex.Social;
 using RalmeNex.VKontakte;
@@ -12,47 +13,38 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>
-/// Tests that start the game as the host does. The sign-in stand-ins, remote values and the social
-/// network cache are process-wide, so each test (and each simulated restart) begins signed out.
-/// </summary>
+// Tests that start the game as the host does. The sign-in stand-ins, remote values and the social network cache
+// are process-wide, so each test (and each simulated restart) begins signed out.
 public abstract class HostedGameTest : GameTest
 {
     protected HostedGameTest()
     {
-        ResetServices();
-        NewProcess();
+        Settle();
     }
 
     public override void Dispose()
     {
-        ResetServices();
+        Settle();
         base.Dispose();
     }
 
-    void ResetServices()
+    // No accounts, no remote values, no scores.
+    void Settle()
     {
         FacebookStandIn.AccountPath = VKStandIn.AccountPath = PlayGamesStandIn.AccountPath = null;
         PlayGamesPlatform.Instance.localUser.Authenticate(null);
         PlayGamesStandIn.Scores.Clear();
-        string empty = Path.Combine(dir, "no-remote.json");
-        File.WriteAllText(empty, "{}");
-        Firebase.RemoteConfig.RemoteConfigStandIn.Path = empty;
-        Firebase.RemoteConfig.FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-        Firebase.RemoteConfig.FirebaseRemoteConfig.ActivateFetched();
-        Firebase.RemoteConfig.RemoteConfigStandIn.Path = null;
-        SignOut();
+        RemoteConfigStandIn.Path = Path.Combine(dir, "none.json");
+        File.WriteAllText(RemoteConfigStandIn.Path, "{}");
+        FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
+        FirebaseRemoteConfig.ActivateFetched();
+        RemoteConfigStandIn.Path = null;
+        NewProcess();
     }
 
-    // GameTest nulls the analytics record set that a new process creates with the class.
+    // What a new process starts with: signed out, nothing recorded, no social network objects, a
+    // fresh analytics record set (GameTest nulls the one the class creates) and no session.
     static void NewProcess()
-    {
-        typeof(RalmeNex.Analytics.Analytics).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new RalmeNex.Analytics.Data.AnalyticsData());
-        typeof(User.GameExperience).GetField("sessionIsRunning", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-    }
-
-    // What a new process starts without.
-    static void SignOut()
     {
         FB.LogOut();
         VK.Logout();
@@ -62,8 +54,10 @@ public abstract class HostedGameTest : GameTest
         UnityEngine.Analytics.UnityAnalyticsStandIn.Events.Clear();
         Firebase.Analytics.FirebaseAnalyticsStandIn.Events.Clear();
         FlurryStandIn.Sessions.Clear();
-        FlurryStandIn.Events.Clear();
-        ((Dictionary<SocialNetworkType, ISocialNetwork>)typeof(SocialNetworks).GetField("socialNetworks", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        BindingFlags hidden = BindingFlags.Static | BindingFlags.NonPublic;
+        ((Dictionary<SocialNetworkType, ISocialNetwork>)typeof(SocialNetworks).GetField("socialNetworks", hidden).GetValue(null)).Clear();
+        typeof(RalmeNex.Analytics.Analytics).GetField("data", hidden).SetValue(null, new RalmeNex.Analytics.Data.AnalyticsData());
+        typeof(User.GameExperience).GetField("sessionIsRunning", hidden).SetValue(null, false);
     }
 
     protected string WriteAccount(string json)
@@ -74,9 +68,7 @@ public abstract class HostedGameTest : GameTest
         return path;
     }
 
-    /// <summary>
-    /// The app is killed and started again with this PlayerPrefs file.
-    /// </summary>
+    // The app is killed and started again with this PlayerPrefs file.
     protected void Restart(string prefs)
     {
         Host.Reset();
@@ -92,7 +84,6 @@ public abstract class HostedGameTest : GameTest
                     field.SetValue(null, null);
             }
         }
-        SignOut();
         NewProcess();
     }
 
@@ -112,31 +103,14 @@ public abstract class HostedGameTest : GameTest
     {
         readonly StringWriter log = new StringWriter();
         readonly TextWriter console = Console.Out;
-
-        public ConsoleLog()
-        {
-            Console.SetOut(log);
-        }
-
-        public string Text
-        {
-            get { return log.ToString(); }
-        }
-
-        public void Dispose()
-        {
-            Console.SetOut(console);
-        }
+        public ConsoleLog() { Console.SetOut(log); }
+        public string Text { get { return log.ToString(); } }
+        public void Dispose() { Console.SetOut(console); }
     }
 
-    protected static UINavigationController Nav
-    {
-        get { return UnityEngine.Object.FindObjectOfType<UINavigationController>(); }
-    }
+    protected static UINavigationController Nav { get { return UnityEngine.Object.FindObjectOfType<UINavigationController>(); } }
 
-    /// <summary>
-    /// Scene "Init" as the player loads it, until the main menu is up.
-    /// </summary>
+    // Scene "Init" as the player loads it, until the main menu is up.
     protected static MainMenuViewController StartGame(bool loaded = false)
     {
         if (!loaded)
@@ -164,9 +138,7 @@ public abstract class HostedGameTest : GameTest
         User.Player.Inventory.Followers.Add(level.ID, rating);
     }
 
-    /// <summary>
-    /// Briefing, Play, the game reaches the score and runs out of steps, then the result screen.
-    /// </summary>
+    // Briefing, Play, the game reaches the score and runs out of steps, then the result screen.
     protected static LevelResultViewController PlayToResult(MainMenuViewController menu, string levelId, int score)
     {
         LevelDescriptionViewController briefing = menu.levelDescriptionController;
@@ -183,19 +155,14 @@ public abstract class HostedGameTest : GameTest
     }
 }
 
-/// <summary>
-/// Social logins, invites, shares, leaderboards and cloud progress (jobs 1, 5, 11, 12, 13).
-/// </summary>
+// Social logins, invites, shares, leaderboards and cloud progress (jobs 1, 5, 11, 12, 13).
 public class SocialAndCloudTests : HostedGameTest
 {
     const string Account = "{\"vk\":{\"id\":7,\"first_name\":\"Ann\",\"last_name\":\"Lee\",\"friends\":[" +
         "{\"id\":11,\"first_name\":\"Bo\"},{\"id\":12,\"first_name\":\"Cy\"},{\"id\":13,\"first_name\":\"Di\",\"is_app_user\":1}]}," +
         "\"facebook\":{\"id\":\"42\",\"first_name\":\"Ann\",\"last_name\":\"Lee\"},\"playGames\":{\"id\":\"g1\"}}";
 
-    static int Coins
-    {
-        get { return (int)User.Player.Wallet.Get(MoneyType.Coins).amount; }
-    }
+    static int Coins { get { return (int)User.Player.Wallet.Get(MoneyType.Coins).amount; } }
 
     static SocialNetworkPanelController OpenSettingsPanel(MainMenuViewController menu, SocialNetworkType network)
     {
@@ -304,7 +271,7 @@ public class SocialAndCloudTests : HostedGameTest
         Assert.Equal(coins + 5, Coins);
         Assert.Contains(VKStandIn.Requests, r => r.StartsWith("wall.repost object=" + result.levelsShareConfig.levels[0].vkontakte.objectId + "&"));
         Assert.False(Host.Click(result.vkShareBtn.shareButton));
-        Assert.False(result.vkShareBtn.awardView.activeSelf);
+        Assert.True(result.vkShareBtn.sharedView.activeSelf);
     }
 
     [Fact]
@@ -353,11 +320,9 @@ public class SocialAndCloudTests : HostedGameTest
         foreach (string prefs in new string[] { a, b })
         {
             Restart(prefs);
-            GameScenario scenario = User.Player.GameScenario;
-            Assert.Equal(500, scenario.GetLevelById("Level_1_1").Data.Highscores);
-            Assert.Equal(2, scenario.GetLevelById("Level_1_1").Data.Rating);
-            Assert.Equal(2, scenario.GetLevelById("Level_1_1").Data.Attempts.Count);
-            Assert.True(scenario.GetLevelById("Level_1_2").IsCompleted);
+            LevelData first = User.Player.GameScenario.GetLevelById("Level_1_1").Data;
+            Assert.Equal(new int[] { 500, 2, 2 }, new int[] { first.Highscores, first.Rating, first.Attempts.Count });
+            Assert.True(User.Player.GameScenario.GetLevelById("Level_1_2").IsCompleted);
             Assert.Equal(2, User.Player.Inventory.Followers.transactions.Find(t => t.sourceId == "Level_1_1").count);
             Assert.Equal(3, User.Player.Inventory.Followers.Count);
         }

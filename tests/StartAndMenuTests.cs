@@ -228,17 +228,7 @@ public static class App
     public static void Restart()
     {
         Host.Reset();
-        Assembly game = typeof(Player).Assembly;
-        foreach (Type type in game.GetTypes())
-        {
-            if (type.ContainsGenericParameters)
-                continue;
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                if (!field.IsInitOnly && !field.IsLiteral && !field.FieldType.IsValueType && field.FieldType.Assembly == game)
-                    field.SetValue(null, null);
-            }
-        }
+        GameTest.ClearGameSingletons();
         Start();
     }
 
