@@ -52,6 +52,8 @@ public static class Program
                     Tap(Find(args[1]));
                 break;
             case "call":
+                if (GameObject.Find(args[1]) == null && CallAsset(args[1], args[2]))
+                    break;
                 GameObject target = Find(args[1]);
                 if (args.Length > 3)
                     target.SendMessage(args[2], Argument(target, args[2], args[3]));
@@ -94,6 +96,24 @@ public static class Program
             toggle.isOn = !toggle.isOn;
         else
             Console.WriteLine("error: " + go.name + " is not a ball, button or toggle");
+    }
+
+    // An editor context-menu command on a data asset, as the inspector runs it.
+    static bool CallAsset(string path, string method)
+    {
+        foreach (Type type in typeof(Game).Assembly.GetTypes())
+        {
+            MethodInfo m = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            if (!typeof(ScriptableObject).IsAssignableFrom(type) || m == null || m.GetCustomAttribute<ContextMenu>() == null)
+                continue;
+            UnityEngine.Object asset = Resources.Load(path, type);
+            if (asset != null)
+            {
+                m.Invoke(asset, null);
+                return true;
+            }
+        }
+        return false;
     }
 
     static GameObject Find(string name)

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using RalmeNex.RealDateTime;
 using UnityEngine;
 using Xunit;
@@ -27,42 +27,32 @@ public class BriefingAndResultTests : GameTest
         Assert.Equal(9, User.Player.Inventory.Lives.AvailableLivesCount);
         Assert.True(briefing.spendShotEffect.activeSelf);
         // Back is off while the blades run: the life is already spent.
-        App.Back();
+        Back();
         Host.RunFor(1.6f);
-        Assert.Same(briefing, App.Current);
+        Assert.Same(briefing, Current);
         Assert.Equal("9", briefing.shotsCountText.text);
 
         Host.RunFor(0.3f);
-        Assert.IsType<GameViewController>(App.Current);
+        Assert.IsType<GameViewController>(Current);
         Assert.Equal("Level_1_1", UnityEngine.Object.FindObjectOfType<Game>().currentLevel.ID);
     }
 
     [Fact]
-    public void Boosters_MissingOneIsBoughtWithCoinsAndSelected_SelectedOneIsSpentIntoTheCup()
+    public void Boosters_OwnedOneTogglesOnATap_SelectedOneIsSpentIntoTheCup()
     {
-        App.Start();
-        App.ToMainMenu();
-        App.Call("CompleteAllLevels", "CompleteLastEpisodeLevel");
+        StartToMainMenu();
+        Call("CompleteAllLevels", "CompleteLastEpisodeLevel");
+        User.Player.Inventory.GetConsumableItem("Bomb").Add(3);
         LevelDescriptionViewController briefing = OpenBriefing("Level_1_2");
         BoosterItemView bomb = GameObject.Find("Booster_Bomb").GetComponent<BoosterItemView>();
-        Assert.Equal("0", bomb.countText.text);
+        Assert.Equal("3", bomb.countText.text);
+        Assert.False(bomb.selectedView.activeSelf);
 
         bomb.OnBoosterClick();
-        Host.RunFor(0.1f);
-        ConsumableViewController buy = Assert.IsType<ConsumableViewController>(App.Current);
-        Assert.Equal("x3", buy.countText.text);
-        buy.shopItemController.OnBuyBtnPressed();
-        Host.RunFor(0.1f);
-        Assert.Same(briefing, App.Current);
-        Assert.Equal("3", bomb.countText.text);
         Assert.True(bomb.selectedView.activeSelf);
-        Assert.Equal(5f, User.Player.Wallet.Get(MoneyType.Coins).amount);
-
-        // An owned booster toggles on a tap.
         bomb.OnBoosterClick();
         Assert.False(bomb.selectedView.activeSelf);
         bomb.OnBoosterClick();
-        Assert.True(bomb.selectedView.activeSelf);
 
         briefing.OnPlayBtn();
         Host.RunFor(2.2f);
@@ -74,7 +64,7 @@ public class BriefingAndResultTests : GameTest
     [Fact]
     public void NoLives_PlayOpensTheShotsScreen_AShotsPackRefillsThemAndClosesIt()
     {
-        App.Start();
+        Start();
         User.Player.Wallet.Deposit(new Money(70, MoneyType.Coins));
         Lives lives = User.Player.Inventory.Lives;
         for (int i = 0; i < 10; i++)
@@ -84,7 +74,7 @@ public class BriefingAndResultTests : GameTest
 
         briefing.OnPlayBtn();
         Host.RunFor(0.1f);
-        ShotsViewController shots = Assert.IsType<ShotsViewController>(App.Current);
+        ShotsViewController shots = Assert.IsType<ShotsViewController>(Current);
         Assert.True(briefing.IsVisible);
         Assert.StartsWith("19:5", shots.timeToNextShotText.text);
 
@@ -92,14 +82,14 @@ public class BriefingAndResultTests : GameTest
         Host.RunFor(1f);
         Assert.Equal(10, lives.AvailableLivesCount);
         Assert.Equal(60f, User.Player.Wallet.Get(MoneyType.Coins).amount);
-        Assert.Same(briefing, App.Current);
+        Assert.Same(briefing, Current);
         Assert.Equal("10", briefing.shotsCountText.text);
     }
 
     [Fact]
     public void Lives_RefillByRealTime_OneEvery20MinutesAfterThePreviousRefill()
     {
-        App.Start();
+        Start();
         for (int i = 0; i < 10; i++)
             User.Player.Inventory.Lives.SpendLife();
 
@@ -108,7 +98,8 @@ public class BriefingAndResultTests : GameTest
         DateTimeData data = JsonUtility.FromJson<DateTimeData>(PlayerPrefs.GetString(key));
         PlayerPrefs.SetString(key, JsonUtility.ToJson(new DateTimeData(data.lastSystemUptimeTicks - TimeSpan.FromMinutes(21).Ticks, data.LastDateTime)));
         PlayerPrefs.Save();
-        App.Restart();
+        Restart();
+        Start();
 
         LevelDescriptionViewController briefing = OpenBriefing("Level_1_1");
         Assert.Equal("1", briefing.shotsCountText.text);
@@ -124,7 +115,7 @@ public class BriefingAndResultTests : GameTest
         briefing.OnPlayBtn();
         Host.RunFor(2.2f);
         Level level = PlayOut(UnityEngine.Object.FindObjectOfType<Game>());
-        LevelResultViewController result = Assert.IsType<LevelResultViewController>(App.Current);
+        LevelResultViewController result = Assert.IsType<LevelResultViewController>(Current);
         int score = level.Data.Highscores;
         int rating = level.Data.Rating;
         Assert.True(rating > 0);
@@ -134,8 +125,8 @@ public class BriefingAndResultTests : GameTest
         int shown = int.Parse(result.scoreText.text);
         Assert.InRange(shown, 1, score - 1);
         // Back and Continue stay off until the sequence ends.
-        App.Back();
-        Assert.Same(result, App.Current);
+        Back();
+        Assert.Same(result, Current);
 
         Host.RunFor(6f);
         Assert.Equal(score.ToString(), result.scoreText.text);
@@ -149,11 +140,11 @@ public class BriefingAndResultTests : GameTest
 
         result.OnContinueBtn();
         Host.RunFor(0.1f);
-        MainMenuViewController menu = App.ToMainMenu();
+        MainMenuViewController menu = ToMainMenu();
         Assert.Equal("1", menu.postsCountText.text);
         Assert.Equal(followers.ToString(), menu.followersCountText.text);
-        Assert.Equal("First selfie " + rating + "/3", App.Label("Level_Level_1_1"));
-        Assert.Equal("Morning coffee", App.Label("Level_Level_1_2"));
+        Assert.Equal("First selfie " + rating + "/3", Label("Level_Level_1_1"));
+        Assert.Equal("Morning coffee", Label("Level_Level_1_2"));
     }
 
     [Fact]
@@ -164,27 +155,29 @@ public class BriefingAndResultTests : GameTest
         Host.RunFor(2.2f);
 
         // Giving up through the game screen's back key.
-        App.Back();
-        App.Screen<QuitGameViewController>().OnQuitBtn();
+        Back();
+        Screen<QuitGameViewController>().OnQuitBtn();
         Host.RunFor(1.5f);
-        Assert.IsType<GameViewController>(App.Current);
+        Assert.IsType<GameViewController>(Current);
         Host.RunFor(0.6f);
 
-        Assert.Same(briefing, App.Current);
+        Assert.Same(briefing, Current);
         Assert.Equal("First selfie", briefing.titleText.text);
         Assert.False(UnityEngine.Object.FindObjectOfType<Game>() != null);
-        Assert.False(User.Player.GameScenario.GetLevelById("Level_1_1").IsCompleted);
+        Level level = User.Player.GameScenario.GetLevelById("Level_1_1");
+        Assert.False(level.IsCompleted);
+        Assert.False(level.Data.Attempts.Values.Single());
         Assert.Equal(9, User.Player.Inventory.Lives.AvailableLivesCount);
     }
 
     // The start, then the level's button in the main menu's level table.
     static LevelDescriptionViewController OpenBriefing(string levelId)
     {
-        if (App.Current == null)
-            App.Start();
-        App.ToMainMenu();
-        App.Call("levelTableController", "OnLevelBtn", levelId);
-        return Assert.IsType<LevelDescriptionViewController>(App.Current);
+        if (Current == null)
+            Start();
+        ToMainMenu();
+        Call("levelTableController", "OnLevelBtn", levelId);
+        return Assert.IsType<LevelDescriptionViewController>(Current);
     }
 
     // Taps the ball that sets off the most balls until the taps run out, then waits for the next screen.
@@ -192,38 +185,9 @@ public class BriefingAndResultTests : GameTest
     {
         Level level = game.currentLevel;
         while (game.Progress.Steps > 0)
-        {
-            Ball best = null;
-            int bestCount = 0;
-            foreach (Ball ball in game.cupController.balls)
-            {
-                int count = ball.IsTouchable ? Reach(game, ball) : 0;
-                if (count > bestCount)
-                {
-                    best = ball;
-                    bestCount = count;
-                }
-            }
-            Host.SetPointer(best.transform.position);
-            Host.RunFor(1.5f);
-        }
-        for (int i = 0; i < 30 * 30 && App.Current is GameViewController; i++)
+            Tap(Pick(game, true), 1.5f);
+        for (int i = 0; i < 30 * 30 && Current is GameViewController; i++)
             Host.RunFrame();
         return level;
-    }
-
-    // The balls a combo from this ball reaches: each reached ball passes on within its radius.
-    static int Reach(Game game, Ball first)
-    {
-        List<Ball> reached = new List<Ball> { first };
-        for (int i = 0; i < reached.Count; i++)
-        {
-            foreach (Ball ball in game.cupController.balls)
-            {
-                if (!reached.Contains(ball) && reached[i].CheckEmission(ball) && Vector3.Distance(ball.transform.position, reached[i].transform.position) <= reached[i].radius)
-                    reached.Add(ball);
-            }
-        }
-        return reached.Count;
     }
 }

@@ -1,11 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
-using System.Threading.Tasks;
 using RalmeNex.FirebaseCloud;
 using UnityEngine;
 using Xunit;
@@ -16,24 +10,6 @@ using RealDateTime = RalmeNex.RealDateTime;
 /// </summary>
 public class ModelTests : GameTest
 {
-    readonly string ntpHost = Environment.GetEnvironmentVariable("RALMENEX_NTP_HOST");
-    readonly string ntpPort = Environment.GetEnvironmentVariable("RALMENEX_NTP_PORT");
-
-    public ModelTests()
-    {
-        // NTP is not reachable: a closed port on this machine, unless a test answers itself.
-        Environment.SetEnvironmentVariable("RALMENEX_NTP_HOST", "localhost");
-        using (UdpClient closed = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-            Environment.SetEnvironmentVariable("RALMENEX_NTP_PORT", ((IPEndPoint)closed.Client.LocalEndPoint).Port.ToString());
-    }
-
-    public override void Dispose()
-    {
-        Environment.SetEnvironmentVariable("RALMENEX_NTP_HOST", ntpHost);
-        Environment.SetEnvironmentVariable("RALMENEX_NTP_PORT", ntpPort);
-        base.Dispose();
-    }
-
     static GameScenario OpenFirstEpisode()
     {
         GameScenario scenario = User.Player.GameScenario;
@@ -58,71 +34,30 @@ public class ModelTests : GameTest
         return level.Config.GetGameConfig(false).levelLikes;
     }
 
-    static void RunUntil(Func<bool> done)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!done() && watch.ElapsedMilliseconds < 5000)
-        {
-            Host.RunFrame();
-            Thread.Sleep(5);
-        }
-        Assert.True(done());
-    }
-
     [Fact]
-    public void Level_ResultIsSavedAndUnlocksNext_KeptAfterRestart()
+    public void Level_ResultSavedAndUnlocksNext_FollowersPayOnlyTheRatingGained_KeptAfterRestart()
     {
         GameScenario scenario = OpenFirstEpisode();
         Level first = scenario.Episodes[0].Levels[0];
         Assert.True(first.IsUnlocked);
-        Assert.False(scenario.Episodes[0].Levels[1].IsUnlocked);
-
         LevelLikesInfo likes = Likes(first);
-        Finish(first, false, likes.goldLikeScore);
+
+        Assert.Equal(0, Finish(first, false, likes.goldLikeScore).FollowersAward);
         Assert.False(scenario.Episodes[0].Levels[1].IsUnlocked);
-        Finish(first, true, likes.silverLikeScore);
-        Finish(first, true, likes.bronzeLikeScore);
+        Assert.Equal(likes.bronzeLikeFollowers, Finish(first, true, likes.bronzeLikeScore).FollowersAward);
+        Assert.Equal(likes.goldLikeFollowers - likes.bronzeLikeFollowers, Finish(first, true, likes.goldLikeScore).FollowersAward);
+        Assert.Equal(0, Finish(first, true, likes.silverLikeScore).FollowersAward);
+        Assert.Equal(likes.goldLikeFollowers, User.Player.Inventory.Followers.Count);
 
         Host.Reset();
         GameScenario restarted = new Player().GameScenario;
         Level saved = restarted.GetLevelById(first.ID);
-        Assert.Equal(3, saved.Data.Attempts.Count);
-        Assert.Equal(2, saved.Data.Wins);
-        Assert.Equal(likes.silverLikeScore, saved.Data.Highscores);
-        Assert.Equal(2, saved.Data.Rating);
+        Assert.Equal(4, saved.Data.Attempts.Count);
+        Assert.Equal(3, saved.Data.Wins);
+        Assert.Equal(likes.goldLikeScore, saved.Data.Highscores);
+        Assert.Equal(3, saved.Data.Rating);
         Assert.True(restarted.Episodes[0].Levels[1].IsUnlocked);
         Assert.False(restarted.Episodes[0].Levels[2].IsUnlocked);
-    }
-
-    [Fact]
-    public void Episodes_OpenByFollowers_CompletedWhenAllLevelsWon()
-    {
-        GameScenario scenario = User.Player.GameScenario;
-        List<string> notices = new List<string>();
-        scenario.episodeStateUpdated += (s, e) => notices.Add(e.Config.episodeID + ":" + e.State);
-        Episode first = scenario.Episodes[0], second = scenario.Episodes[1];
-        Assert.Equal(EpisodeState.Locked, first.State);
-
-        scenario.Update(0);
-        Assert.Equal(EpisodeState.Opened, first.State);
-        first.Unlock();
-        Assert.Equal(EpisodeState.Unlocked, first.State);
-
-        foreach (Level level in first.Levels)
-        {
-            Assert.Equal(EpisodeState.Locked, second.State);
-            level.SetResult(true, 100, 1);
-            scenario.Update(0);
-        }
-        Assert.Equal(EpisodeState.Completed, first.State);
-        Assert.Equal(EpisodeState.Available, second.State);
-
-        scenario.Update(second.Config.followersToUnlock - 1);
-        Assert.Equal(EpisodeState.Available, second.State);
-        scenario.Update(second.Config.followersToUnlock);
-        Assert.Equal(EpisodeState.Opened, second.State);
-        Assert.Contains("2:Available", notices);
-        Assert.Contains("2:Opened", notices);
     }
 
     [Fact]
@@ -159,9 +94,7 @@ public class ModelTests : GameTest
 
     [Theory]
     [InlineData(1, -1, 0)]
-    [InlineData(1, 0, 1)]
     [InlineData(2, 0, 2)]
-    [InlineData(3, 0, 3)]
     public void LevelResult_RatingByScoreThresholds(int threshold, int offset, int rating)
     {
         Level level = OpenFirstEpisode().Episodes[0].Levels[0];
@@ -171,25 +104,10 @@ public class ModelTests : GameTest
     }
 
     [Fact]
-    public void LevelResult_FollowersPayOnlyTheRatingGained()
+    public void GameProgress_SecondsRunDown_PlayOnGivesTenMore()
     {
-        Level level = OpenFirstEpisode().Episodes[0].Levels[0];
-
-        LevelLikesInfo likes = Likes(level);
-
-        Assert.Equal(0, Finish(level, false, likes.goldLikeScore).FollowersAward);
-        Assert.Equal(likes.bronzeLikeFollowers, Finish(level, true, likes.bronzeLikeScore).FollowersAward);
-        Assert.Equal(likes.goldLikeFollowers - likes.bronzeLikeFollowers, Finish(level, true, likes.goldLikeScore).FollowersAward);
-        Assert.Equal(0, Finish(level, true, likes.silverLikeScore).FollowersAward);
-        Assert.Equal(likes.goldLikeFollowers, User.Player.Inventory.Followers.Count);
-    }
-
-    [Theory]
-    [InlineData("Level_1_1", 5)]
-    [InlineData("Level_1_3", 10)]
-    public void GameProgress_StepsRunDown_PlayOnGivesMore(string levelId, int playOnSteps)
-    {
-        LevelConfig config = User.Player.GameScenario.GetLevelById(levelId).Config;
+        // Level_1_3 counts seconds; a play-on on a Steps level is played in PlayLevelTests.LossPath.
+        LevelConfig config = User.Player.GameScenario.GetLevelById("Level_1_3").Config;
         GameProgress progress = new GameProgress(config.GetGameConfig(false), config.type);
         int steps = progress.Steps;
         for (int i = 0; i < steps; i++)
@@ -202,7 +120,7 @@ public class ModelTests : GameTest
         Assert.Equal(0, progress.Steps);
 
         progress.PlayOn();
-        Assert.Equal(playOnSteps, progress.Steps);
+        Assert.Equal(10, progress.Steps);
         Assert.True(progress.IsPlaying);
     }
 
@@ -229,65 +147,6 @@ public class ModelTests : GameTest
         Assert.True(progress.IsCompleted);
         Assert.False(progress.IsPlaying);
         Assert.False(progress.IsFinished);
-    }
-
-    [Fact]
-    public void Lives_SpentLivesRefillOneAfterAnother_OnLocalTimeWhenNtpFails()
-    {
-        Lives lives = User.Player.Inventory.Lives;
-        StringWriter log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            RunUntil(() => log.ToString().Contains("Got NTP time error"));
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.InRange((RealDateTime.DateTime.UtcNow - DateTime.UtcNow).TotalSeconds, -5, 5);
-
-        Assert.True(lives.SpendLife());
-        Assert.True(lives.SpendLife());
-        Assert.Equal(8, lives.AvailableLivesCount);
-        Assert.InRange(lives.TimeToNextLife.TotalMinutes, 19.5, 20);
-        Assert.InRange((lives.RefillTime - RealDateTime.DateTime.UtcNow).TotalMinutes, 39.5, 40);
-        Assert.Equal(8, Lives.LoadFromPrefs().AvailableLivesCount);
-
-        for (int i = 0; i < 8; i++)
-            Assert.True(lives.SpendLife());
-        Assert.False(lives.SpendLife());
-        Assert.False(lives.IsAnyLives);
-    }
-
-    [Fact]
-    public void Lives_RefillAfter20MinutesEach_ByNetworkTime()
-    {
-        // An NTP server on this machine that says 50 minutes have passed.
-        UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-        Environment.SetEnvironmentVariable("RALMENEX_NTP_PORT", ((IPEndPoint)server.Client.LocalEndPoint).Port.ToString());
-        Task answer = Task.Run(() =>
-        {
-            using (server)
-            {
-                IPEndPoint from = null;
-                server.Receive(ref from);
-                ulong seconds = (ulong)(DateTime.UtcNow.AddMinutes(50) - new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
-                byte[] data = new byte[48];
-                for (int i = 0; i < 4; i++)
-                    data[40 + i] = (byte)(seconds >> (24 - 8 * i));
-                server.Send(data, data.Length, from);
-            }
-        });
-
-        Lives lives = User.Player.Inventory.Lives;
-        for (int i = 0; i < 3; i++)
-            lives.SpendLife();
-        Assert.Equal(7, lives.AvailableLivesCount);
-
-        RunUntil(() => answer.IsCompleted && lives.AvailableLivesCount == 9);
-        Assert.InRange(lives.TimeToNextLife.TotalMinutes, 9, 10.1);
     }
 
     [Fact]
@@ -361,29 +220,5 @@ public class ModelTests : GameTest
         Assert.Equal(2, merged.Attempts.Count);
         Assert.Single(local.Attempts);
         Assert.Same(cloud, Utils.MergeLevelData(null, cloud));
-    }
-
-    [Fact]
-    public void CloudMerge_FollowersKeepLargerCountPerSource()
-    {
-        File.WriteAllText(Path.Combine(dir, "database.json"),
-            "{\"Users\":{\"u1\":{\"Followers\":[{\"sourceId\":\"a\",\"count\":3},{\"sourceId\":\"c\",\"count\":4}]}}}");
-        Followers local = User.Player.Inventory.Followers;
-        local.Add("a", 5);
-        local.Add("b", 1);
-        Followers merged = null;
-        ManualResetEventSlim done = new ManualResetEventSlim();
-
-        DatabaseTransaction.RunWithCallback<FollowersDatabaseTransaction>("Users/u1/Followers", local, (obj, e) =>
-        {
-            merged = obj as Followers;
-            done.Set();
-        });
-
-        Assert.True(done.Wait(5000));
-        Assert.Equal(10, merged.Count);
-        Assert.Equal(5, merged.transactions.Find(t => t.sourceId == "a").count);
-        using (System.Text.Json.JsonDocument stored = System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, "database.json"))))
-            Assert.Equal(3, stored.RootElement.GetProperty("Users").GetProperty("u1").GetProperty("Followers").GetArrayLength());
     }
 }

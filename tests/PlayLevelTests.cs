@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -11,25 +10,12 @@ using Xunit;
 /// </summary>
 public class PlayLevelTests : GameTest
 {
-    static UINavigationController Nav
-    {
-        get { return UnityEngine.Object.FindObjectOfType<UINavigationController>(); }
-    }
-
-    static T Screen<T>() where T : UIViewController
-    {
-        return Nav.gameObject.GetComponentInChildren<T>(true);
-    }
-
     // The program's start (Init, then the main menu with the first episode's dialog answered), then
     // the briefing's Play: a life is spent and the game screen starts the level after the blades.
     static Game Play(int levelIndex, int seed)
     {
-        Scenes.Register();
-        SceneManager.LoadScene("Init");
-        for (int i = 0; i < 900 && !(Nav && Nav.current); i++)
-            Host.RunFrame();
-        Host.RunFor(0.5f);
+        Start();
+        Host.RunFor(0.4f);
         Screen<EpisodeOpenedViewController>().OnOkBtn();
         Host.RunFor(0.1f);
         Level level = User.Player.GameScenario.Episodes[0].Levels[levelIndex];
@@ -40,44 +26,16 @@ public class PlayLevelTests : GameTest
         UnityEngine.Random.InitState(seed);
         briefing.OnPlayBtn();
         Host.RunFor(2.5f);
-        Assert.Same(Screen<GameViewController>(), Nav.current);
+        Assert.Same(Screen<GameViewController>(), Current);
         return UnityEngine.Object.FindObjectOfType<Game>();
     }
 
-    static void Tap(Ball ball, float seconds = 1f)
-    {
-        Host.SetPointer(ball.transform.position);
-        Host.RunFor(seconds);
-    }
-
-    static void RunUntil(Func<bool> done, float seconds)
+    // Frames until done, within these seconds of game time.
+    static void RunUntilWithin(float seconds, Func<bool> done)
     {
         for (float t = 0f; t < seconds && !done(); t += 1f / 30)
             Host.RunFrame();
         Assert.True(done());
-    }
-
-    // The balls a tap on first pops: touching balls its emission rule accepts, and on from them.
-    static List<Ball> Chain(Game game, Ball first)
-    {
-        List<Ball> chain = new List<Ball> { first };
-        for (int i = 0; i < chain.Count; i++)
-        {
-            foreach (Ball b in game.cupController.balls)
-            {
-                if (!chain.Contains(b) && Vector3.Distance(b.transform.position, chain[i].transform.position) <= 1.45f && chain[i].CheckEmission(b))
-                    chain.Add(b);
-            }
-        }
-        return chain;
-    }
-
-    // The tappable ball with the longest chain (red counted thrice, for a red task), or the shortest.
-    static Ball Pick(Game game, bool best)
-    {
-        Func<Ball, int> value = b => { List<Ball> c = Chain(game, b); return c.Count + 2 * c.Count(x => x.ballColor == BallColor.Red); };
-        IEnumerable<Ball> touchable = game.cupController.balls.Where(b => b.IsTouchable);
-        return best ? touchable.OrderByDescending(value).First() : touchable.OrderBy(value).First();
     }
 
     static void Clear(Game game)
@@ -125,12 +83,12 @@ public class PlayLevelTests : GameTest
         int score = game.Progress.Score;
         Assert.True(stepsLeft > 0);
         int stepBonuses = 0;
-        RunUntil(() =>
+        RunUntilWithin(60f, () =>
         {
             if (game)
                 stepBonuses = Math.Max(stepBonuses, game.cupController.balls.Count(b => b.ballType == BallType.StepsBonus));
-            return Nav.current is LevelResultViewController;
-        }, 60f);
+            return Current is LevelResultViewController;
+        });
 
         Assert.Equal(stepsLeft, stepBonuses);
         Assert.True(result.IsCompleted);
@@ -156,23 +114,23 @@ public class PlayLevelTests : GameTest
 
         for (int i = 0; i < 12; i++)
             Tap(Pick(game, false));
-        Assert.Same(playOn, Nav.current);
+        Assert.Same(playOn, Current);
         Assert.Equal(0f, Time.timeScale);
 
         playOn.shopItemController.OnBuyBtnPressed();
         Host.RunFor(0.2f);
-        Assert.Same(Screen<GameViewController>(), Nav.current);
+        Assert.Same(Screen<GameViewController>(), Current);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(5, game.Progress.Steps);
-        Assert.Equal(10, (int)User.Player.Wallet.Get(MoneyType.Coins).amount);
+        Assert.Equal(10, Coins);
 
         for (int i = 0; i < 5; i++)
             Tap(Pick(game, false));
-        Assert.Same(playOn, Nav.current);
+        Assert.Same(playOn, Current);
         playOn.OnGiveUpBtn();
         Host.RunFor(2.5f);
 
-        Assert.Same(Screen<LevelDescriptionViewController>(), Nav.current);
+        Assert.Same(Screen<LevelDescriptionViewController>(), Current);
         Assert.False(result.IsCompleted);
         Assert.Equal(1, result.PlayOnActivatedCount);
         Assert.False(level.Data.Attempts.Values.Single());
@@ -182,12 +140,11 @@ public class PlayLevelTests : GameTest
     }
 
     [Fact]
-    public void SecondsLevel_CountsDown_FrozenWhilePausedWithUnscaledEffectsGoingOn_GiveUpSavesLoss()
+    public void SecondsLevel_CountsDown_FrozenWhilePausedWithUnscaledEffectsGoingOn()
     {
         Game game = Play(2, 3);
-        Level level = game.currentLevel;
         int steps = game.Progress.Steps;
-        RunUntil(() => game.Progress.Steps < steps, 1.1f);
+        RunUntilWithin(1.1f, () => game.Progress.Steps < steps);
         steps = game.Progress.Steps;
         Assert.Equal(string.Format("00:{0:D2}", steps), Screen<GameViewController>().stepText.text);
         Tap(game.cupController.balls.First(b => b.ballType == BallType.Crop), 0.4f);
@@ -197,7 +154,7 @@ public class PlayLevelTests : GameTest
 
         Host.SetKeyDown(KeyCode.Escape);
         Host.RunFrame();
-        Assert.Same(Screen<QuitGameViewController>(), Nav.current);
+        Assert.Same(Screen<QuitGameViewController>(), Current);
         Tap(Pick(game, true), 5f);
         Assert.Equal(steps, game.Progress.Steps);
         Assert.Equal(score, game.Progress.Score);
@@ -207,13 +164,6 @@ public class PlayLevelTests : GameTest
         Screen<QuitGameViewController>().OnContinueBtn();
         Host.RunFor(1f);
         Assert.Equal(steps - 1, game.Progress.Steps);
-        Host.SetKeyDown(KeyCode.Escape);
-        Host.RunFrame();
-        Screen<QuitGameViewController>().OnQuitBtn();
-        Host.RunFor(2.5f);
-
-        Assert.Same(Screen<LevelDescriptionViewController>(), Nav.current);
-        Assert.False(level.Data.Attempts.Values.Single());
     }
 
     [Fact]

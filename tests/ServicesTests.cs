@@ -4,11 +4,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -20,58 +16,9 @@ using FirebaseEvents = Firebase.Analytics.FirebaseAnalyticsStandIn;
 
 // Remote config, analytics, real time, notifications, the rate prompt and photo bundles (jobs 14, 15, 16, 19,
 // 20, 21).
-public class ServicesTests : HostedGameTest
+public class ServicesTests : GameTest
 {
-    readonly string[] settings = { "RALMENEX_NTP_HOST", "RALMENEX_NTP_PORT", "RALMENEX_BUNDLES" };
-    readonly Dictionary<string, string> saved = new Dictionary<string, string>();
-
-    public ServicesTests()
-    {
-        foreach (string name in settings)
-            saved[name] = Environment.GetEnvironmentVariable(name);
-        Environment.SetEnvironmentVariable("RALMENEX_NTP_HOST", "127.0.0.1");
-        NtpServer(null).Dispose();
-    }
-
-    public override void Dispose()
-    {
-        foreach (string name in settings)
-            Environment.SetEnvironmentVariable(name, saved[name]);
-        ((HashSet<string>)typeof(StoreStandIn).GetField("paid", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Remove(WalletSmall.product.ProductID);
-        base.Dispose();
-    }
-
     static RealMoneyShopItem WalletSmall { get { return Resources.Load<RealMoneyShopItem>("Items/Wallet_Small"); } }
-
-    // An NTP server on loopback that answers the first query with now + offset, or with no offset reads it and
-    // stays silent. A disposed one leaves a closed port.
-    static UdpClient NtpServer(TimeSpan? offset)
-    {
-        UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-        Environment.SetEnvironmentVariable("RALMENEX_NTP_PORT", ((IPEndPoint)server.Client.LocalEndPoint).Port.ToString());
-        Task.Run(() =>
-        {
-            try
-            {
-                IPEndPoint from = null;
-                server.Receive(ref from);
-                if (offset == null)
-                    return;
-                ulong seconds = (ulong)(DateTime.UtcNow + offset.Value - new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
-                byte[] data = new byte[48];
-                for (int i = 0; i < 4; i++)
-                    data[40 + i] = (byte)(seconds >> (24 - 8 * i));
-                server.Send(data, data.Length, from);
-            }
-            catch (ObjectDisposedException)
-            {
-            }
-            catch (SocketException)
-            {
-            }
-        });
-        return server;
-    }
 
     static List<string> Events(List<KeyValuePair<string, Dictionary<string, object>>> sink)
     {
@@ -87,7 +34,6 @@ public class ServicesTests : HostedGameTest
         File.WriteAllText(remote, "{\"Level_1_1\":" + JsonUtility.ToJson(config) +
             ",\"InterstitialAdsLimits\":{\"skipInterstitialCount\":0,\"startFromCompletedLevelsCount\":0}}");
         Firebase.RemoteConfig.RemoteConfigStandIn.Path = remote;
-        AdMobStandIn.Shown.Clear();
 
         Scenes.Register();
         SceneManager.LoadScene("Init");
@@ -96,19 +42,20 @@ public class ServicesTests : HostedGameTest
         Level level = User.Player.GameScenario.GetLevelById("Level_1_1");
         Assert.Equal(12, level.Config.GetGameConfig(false).stepsCount);
 
-        MainMenuViewController menu = StartGame(true);
+        Start(true);
+        MainMenuViewController menu = ToMainMenu();
         // The briefing shows an interstitial from the first level on, and the game has 7 steps.
         menu.levelDescriptionController.InitWithLevel(level);
         Assert.Single(AdMobStandIn.Shown);
         Assert.True(Host.Click(menu.levelDescriptionController.playBtn));
-        RunUntil(() => Nav.current is GameViewController);
+        RunUntil(() => Current is GameViewController);
         Assert.Equal(7, UnityEngine.Object.FindObjectOfType<Game>().Progress.Steps);
     }
 
     [Fact]
     public void Analytics_AppOpenLevelStartAndCompleteAndPurchases_ReachEverySink()
     {
-        MainMenuViewController menu = StartGame();
+        MainMenuViewController menu = StartToMainMenu();
         Assert.Contains(UnityEvents.Events, e => e.Key == "StartGame" && (int)e.Value["Version"] == RalmeNex.GameVersion.Revision);
         Assert.Contains("app_open", Events(FirebaseEvents.Events));
         Assert.Single(FlurryStandIn.Sessions);
@@ -150,7 +97,7 @@ public class ServicesTests : HostedGameTest
 
         // The next start: the device clock is 50 minutes behind, and the server reads the query but
         // never answers.
-        Restart(Host.PlayerPrefsPath);
+        Restart();
         using (NtpServer(null))
         using (ConsoleLog log = new ConsoleLog())
         {
@@ -186,7 +133,7 @@ public class ServicesTests : HostedGameTest
     [Fact]
     public void Notifications_OnLeavingTheApp_ForTheNextTimeLevelAndFewLives_UnlessSwitchedOff()
     {
-        MainMenuViewController menu = StartGame();
+        MainMenuViewController menu = StartToMainMenu();
         TimeEpisode timeEpisode = User.Player.GameScenario.TimeEpisode;
         Won(timeEpisode.Levels[0], 100, 1);
         string levels = UnityEngine.Object.FindObjectOfType<LevelsNotificationsManager>().NotificationText;
@@ -206,7 +153,7 @@ public class ServicesTests : HostedGameTest
         Assert.InRange((NotificationTime(log, shots) - lives.RefillTime).TotalSeconds, -2, 2);
 
         menu.botomPanelController.OnSettingsBtn();
-        ((SettingsViewController)Nav.current).notificationsToggle.isOn = true;
+        ((SettingsViewController)Current).notificationsToggle.isOn = true;
         Assert.False(User.Player.Settings.Notifications);
         Assert.DoesNotContain("Local notification at", Leave());
     }
@@ -214,14 +161,14 @@ public class ServicesTests : HostedGameTest
     [Fact]
     public void RatePrompt_AfterSixCompletedLevels_ClosesAfterFeedback_NotAgainInThisRevision()
     {
-        MainMenuViewController menu = StartGame();
+        MainMenuViewController menu = StartToMainMenu();
         foreach (string id in new string[] { "Level_1_2", "Level_1_3", "Level_2_1", "Level_2_2", "Level_2_3" })
             Won(id, 100, 1);
         LevelResultViewController result = PlayToResult(menu, "Level_1_1", 600);
-        RunUntil(() => Nav.current is RateViewController);
-        RateViewController rate = (RateViewController)Nav.current;
+        RunUntil(() => Current is RateViewController);
+        RateViewController rate = (RateViewController)Current;
         rate.Back();
-        Assert.Same(rate, Nav.current);
+        Assert.Same(rate, Current);
 
         rate.rateView.gameObject.SendMessage("OnStar5Btn");
         Assert.True(rate.feedbackView.positiveView.activeSelf);
@@ -230,7 +177,7 @@ public class ServicesTests : HostedGameTest
             rate.feedbackView.gameObject.SendMessage("OnRateBtn");
             Assert.Contains("Store review page", log.Text);
         }
-        Assert.Same(result, Nav.current);
+        Assert.Same(result, Current);
         Assert.Equal(RalmeNex.GameVersion.Revision, User.Player.Settings.RateWasShownAtVersion);
         Assert.Equal(new string[] { "OpenRateUsScreen", "RateStars", "RateUsButtonPressed" }, Events(UnityEvents.Events).Where(k => k.Contains("Rate")));
 
@@ -238,7 +185,7 @@ public class ServicesTests : HostedGameTest
         result = PlayToResult(menu, "Level_1_1", 600);
         RunUntil(() => result.continueBtn.gameObject.activeSelf);
         Host.RunFrame();
-        Assert.Same(result, Nav.current);
+        Assert.Same(result, Current);
     }
 
     [Fact]
@@ -252,7 +199,7 @@ public class ServicesTests : HostedGameTest
         Won("Level_1_1", 600, 2);
         Won("Level_1_2", 100, 1);
 
-        MainMenuViewController menu = StartGame();
+        MainMenuViewController menu = StartToMainMenu();
         RunUntil(() => Caching.IsVersionCached("file://" + bundle, 1));
         Assert.False(Caching.IsVersionCached("file://" + bundle, 0));
 

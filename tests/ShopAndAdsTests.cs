@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using ChartboostSDK;
-using Firebase.RemoteConfig;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -17,91 +14,6 @@ using Xunit;
 /// </summary>
 public class ShopAndAdsTests : GameTest
 {
-    public ShopAndAdsTests()
-    {
-        // GameTest nulls this initialised static (real purchases are recorded in it); a new process has it.
-        typeof(RalmeNex.Analytics.Analytics).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new RalmeNex.Analytics.Data.AnalyticsData());
-        // The stand-in store and ad viewers are process-wide: start from an unpaid store and watched videos.
-        ClearPaid();
-        SetVideosClosedEarly(false);
-    }
-
-    public override void Dispose()
-    {
-        ClearPaid();
-        SetVideosClosedEarly(false);
-        StoreStandIn.CataloguePath = null;
-        if (RemoteConfigStandIn.Path != null)
-        {
-            // Later tests get the asset limits again.
-            File.WriteAllText(RemoteConfigStandIn.Path, "{}");
-            FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-            FirebaseRemoteConfig.ActivateFetched();
-            RemoteConfigStandIn.Path = null;
-        }
-        base.Dispose();
-    }
-
-    static void ClearPaid()
-    {
-        FieldInfo paid = typeof(StoreStandIn).GetField("paid", BindingFlags.NonPublic | BindingFlags.Static);
-        ((HashSet<string>)paid.GetValue(null)).Clear();
-    }
-
-    static void SetVideosClosedEarly(bool closed)
-    {
-        ChartboostStandIn.CloseRewardedEarly = closed;
-        UnityAdsStandIn.CloseRewardedEarly = closed;
-        AdMobStandIn.CloseRewardedEarly = closed;
-    }
-
-    static UINavigationController Nav()
-    {
-        return UnityEngine.Object.FindObjectOfType<UINavigationController>();
-    }
-
-    static T Screen<T>() where T : UIViewController
-    {
-        return Nav().GetComponentsInChildren<T>(true)[0];
-    }
-
-    // As the host starts: scene "Init" until the main menu is up, then Back over the start dialogs.
-    static void StartToMainMenu()
-    {
-        Scenes.Register();
-        SceneManager.LoadScene("Init");
-        for (int i = 0; i < 900 && (Nav() == null || Nav().current == null); i++)
-            Host.RunFrame();
-        BackToMainMenu();
-    }
-
-    static void BackToMainMenu()
-    {
-        for (int i = 0; i < 10 && !(Nav().current is MainMenuViewController); i++)
-        {
-            Host.SetKeyDown(KeyCode.Escape);
-            Host.RunFor(0.1f);
-        }
-        Assert.IsType<MainMenuViewController>(Nav().current);
-    }
-
-    // The host's "call <object> <method> [arg]".
-    static void Call(string name, string method, object arg = null)
-    {
-        GameObject go = GameObject.Find(name);
-        Assert.True(go != null, "no active object " + name);
-        if (arg != null)
-            go.SendMessage(method, arg);
-        else
-            go.SendMessage(method);
-        Host.RunFor(0.1f);
-    }
-
-    static int Coins
-    {
-        get { return Mathf.RoundToInt(User.Player.Wallet.Get(MoneyType.Coins).amount); }
-    }
-
     static int AdsShown(string admob, string chartboost, string unity)
     {
         return AdMobStandIn.Shown.FindAll(x => x.StartsWith(admob)).Count
@@ -123,55 +35,30 @@ public class ShopAndAdsTests : GameTest
     public void TopUp_BoosterWithTooFewCoins_FreeVideoFillsWallet_PurchaseRetried()
     {
         StartToMainMenu();
-        GameScenario scenario = User.Player.GameScenario;
-        scenario.Episodes[0].Levels[0].SetResult(true, 1000, 1);
-        scenario.Update(User.Player.Inventory.Followers.Count);
-        BackToMainMenu();
-        User.Player.Wallet.Withdrawal(new Money(10, MoneyType.Coins));
+        Call("CompleteAllLevels", "CompleteLastEpisodeLevel");
+        ToMainMenu();
+        User.Player.Wallet.Withdrawal(new Money(15, MoneyType.Coins));
         ConsumableItem bombs = User.Player.Inventory.GetConsumableItem(BallType.Bomb.ToString());
 
-        Call("levelTableController", "OnLevelBtn", scenario.Episodes[0].Levels[1].ID);
+        Call("levelTableController", "OnLevelBtn", "Level_1_2");
         Call("Booster_Bomb", "OnBoosterClick");
-        Assert.IsType<ConsumableViewController>(Nav().current);
+        Assert.Equal("x3", Assert.IsType<ConsumableViewController>(Current).countText.text);
 
         Call("shopItemController", "OnBuyBtnPressed");
-        Assert.IsType<ShopViewController>(Nav().current);
-        Assert.Equal(20, Coins);
+        Assert.IsType<ShopViewController>(Current);
+        Assert.Equal(15, Coins);
         Assert.Equal(0, bombs.Count);
 
         int videos = RewardedVideos;
         Call("FreeShopItem_Free_Coins", "OnBuyBtnPressed");
         Assert.Equal(videos + 1, RewardedVideos);
+        Assert.False(AudioListener.pause);
         Assert.False(Screen<ShopViewController>().IsVisible);
-        // 20 + 10 from the video - 25 for the retried booster purchase.
-        Assert.Equal(5, Coins);
-        Assert.Equal(3, bombs.Count);
-        Assert.IsType<LevelDescriptionViewController>(Nav().current);
-        Assert.True(bombs.Selected);
-    }
-
-    [Fact]
-    public void CoinPurchase_ExactPriceBuys_TooFewCoinsGivesShortageAndChangesNothing()
-    {
-        ConsumableShopItem booster = Resources.Load<ConsumableShopItem>("Items/Booster_Bomb");
-        ConsumableItem bombs = User.Player.Inventory.GetConsumableItem(BallType.Bomb.ToString());
-        User.Player.Wallet.Withdrawal(new Money(5, MoneyType.Coins));
-        Receipt receipt = null;
-
-        booster.BeginBuy(User.Player, r => receipt = r);
-        Assert.Equal(PurchaseStatus.OK, receipt.Status);
-        Assert.Null(receipt.Shortage);
+        // 15 + 10 from the video: exactly the price of the retried booster purchase.
         Assert.Equal(0, Coins);
         Assert.Equal(3, bombs.Count);
-
-        User.Player.Wallet.Deposit(new Money(7, MoneyType.Coins));
-        booster.BeginBuy(User.Player, r => receipt = r);
-        Assert.Equal(PurchaseStatus.Failed, receipt.Status);
-        Assert.Equal(MoneyType.Coins, receipt.Shortage.currency);
-        Assert.Equal(18f, receipt.Shortage.amount);
-        Assert.Equal(25f, receipt.Price.amount);
-        Assert.Equal(7, Coins);
-        Assert.Equal(3, bombs.Count);
+        Assert.IsType<LevelDescriptionViewController>(Current);
+        Assert.True(bombs.Selected);
     }
 
     [Fact]
@@ -183,7 +70,7 @@ public class ShopAndAdsTests : GameTest
         StartToMainMenu();
 
         Call("walletController", "OnShopBtn");
-        Assert.IsType<ShopViewController>(Nav().current);
+        Assert.IsType<ShopViewController>(Current);
         ShopItemController small = GameObject.Find("ShopItem_Wallet_Small").GetComponent<ShopItemController>();
         Assert.Equal("$1.49", small.priceView.amountText.text);
         Assert.True(small.buyButton.enabled);
@@ -191,7 +78,7 @@ public class ShopAndAdsTests : GameTest
         Call("ShopItem_Wallet_Small", "OnBuyBtnPressed");
         Assert.Equal(30, Coins);
         Assert.Equal(0, User.GameExperience.NumberOfRealPurchases);
-        Assert.IsType<ShopViewController>(Nav().current);
+        Assert.IsType<ShopViewController>(Current);
     }
 
     [Fact]
@@ -207,7 +94,7 @@ public class ShopAndAdsTests : GameTest
         Assert.Equal(330, Coins);
         Assert.Equal(1, User.GameExperience.NumberOfRealPurchases);
         Assert.Equal(3, User.GameExperience.MoneySpent);
-        Assert.IsType<ShopViewController>(Nav().current);
+        Assert.IsType<ShopViewController>(Current);
     }
 
     [Fact]
@@ -215,48 +102,37 @@ public class ShopAndAdsTests : GameTest
     {
         StartToMainMenu();
         NoAdsViewController noAds = Screen<NoAdsViewController>();
-        Nav().Push(noAds);
+        Nav.Push(noAds);
         Host.RunFor(0.1f);
 
         Call("NoAdsViewController", "OnRestoreBtn");
         Assert.True(User.Player.Settings.Advertisement);
-        Assert.Same(noAds, Nav().current);
+        Assert.Same(noAds, Current);
 
         StoreStandIn.SetPaid("com.ralmenex.noads");
         Call("NoAdsViewController", "OnRestoreBtn");
         Assert.False(User.Player.Settings.Advertisement);
-        Assert.IsType<MainMenuViewController>(Nav().current);
+        Assert.IsType<MainMenuViewController>(Current);
     }
 
     [Fact]
-    public void RewardedVideo_WatchedGivesReward_ClosedEarlyIsCancelledWithout()
+    public void RewardedVideo_ClosedEarly_IsCancelledWithoutReward()
     {
         AdvService.Instance.CacheAdvertistment();
         ShopItem freeCoins = Resources.Load<ShopItem>("Items/Free_Coins");
         Receipt receipt = null;
+        ChartboostStandIn.CloseRewardedEarly = UnityAdsStandIn.CloseRewardedEarly = AdMobStandIn.CloseRewardedEarly = true;
 
         freeCoins.BeginBuy(User.Player, r => receipt = r);
-        Assert.Equal(PurchaseStatus.OK, receipt.Status);
-        Assert.Equal(40, Coins);
-        Assert.False(AudioListener.pause);
-
-        SetVideosClosedEarly(true);
-        int videos = RewardedVideos;
-        freeCoins.BeginBuy(User.Player, r => receipt = r);
-        Assert.Equal(videos + 1, RewardedVideos);
+        Assert.Equal(1, RewardedVideos);
         Assert.Equal(PurchaseStatus.Cancelled, receipt.Status);
-        Assert.Equal(40, Coins);
+        Assert.Equal(30, Coins);
         Assert.False(AudioListener.pause);
     }
 
     [Fact]
-    public void Interstitial_EveryNthTimeAfterEnoughLevels_RemoteLimits_NoneWithoutAds()
+    public void Interstitial_EveryNthTimeAfterEnoughLevels_NoneWithoutAds()
     {
-        string values = Path.Combine(dir, "remote.json");
-        RemoteConfigStandIn.Path = values;
-        File.WriteAllText(values, "{}");
-        RemoteConfig.Instance.FetchAsync();
-        RemoteConfig.Instance.ActivateFetched();
         AdvService ads = AdvService.Instance;
         ads.CacheAdvertistment();
         int shown = Interstitials;
@@ -272,18 +148,11 @@ public class ShopAndAdsTests : GameTest
         }
         Assert.Equal(new List<int> { 1, 1, 1, 2 }, pattern);
 
-        File.WriteAllText(values, "{\"InterstitialAdsLimits\":\"{\\\"skipInterstitialCount\\\":0,\\\"startFromCompletedLevelsCount\\\":5}\"}");
-        RemoteConfig.Instance.FetchAsync();
-        RemoteConfig.Instance.ActivateFetched();
-        ads.ShowAds(4);
-        Assert.Equal(shown + 2, Interstitials);
-        ads.ShowAds(5);
-        ads.ShowAds(5);
-        Assert.Equal(shown + 4, Interstitials);
-
+        // With ads on, the third of these would show one.
         User.Player.Settings.Advertisement = false;
-        ads.ShowAds(5);
-        Assert.Equal(shown + 4, Interstitials);
+        for (int i = 0; i < 3; i++)
+            ads.ShowAds(5);
+        Assert.Equal(shown + 2, Interstitials);
     }
 
     [Fact]

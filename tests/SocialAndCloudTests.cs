@@ -1,66 +1,21 @@
-using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using Facebook.Unity;
-using Firebase.RemoteConfig;
 using GooglePlayGames;
 using RalmeNex.Social;
 using RalmeNex.VKontakte;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
-// Tests that start the game as the host does. The sign-in stand-ins, remote values and the social network cache
-// are process-wide, so each test (and each simulated restart) begins signed out.
-public abstract class HostedGameTest : GameTest
+// Social logins, invites, shares, leaderboards and cloud progress (jobs 1, 5, 11, 12, 13).
+public class SocialAndCloudTests : GameTest
 {
-    protected HostedGameTest()
-    {
-        Settle();
-    }
+    const string Account = "{\"vk\":{\"id\":7,\"first_name\":\"Ann\",\"last_name\":\"Lee\",\"friends\":[" +
+        "{\"id\":11,\"first_name\":\"Bo\"},{\"id\":12,\"first_name\":\"Cy\"},{\"id\":13,\"first_name\":\"Di\",\"is_app_user\":1}]}," +
+        "\"facebook\":{\"id\":\"42\",\"first_name\":\"Ann\",\"last_name\":\"Lee\"},\"playGames\":{\"id\":\"g1\"}}";
 
-    public override void Dispose()
-    {
-        Settle();
-        base.Dispose();
-    }
-
-    // No accounts, no remote values, no scores.
-    void Settle()
-    {
-        FacebookStandIn.AccountPath = VKStandIn.AccountPath = PlayGamesStandIn.AccountPath = null;
-        PlayGamesPlatform.Instance.localUser.Authenticate(null);
-        PlayGamesStandIn.Scores.Clear();
-        RemoteConfigStandIn.Path = Path.Combine(dir, "none.json");
-        File.WriteAllText(RemoteConfigStandIn.Path, "{}");
-        FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-        FirebaseRemoteConfig.ActivateFetched();
-        RemoteConfigStandIn.Path = null;
-        NewProcess();
-    }
-
-    // What a new process starts with: signed out, nothing recorded, no social network objects, a
-    // fresh analytics record set (GameTest nulls the one the class creates) and no session.
-    static void NewProcess()
-    {
-        FB.LogOut();
-        VK.Logout();
-        Firebase.Auth.FirebaseAuth.DefaultInstance.SignOut();
-        FacebookStandIn.Requests.Clear();
-        VKStandIn.Requests.Clear();
-        UnityEngine.Analytics.UnityAnalyticsStandIn.Events.Clear();
-        Firebase.Analytics.FirebaseAnalyticsStandIn.Events.Clear();
-        FlurryStandIn.Sessions.Clear();
-        BindingFlags hidden = BindingFlags.Static | BindingFlags.NonPublic;
-        ((Dictionary<SocialNetworkType, ISocialNetwork>)typeof(SocialNetworks).GetField("socialNetworks", hidden).GetValue(null)).Clear();
-        typeof(RalmeNex.Analytics.Analytics).GetField("data", hidden).SetValue(null, new RalmeNex.Analytics.Data.AnalyticsData());
-        typeof(User.GameExperience).GetField("sessionIsRunning", hidden).SetValue(null, false);
-    }
-
-    protected string WriteAccount(string json)
+    string WriteAccount(string json)
     {
         string path = Path.Combine(dir, "account.json");
         File.WriteAllText(path, json);
@@ -68,106 +23,10 @@ public abstract class HostedGameTest : GameTest
         return path;
     }
 
-    // The app is killed and started again with this PlayerPrefs file.
-    protected void Restart(string prefs)
-    {
-        Host.Reset();
-        Host.PlayerPrefsPath = prefs;
-        Assembly game = typeof(Player).Assembly;
-        foreach (Type type in game.GetTypes())
-        {
-            if (type.ContainsGenericParameters)
-                continue;
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                if (!field.IsInitOnly && !field.IsLiteral && !field.FieldType.IsValueType && field.FieldType.Assembly == game)
-                    field.SetValue(null, null);
-            }
-        }
-        NewProcess();
-    }
-
-    protected static void RunUntil(Func<bool> done, int ms = 5000)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!done() && watch.ElapsedMilliseconds < ms)
-        {
-            Host.RunFrame();
-            Thread.Sleep(1);
-        }
-        Assert.True(done());
-    }
-
-    // What the game writes to the console (Debug.Log, the notification and store stand-ins) meanwhile.
-    protected sealed class ConsoleLog : IDisposable
-    {
-        readonly StringWriter log = new StringWriter();
-        readonly TextWriter console = Console.Out;
-        public ConsoleLog() { Console.SetOut(log); }
-        public string Text { get { return log.ToString(); } }
-        public void Dispose() { Console.SetOut(console); }
-    }
-
-    protected static UINavigationController Nav { get { return UnityEngine.Object.FindObjectOfType<UINavigationController>(); } }
-
-    // Scene "Init" as the player loads it, until the main menu is up.
-    protected static MainMenuViewController StartGame(bool loaded = false)
-    {
-        if (!loaded)
-        {
-            Scenes.Register();
-            SceneManager.LoadScene("Init");
-        }
-        RunUntil(() => Nav != null && Nav.rootViewController.IsVisible);
-        // The episode dialogs of the first appearance are closed.
-        while (Nav.current != Nav.rootViewController)
-            Nav.current.Back();
-        return (MainMenuViewController)Nav.current;
-    }
-
-    // A saved win, as Game.QuitGame leaves it.
-    protected static void Won(string levelId, int score, int rating)
-    {
-        Won(User.Player.GameScenario.GetLevelById(levelId), score, rating);
-    }
-
-    protected static void Won(Level level, int score, int rating)
-    {
-        level.Unlock();
-        level.SetResult(true, score, rating);
-        User.Player.Inventory.Followers.Add(level.ID, rating);
-    }
-
-    // Briefing, Play, the game reaches the score and runs out of steps, then the result screen.
-    protected static LevelResultViewController PlayToResult(MainMenuViewController menu, string levelId, int score)
-    {
-        LevelDescriptionViewController briefing = menu.levelDescriptionController;
-        briefing.InitWithLevel(User.Player.GameScenario.GetLevelById(levelId));
-        Assert.True(Host.Click(briefing.playBtn));
-        RunUntil(() => Nav.current is GameViewController);
-        Game game = UnityEngine.Object.FindObjectOfType<Game>();
-        game.Progress.AddScore(score);
-        while (!game.Progress.IsFinished)
-            game.Progress.NextStep();
-        game.QuitGame();
-        RunUntil(() => Nav.current is LevelResultViewController);
-        return (LevelResultViewController)Nav.current;
-    }
-}
-
-// Social logins, invites, shares, leaderboards and cloud progress (jobs 1, 5, 11, 12, 13).
-public class SocialAndCloudTests : HostedGameTest
-{
-    const string Account = "{\"vk\":{\"id\":7,\"first_name\":\"Ann\",\"last_name\":\"Lee\",\"friends\":[" +
-        "{\"id\":11,\"first_name\":\"Bo\"},{\"id\":12,\"first_name\":\"Cy\"},{\"id\":13,\"first_name\":\"Di\",\"is_app_user\":1}]}," +
-        "\"facebook\":{\"id\":\"42\",\"first_name\":\"Ann\",\"last_name\":\"Lee\"},\"playGames\":{\"id\":\"g1\"}}";
-
-    static int Coins { get { return (int)User.Player.Wallet.Get(MoneyType.Coins).amount; } }
-
     static SocialNetworkPanelController OpenSettingsPanel(MainMenuViewController menu, SocialNetworkType network)
     {
         menu.botomPanelController.OnSettingsBtn();
-        return ((SettingsViewController)Nav.current).socialPanelsCtrls.Find(p => p.socialNetworkType == network);
+        return ((SettingsViewController)Current).socialPanelsCtrls.Find(p => p.socialNetworkType == network);
     }
 
     static InviteFriendView Friend(long id)
@@ -181,13 +40,13 @@ public class SocialAndCloudTests : HostedGameTest
     {
         WriteAccount(Account);
         string prefs = Host.PlayerPrefsPath;
-        SocialNetworkPanelController vk = OpenSettingsPanel(StartGame(), SocialNetworkType.VKontakte);
+        SocialNetworkPanelController vk = OpenSettingsPanel(StartToMainMenu(), SocialNetworkType.VKontakte);
         Assert.False(VK.IsLoggedIn);
         Assert.True(Host.Click(vk.loginBtn));
         Assert.Equal("Ann Lee", vk.userNameText.text);
 
         Restart(prefs);
-        vk = OpenSettingsPanel(StartGame(), SocialNetworkType.VKontakte);
+        vk = OpenSettingsPanel(StartToMainMenu(), SocialNetworkType.VKontakte);
         Assert.True(VK.IsLoggedIn);
         Assert.False(FB.IsLoggedIn);
         Assert.Contains(UnityEngine.Analytics.UnityAnalyticsStandIn.Events, e => e.Key == "SocialLogin" && (string)e.Value["Network"] == "VK");
@@ -195,7 +54,7 @@ public class SocialAndCloudTests : HostedGameTest
         Assert.True(Host.Click(vk.logoutBtn));
 
         Restart(prefs);
-        StartGame();
+        StartToMainMenu();
         Assert.False(VK.IsLoggedIn);
     }
 
@@ -203,13 +62,13 @@ public class SocialAndCloudTests : HostedGameTest
     public void InviteFriends_VK_ListsFriendsNotYetInvited_PaysPerInvite()
     {
         string account = WriteAccount(Account);
-        MainMenuViewController menu = StartGame();
+        MainMenuViewController menu = StartToMainMenu();
         menu.botomPanelController.OnInviteFriendsBtn();
-        InviteFriendsViewController invite = (InviteFriendsViewController)Nav.current;
+        InviteFriendsViewController invite = (InviteFriendsViewController)Current;
         int coins = Coins;
 
         invite.OnSelectVKBtn();
-        Assert.Same(invite, Nav.current);
+        Assert.Same(invite, Current);
         Assert.Equal(2, invite.friendViews.Count);
         Assert.Null(Friend(13));
         Friend(11).SendMessage("OnInviteBtn");
@@ -240,14 +99,14 @@ public class SocialAndCloudTests : HostedGameTest
     public void InviteFriends_Facebook_AppInviteAnswersCancelled()
     {
         WriteAccount(Account);
-        StartGame().botomPanelController.OnInviteFriendsBtn();
-        InviteFriendsViewController invite = (InviteFriendsViewController)Nav.current;
+        StartToMainMenu().botomPanelController.OnInviteFriendsBtn();
+        InviteFriendsViewController invite = (InviteFriendsViewController)Current;
         int coins = Coins;
 
         invite.OnSelectFBBtn();
 
         Assert.Contains("AppInvite https://fb.me/APP_LINK_ID", FacebookStandIn.Requests);
-        Assert.Same(invite, Nav.current);
+        Assert.Same(invite, Current);
         Assert.True(invite.selectSocialNetworksArea.activeSelf);
         Assert.False(invite.friendsArea.activeSelf);
         Assert.Empty(invite.friendViews);
@@ -259,7 +118,7 @@ public class SocialAndCloudTests : HostedGameTest
     {
         // No Facebook account: that login is cancelled.
         WriteAccount(Account.Replace("\"facebook\"", "\"none\""));
-        LevelResultViewController result = PlayToResult(StartGame(), "Level_1_1", 600);
+        LevelResultViewController result = PlayToResult(StartToMainMenu(), "Level_1_1", 600);
         int coins = Coins;
 
         result.gameObject.SendMessage("OnFBShareBtn");
@@ -278,7 +137,7 @@ public class SocialAndCloudTests : HostedGameTest
     public void Leaderboards_TotalAndEpisodeLikesReportedAfterResult()
     {
         WriteAccount(Account);
-        MainMenuViewController menu = StartGame();
+        MainMenuViewController menu = StartToMainMenu();
         Won("Level_1_2", 300, 1);
 
         PlayToResult(menu, "Level_1_1", 600);
@@ -297,8 +156,8 @@ public class SocialAndCloudTests : HostedGameTest
 
         // Device A signs in to Facebook on the settings screen; back on the main menu it syncs.
         Won("Level_1_1", 300, 1);
-        Assert.True(Host.Click(OpenSettingsPanel(StartGame(), SocialNetworkType.Facebook).loginBtn));
-        Nav.current.Back();
+        Assert.True(Host.Click(OpenSettingsPanel(StartToMainMenu(), SocialNetworkType.Facebook).loginBtn));
+        Current.Back();
         RunUntil(() => File.ReadAllText(Path.Combine(dir, "database.json")).Contains("Level_1_1"));
         Thread.Sleep(200);
 
@@ -306,14 +165,14 @@ public class SocialAndCloudTests : HostedGameTest
         Restart(b);
         Won("Level_1_1", 500, 2);
         Won("Level_1_2", 200, 1);
-        Assert.True(Host.Click(OpenSettingsPanel(StartGame(), SocialNetworkType.Facebook).loginBtn));
-        Nav.current.Back();
+        Assert.True(Host.Click(OpenSettingsPanel(StartToMainMenu(), SocialNetworkType.Facebook).loginBtn));
+        Current.Back();
         RunUntil(() => PlayerLevelData.LoadFromPrefs("Level_1_1").Attempts.Count == 2 && Followers.LoadFromPrefs().Count == 3);
         Thread.Sleep(200);
 
         // Device A again: the remembered login signs in at start.
         Restart(a);
-        StartGame();
+        StartToMainMenu();
         RunUntil(() => PlayerLevelData.LoadFromPrefs("Level_1_2") != null && Followers.LoadFromPrefs().Count == 3);
         Thread.Sleep(200);
 

@@ -1,7 +1,6 @@
 // Stand-in for Facebook SDK for Unity (Facebook.Unity): sign-in and Graph answers from the local account file (RALMENEX_ACCOUNT, section "facebook"); requests are recorded.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
 
@@ -214,36 +213,17 @@ namespace Facebook.Unity
 
         public static FacebookAccount Load()
         {
-            string file = FacebookStandIn.AccountPath;
-            if (string.IsNullOrEmpty(file))
-            {
-                file = Environment.GetEnvironmentVariable("RALMENEX_ACCOUNT");
-            }
-            if (string.IsNullOrEmpty(file) || !File.Exists(file))
+            JsonElement section;
+            if (!Account.TryLoad(FacebookStandIn.AccountPath, "facebook", out section))
             {
                 return null;
             }
-            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(file)))
-            {
-                JsonElement section;
-                JsonElement id;
-                if (!document.RootElement.TryGetProperty("facebook", out section) || section.ValueKind != JsonValueKind.Object || !section.TryGetProperty("id", out id))
-                {
-                    return null;
-                }
-                FacebookAccount account = new FacebookAccount();
-                account.id = id.ValueKind == JsonValueKind.String ? id.GetString() : id.GetRawText();
-                account.first_name = Text(section, "first_name");
-                account.last_name = Text(section, "last_name");
-                account.picture = Text(section, "picture");
-                return account;
-            }
-        }
-
-        static string Text(JsonElement section, string name)
-        {
-            JsonElement value;
-            return section.TryGetProperty(name, out value) && value.ValueKind == JsonValueKind.String ? value.GetString() : string.Empty;
+            FacebookAccount account = new FacebookAccount();
+            account.id = Account.Id(section);
+            account.first_name = Account.Text(section, "first_name");
+            account.last_name = Account.Text(section, "last_name");
+            account.picture = Account.Text(section, "picture");
+            return account;
         }
     }
 

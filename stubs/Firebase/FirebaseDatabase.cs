@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;
+using RalmeNex.MiniJSON;
 
 namespace Firebase.Database
 {
@@ -53,7 +54,7 @@ namespace Firebase.Database
             }
             using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(file)))
             {
-                return FromElement(document.RootElement) as Dictionary<string, object> ?? new Dictionary<string, object>();
+                return Json.FromElement(document.RootElement) as Dictionary<string, object> ?? new Dictionary<string, object>();
             }
         }
 
@@ -67,39 +68,7 @@ namespace Firebase.Database
         /// </summary>
         internal static object Normalize(object value)
         {
-            return value == null ? null : FromElement(JsonSerializer.SerializeToElement(value));
-        }
-
-        static object FromElement(JsonElement element)
-        {
-            switch (element.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    Dictionary<string, object> dict = new Dictionary<string, object>();
-                    foreach (JsonProperty property in element.EnumerateObject())
-                    {
-                        dict[property.Name] = FromElement(property.Value);
-                    }
-                    return dict;
-                case JsonValueKind.Array:
-                    List<object> list = new List<object>();
-                    foreach (JsonElement item in element.EnumerateArray())
-                    {
-                        list.Add(FromElement(item));
-                    }
-                    return list;
-                case JsonValueKind.String:
-                    return element.GetString();
-                case JsonValueKind.Number:
-                    long l;
-                    return element.TryGetInt64(out l) ? (object)l : element.GetDouble();
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
-                default:
-                    return null;
-            }
+            return value == null ? null : Json.FromElement(JsonSerializer.SerializeToElement(value));
         }
     }
 

@@ -1,7 +1,6 @@
 // Stand-in for Google Play Games plugin (GooglePlayGames): sign-in from the local account file (RALMENEX_ACCOUNT, section "playGames"); scores kept in memory.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
 using GooglePlayGames.BasicApi;
@@ -78,25 +77,8 @@ namespace GooglePlayGames
 
         static string LoadId()
         {
-            string file = PlayGamesStandIn.AccountPath;
-            if (string.IsNullOrEmpty(file))
-            {
-                file = Environment.GetEnvironmentVariable("RALMENEX_ACCOUNT");
-            }
-            if (string.IsNullOrEmpty(file) || !File.Exists(file))
-            {
-                return null;
-            }
-            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(file)))
-            {
-                JsonElement section;
-                JsonElement id;
-                if (!document.RootElement.TryGetProperty("playGames", out section) || section.ValueKind != JsonValueKind.Object || !section.TryGetProperty("id", out id))
-                {
-                    return null;
-                }
-                return id.ValueKind == JsonValueKind.String ? id.GetString() : id.GetRawText();
-            }
+            JsonElement section;
+            return Account.TryLoad(PlayGamesStandIn.AccountPath, "playGames", out section) ? Account.Id(section) : null;
         }
     }
 

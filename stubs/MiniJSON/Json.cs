@@ -36,7 +36,7 @@ namespace RalmeNex.MiniJSON
             return JsonSerializer.Serialize(obj, options);
         }
 
-        static object FromElement(JsonElement element)
+        internal static object FromElement(JsonElement element)
         {
             switch (element.ValueKind)
             {
@@ -58,11 +58,7 @@ namespace RalmeNex.MiniJSON
                     return element.GetString();
                 case JsonValueKind.Number:
                     long l;
-                    if (element.TryGetInt64(out l))
-                    {
-                        return l;
-                    }
-                    return element.GetDouble();
+                    return element.TryGetInt64(out l) ? (object)l : element.GetDouble();
                 case JsonValueKind.True:
                     return true;
                 case JsonValueKind.False:

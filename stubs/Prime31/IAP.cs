@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Text.Json;
 
 public class IAPProduct
@@ -24,7 +23,7 @@ public static class IAP
     /// </summary>
     public static void requestProductData(string[] iosProductIdentifiers, string[] androidSkus, Action<List<IAPProduct>> completionHandler)
     {
-        Dictionary<string, KeyValuePair<string, string>> catalogue = Prime31StoreStandIn.LoadCatalogue();
+        Dictionary<string, KeyValuePair<string, string>> catalogue = StoreCatalogue.Load(Prime31StoreStandIn.CataloguePath);
         List<IAPProduct> products = new List<IAPProduct>();
         foreach (string sku in androidSkus ?? new string[0])
         {
@@ -135,34 +134,5 @@ public static class Prime31StoreStandIn
             { "purchaseTime", DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture) },
             { "orderId", "standin-" + transactions }
         });
-    }
-
-    /// <summary>
-    /// id → (price, currency); null when there is no catalogue (every product then sells at 0.99 USD).
-    /// </summary>
-    internal static Dictionary<string, KeyValuePair<string, string>> LoadCatalogue()
-    {
-        string file = CataloguePath;
-        if (string.IsNullOrEmpty(file))
-        {
-            file = Environment.GetEnvironmentVariable("RALMENEX_STORE");
-        }
-        if (string.IsNullOrEmpty(file) || !File.Exists(file))
-        {
-            return null;
-        }
-        Dictionary<string, KeyValuePair<string, string>> catalogue = new Dictionary<string, KeyValuePair<string, string>>();
-        using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(file)))
-        {
-            foreach (JsonElement product in document.RootElement.GetProperty("products").EnumerateArray())
-            {
-                JsonElement price = product.GetProperty("price");
-                JsonElement currency;
-                catalogue[product.GetProperty("id").GetString()] = new KeyValuePair<string, string>(
-                    price.ValueKind == JsonValueKind.String ? price.GetString() : price.GetRawText(),
-                    product.TryGetProperty("currency", out currency) ? currency.GetString() : "USD");
-            }
-        }
-        return catalogue;
     }
 }

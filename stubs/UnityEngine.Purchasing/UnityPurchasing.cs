@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Text.Json;
 
 namespace UnityEngine.Purchasing
@@ -15,7 +14,7 @@ namespace UnityEngine.Purchasing
         /// </summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            Dictionary<string, KeyValuePair<string, string>> catalogue = StoreStandIn.LoadCatalogue();
+            Dictionary<string, KeyValuePair<string, string>> catalogue = StoreCatalogue.Load(StoreStandIn.CataloguePath);
             ProductCollection products = new ProductCollection();
             foreach (KeyValuePair<ProductDefinition, IDs> entry in builder.products)
             {
@@ -156,35 +155,6 @@ namespace UnityEngine.Purchasing
         internal static bool WasIssued(string receipt)
         {
             return receipt != null && issued.Contains(receipt);
-        }
-
-        /// <summary>
-        /// id → (price, currency); null when there is no catalogue (every product then sells at 0.99 USD).
-        /// </summary>
-        internal static Dictionary<string, KeyValuePair<string, string>> LoadCatalogue()
-        {
-            string file = CataloguePath;
-            if (string.IsNullOrEmpty(file))
-            {
-                file = Environment.GetEnvironmentVariable("RALMENEX_STORE");
-            }
-            if (string.IsNullOrEmpty(file) || !File.Exists(file))
-            {
-                return null;
-            }
-            Dictionary<string, KeyValuePair<string, string>> catalogue = new Dictionary<string, KeyValuePair<string, string>>();
-            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(file)))
-            {
-                foreach (JsonElement product in document.RootElement.GetProperty("products").EnumerateArray())
-                {
-                    JsonElement price = product.GetProperty("price");
-                    JsonElement currency;
-                    catalogue[product.GetProperty("id").GetString()] = new KeyValuePair<string, string>(
-                        price.ValueKind == JsonValueKind.String ? price.GetString() : price.GetRawText(),
-                        product.TryGetProperty("currency", out currency) ? currency.GetString() : "USD");
-                }
-            }
-            return catalogue;
         }
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in for the VK (VKontakte) plugin (RalmeNex.VKontakte): reads the signed-in user, friends and groups from the account file's "vk" section.
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text.Json;
 
 namespace RalmeNex.VKontakte
@@ -17,78 +15,58 @@ namespace RalmeNex.VKontakte
         /// </summary>
         public static VKAccount Load()
         {
-            string file = VKStandIn.AccountPath;
-            if (string.IsNullOrEmpty(file))
-            {
-                file = Environment.GetEnvironmentVariable("RALMENEX_ACCOUNT");
-            }
-            if (string.IsNullOrEmpty(file) || !File.Exists(file))
+            JsonElement section;
+            if (!Account.TryLoad(VKStandIn.AccountPath, "vk", out section))
             {
                 return null;
             }
-            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(file)))
+            VKAccount account = new VKAccount();
+            account.user = User(section);
+            if (account.user == null)
             {
-                JsonElement section;
-                if (!document.RootElement.TryGetProperty("vk", out section) || section.ValueKind != JsonValueKind.Object)
-                {
-                    return null;
-                }
-                VKAccount account = new VKAccount();
-                account.user = User(section);
-                if (account.user == null)
-                {
-                    return null;
-                }
-                JsonElement list;
-                if (section.TryGetProperty("friends", out list) && list.ValueKind == JsonValueKind.Array)
-                {
-                    foreach (JsonElement entry in list.EnumerateArray())
-                    {
-                        VKUser friend = User(entry);
-                        if (friend != null)
-                        {
-                            account.friends.Add(friend);
-                        }
-                    }
-                }
-                if (section.TryGetProperty("groups", out list) && list.ValueKind == JsonValueKind.Array)
-                {
-                    foreach (JsonElement entry in list.EnumerateArray())
-                    {
-                        account.groups.Add(entry.ValueKind == JsonValueKind.String ? entry.GetString() : entry.GetRawText());
-                    }
-                }
-                return account;
+                return null;
             }
+            JsonElement list;
+            if (section.TryGetProperty("friends", out list) && list.ValueKind == JsonValueKind.Array)
+            {
+                foreach (JsonElement entry in list.EnumerateArray())
+                {
+                    VKUser friend = User(entry);
+                    if (friend != null)
+                    {
+                        account.friends.Add(friend);
+                    }
+                }
+            }
+            if (section.TryGetProperty("groups", out list) && list.ValueKind == JsonValueKind.Array)
+            {
+                foreach (JsonElement entry in list.EnumerateArray())
+                {
+                    account.groups.Add(entry.ValueKind == JsonValueKind.String ? entry.GetString() : entry.GetRawText());
+                }
+            }
+            return account;
         }
 
         static VKUser User(JsonElement element)
         {
-            JsonElement id;
             long userId;
-            if (element.ValueKind != JsonValueKind.Object || !element.TryGetProperty("id", out id) ||
-                !long.TryParse(id.ValueKind == JsonValueKind.String ? id.GetString() : id.GetRawText(), out userId))
+            if (!long.TryParse(Account.Id(element), out userId))
             {
                 return null;
             }
             VKUser user = new VKUser();
             user.id = userId;
-            user.first_name = Text(element, "first_name");
-            user.last_name = Text(element, "last_name");
-            user.photo_100 = Text(element, "photo");
+            user.first_name = Account.Text(element, "first_name");
+            user.last_name = Account.Text(element, "last_name");
+            user.photo_100 = Account.Text(element, "photo");
             if (user.photo_100.Length == 0)
             {
-                user.photo_100 = Text(element, "picture");
+                user.photo_100 = Account.Text(element, "picture");
             }
             user.has_mobile = Flag(element, "has_mobile");
             user.is_app_user = Flag(element, "is_app_user");
             return user;
-        }
-
-        static string Text(JsonElement element, string name)
-        {
-            JsonElement value;
-            return element.TryGetProperty(name, out value) && value.ValueKind == JsonValueKind.String ? value.GetString() : string.Empty;
         }
 
         static bool Flag(JsonElement element, string name)
