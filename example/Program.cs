@@ -1,5 +1,6 @@
-// The host: plays the Unity player's part. It loads scene "Init", runs frames until the main menu is
-// up, then reads typed commands from standard input, one a line, with ~0.1 s of frames after each.
+// The host: plays the Unity player's part. It loads scene "Init" (with argument `vk` the VK example scene),
+// runs frames until the main menu is up, then reads typed commands from standard input, one a line, with
+// ~0.1 s of frames after each.
 using System;
 using System.Globalization;
 using System.IO;
@@ -11,12 +12,12 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    public static int Main()
+    public static int Main(string[] options)
     {
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("RALMENEX_PREFS")))
             Host.PlayerPrefsPath = Path.Combine(Directory.GetCurrentDirectory(), "PlayerPrefs.json");
         Scenes.Register();
-        SceneManager.LoadScene("Init");
+        SceneManager.LoadScene(options.Length > 0 && options[0] == "vk" ? "VkontakteExample" : "Init");
         for (int i = 0; i < 30 * 30 && Current() == null; i++)
             Host.RunFrame();
         Dump();
@@ -143,23 +144,25 @@ public static class Program
         return nav != null ? nav.current : null;
     }
 
-    // The current screen, its visible texts, and on the game screen the balls, score and steps.
+    // The current screen (or the VK example scene's object), its visible texts, and on the game screen the
+    // balls, score and steps.
     static void Dump()
     {
         UIViewController screen = Current();
-        if (screen == null)
+        Component root = screen != null ? screen : (Component)UnityEngine.Object.FindObjectOfType<VkontakteExample>();
+        if (root == null)
         {
             Console.WriteLine("screen: none");
             return;
         }
-        Console.WriteLine("screen: " + screen.name);
-        foreach (Text text in screen.GetComponentsInChildren<Text>())
+        Console.WriteLine("screen: " + root.name);
+        foreach (Text text in root.GetComponentsInChildren<Text>())
         {
             if (text.enabled && text.text.Length > 0)
-                Console.WriteLine("  " + PathOf(text.transform, screen.transform) + ": " + text.text);
+                Console.WriteLine("  " + PathOf(text.transform, root.transform) + ": " + text.text);
         }
-        foreach (Toggle toggle in screen.GetComponentsInChildren<Toggle>())
-            Console.WriteLine("  " + PathOf(toggle.transform, screen.transform) + ": " + (toggle.isOn ? "on" : "off"));
+        foreach (Toggle toggle in root.GetComponentsInChildren<Toggle>())
+            Console.WriteLine("  " + PathOf(toggle.transform, root.transform) + ": " + (toggle.isOn ? "on" : "off"));
         Game game = UnityEngine.Object.FindObjectOfType<Game>();
         if (screen is GameViewController && game != null && game.Progress != null)
         {

@@ -40,6 +40,7 @@ public static class Scenes
     {
         Host.RegisterScene("Init", BuildInit);
         Host.RegisterScene("MainMenu", BuildMainMenu);
+        Host.RegisterScene("VkontakteExample", BuildVkontakteExample);
     }
 
     public static void BuildInit()
@@ -55,6 +56,14 @@ public static class Scenes
         go.AddComponent<GameExperienceController>();
         go.AddComponent<LevelsNotificationsManager>();
         go.AddComponent<ShotsNotificationsManager>();
+        Activate();
+    }
+
+    // The VK plugin's example scene: one object with the example screen and its message text.
+    public static void BuildVkontakteExample()
+    {
+        roots.Clear();
+        Fill(Root("VkontakteExample").AddComponent<VkontakteExample>(), false, 0);
         Activate();
     }
 
