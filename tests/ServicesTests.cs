@@ -192,12 +192,13 @@ public class ServicesTests : GameTest
     public void Bundles_PhotoDownloadedAtStart_ThenServedFromTheCachedVersion()
     {
         string remote = Path.Combine(dir, "Bundles");
-        string bundle = Path.Combine(remote, "SophiesPhotos", "Large", "level_1_1");
+        string bundle = Path.Combine(remote, "SophiesPhotos", "Large", "level_2_1");
         Directory.CreateDirectory(Path.GetDirectoryName(bundle));
-        File.WriteAllText(bundle, "Level_1_1\n");
+        File.WriteAllText(bundle, "Level_2_1\n");
         Environment.SetEnvironmentVariable("RALMENEX_BUNDLES", "file://" + remote);
-        Won("Level_1_1", 600, 2);
-        Won("Level_1_2", 100, 1);
+        Won("Level_2_1", 600, 2);
+        Won("Level_2_2", 100, 1);
+        Won("Level_1_1", 300, 1);
 
         MainMenuViewController menu = StartToMainMenu();
         RunUntil(() => Caching.IsVersionCached("file://" + bundle, 1));
@@ -206,14 +207,19 @@ public class ServicesTests : GameTest
         // Version 0 has no local copy: the briefing gets the cached download for both requests.
         File.Delete(bundle);
         LevelDescriptionViewController briefing = menu.levelDescriptionController;
-        briefing.InitWithLevel(User.Player.GameScenario.GetLevelById("Level_1_1"));
+        briefing.InitWithLevel(User.Player.GameScenario.GetLevelById("Level_2_1"));
         RunUntil(() => !briefing.photoLoadingView.activeSelf);
         Assert.True(briefing.photoImage.enabled);
-        Assert.Equal("Level_1_1", briefing.photoImage.sprite.name);
+        Assert.Equal("Level_2_1", briefing.photoImage.sprite.name);
+
+        // A shipped level's photo comes from the local bundle (StreamingAssets).
+        briefing.Back();
+        briefing.InitWithLevel(User.Player.GameScenario.GetLevelById("Level_1_1"));
+        RunUntil(() => briefing.photoImage.sprite != null && briefing.photoImage.sprite.name == "Level_1_1");
 
         // A level without a bundle shows no photo.
         briefing.Back();
-        briefing.InitWithLevel(User.Player.GameScenario.GetLevelById("Level_1_2"));
+        briefing.InitWithLevel(User.Player.GameScenario.GetLevelById("Level_2_2"));
         Host.RunFor(1f);
         Assert.False(briefing.photoImage.enabled);
         Assert.True(briefing.photoLoadingView.activeSelf);
