@@ -70,7 +70,7 @@ public class ShotsNotificationsManager : MonoBehaviour
 	
 	private void ScheduleNotification()
 	{
-		long seconds = (long)(User.Player.Inventory.Lives.RefillTime - DateTime.UtcNow).TotalSeconds;
+		long seconds = (long)(User.Player.Inventory.Lives.RefillTime - RalmeNex.RealDateTime.DateTime.UtcNow).TotalSeconds;
 		RalmeNex.EtceteraMetro.EtceteraMetro.ScheduleLocalNotification(NotificationText, DateTimeOffset.UtcNow.AddSeconds(seconds));
 	}
 }
