@@ -14,44 +14,25 @@ namespace UnityEngine
             }
             return (ScriptableObject)Activator.CreateInstance(type, true);
         }
-
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
     }
 
     public class Texture : Object
     {
-        public int width;
-        public int height;
     }
 
     public sealed class Texture2D : Texture
     {
-        // The downloaded file as is (no decoding).
-        [NonSerialized] internal byte[] data;
-
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
-        public byte[] GetRawTextureData()
-        {
-            return data ?? new byte[0];
-        }
     }
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture;
-        public Rect rect;
-        internal Vector2 pivot;
+        private readonly Rect rect;
+        private readonly Vector2 pivot;
 
-        private Sprite()
+        internal Sprite(Rect rect, Vector2 pivot)
         {
+            this.rect = rect;
+            this.pivot = pivot;
         }
 
         // Local bounds around the pivot, in units of 100 pixels.
@@ -64,26 +45,12 @@ namespace UnityEngine
                 return new Bounds(center, size);
             }
         }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            Sprite sprite = new Sprite();
-            sprite.texture = texture;
-            sprite.rect = rect;
-            sprite.pivot = pivot;
-            return sprite;
-        }
     }
 
     public sealed class AudioClip : Object
     {
         private AudioClip()
         {
-        }
-
-        public float length
-        {
-            get { return 0f; }
         }
     }
 }

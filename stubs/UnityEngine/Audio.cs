@@ -5,14 +5,9 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool mute;
-        public bool loop;
         public bool ignoreListenerVolume;
         public float pitch = 1f;
         private float volumeField = 1f;
-        private bool playing;
-
-        // Host-only (not Unity API): the last clip given to PlayOneShot.
-        [System.NonSerialized] public AudioClip lastOneShot;
 
         public float volume
         {
@@ -20,24 +15,16 @@ namespace UnityEngine
             set { volumeField = Mathf.Clamp01(value); }
         }
 
-        public bool isPlaying
-        {
-            get { return playing && clip != null; }
-        }
-
         public void Play()
         {
-            playing = true;
         }
 
         public void Stop()
         {
-            playing = false;
         }
 
         public void PlayOneShot(AudioClip clip)
         {
-            lastOneShot = clip;
         }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position)

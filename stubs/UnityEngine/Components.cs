@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine (engine core): Component, Behaviour, Transform and the built-in components.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,12 +16,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return gameObjectRef.transformRef; }
-        }
-
-        public string tag
-        {
-            get { return gameObjectRef.tag; }
-            set { gameObjectRef.tag = value; }
         }
 
         internal override string GetName()
@@ -43,39 +36,14 @@ namespace UnityEngine
             return gameObjectRef.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObjectRef.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return gameObjectRef.GetComponents<T>();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return gameObjectRef.GetComponentInChildren<T>();
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return gameObjectRef.GetComponentsInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return gameObjectRef.GetComponentsInChildren<T>(includeInactive);
-        }
-
         public void SendMessage(string methodName)
         {
             gameObjectRef.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            gameObjectRef.SendMessage(methodName, value);
         }
     }
 
@@ -103,7 +71,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform parentRef;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -126,12 +94,6 @@ namespace UnityEngine
         {
             get { return parentRef == null ? localPositionField : parentRef.position + localPositionField; }
             set { localPositionField = parentRef == null ? value : value - parentRef.position; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return localRotationField; }
-            set { localRotationField = value; }
         }
 
         public Quaternion rotation
@@ -163,16 +125,6 @@ namespace UnityEngine
                 }
                 return t;
             }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public void SetParent(Transform parent)
@@ -208,33 +160,13 @@ namespace UnityEngine
             Runtime.ActivationChanged(gameObject, wasActive);
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentRef == null ? 0 : parentRef.children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
+        public void SetAsFirstSibling()
         {
             if (parentRef != null)
             {
                 parentRef.children.Remove(this);
-                parentRef.children.Insert(Math.Max(0, Math.Min(index, parentRef.children.Count)), this);
+                parentRef.children.Insert(0, this);
             }
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return new List<Transform>(children).GetEnumerator();
         }
 
         // Takes over another transform's place in the hierarchy (a GameObject swapping Transform for RectTransform).
@@ -292,7 +224,7 @@ namespace UnityEngine
                     Camera camera = c as Camera;
                     if (camera != null && !camera.destroyed && camera.isActiveAndEnabled)
                     {
-                        if (camera.tag == "MainCamera")
+                        if (camera.gameObjectRef.tag == "MainCamera")
                         {
                             return camera;
                         }
@@ -309,29 +241,19 @@ namespace UnityEngine
         // A 2D orthographic camera: the screen point is the world point.
         public Ray ScreenPointToRay(Vector3 position)
         {
-            return new Ray(position, Vector3.forward);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return position;
+            return new Ray(position);
         }
     }
 
     public sealed class Animator : Behaviour
     {
-        // Host-only (not Unity API): the last state asked for by Play.
-        public string playedState;
-
         public void Play(string stateName)
         {
-            playedState = stateName;
         }
     }
 
     public class Collider2D : Behaviour
     {
-        public Vector2 offset;
     }
 
     public sealed class CircleCollider2D : Collider2D

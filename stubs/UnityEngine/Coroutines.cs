@@ -45,15 +45,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone
-        {
-            get { return true; }
-        }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -165,24 +156,14 @@ namespace UnityEngine
                 c.wait = Coroutine.Wait.EndOfFrame;
                 c.waitFrame = Runtime.inFrame && !Runtime.endOfFrame ? Time.frameCount : Time.frameCount + 1;
             }
-            else if (current is Coroutine)
-            {
-                Coroutine inner = (Coroutine)current;
-                if (inner.done)
-                {
-                    return false;
-                }
-                c.wait = Coroutine.Wait.Nested;
-                c.waitingOn = inner;
-            }
             else if (current is CustomYieldInstruction)
             {
                 c.wait = Coroutine.Wait.Custom;
                 c.custom = (CustomYieldInstruction)current;
             }
-            else if (current is IEnumerator)
+            else if (current is Coroutine || current is IEnumerator)
             {
-                Coroutine inner = Start(c.owner, (IEnumerator)current, null);
+                Coroutine inner = current as Coroutine ?? Start(c.owner, (IEnumerator)current, null);
                 if (inner == null || inner.done)
                 {
                     return false;
@@ -284,16 +265,6 @@ namespace UnityEngine
             invoke.due = Runtime.time + delay;
             invoke.frame = Time.frameCount;
             invokes.Add(invoke);
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string methodName)
-        {
-            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (methodName == null || i.methodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return invokes.Exists(i => ReferenceEquals(i.owner, owner) && (methodName == null || i.methodName == methodName));
         }
 
         // Invokes follow scaled time; they die with their object.

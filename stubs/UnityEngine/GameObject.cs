@@ -21,14 +21,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, typeof(Transform))
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         internal GameObject(string name, Type transformType)
         {
             this.name = name;
@@ -39,11 +31,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return transformRef; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public string tag
@@ -133,12 +120,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new Type[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (GetComponent(require.m_Type0) == null)
                 {
-                    if (required != null && GetComponent(required) == null)
-                    {
-                        AddComponent(required);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
             Component component = Attach(componentType);
@@ -184,13 +168,8 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>()
         {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
             List<T> result = new List<T>();
-            Collect(this, typeof(T), includeInactive, true, result);
+            Collect(this, typeof(T), false, true, result);
             return result.ToArray();
         }
 

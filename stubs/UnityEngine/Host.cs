@@ -117,11 +117,5 @@ namespace UnityEngine
             get { return quitRequested; }
             set { quitRequested = value; }
         }
-
-        // Host-only (not Unity API): frames run since start or Reset.
-        public static int FrameCount
-        {
-            get { return Runtime.frameCount; }
-        }
     }
 }

@@ -16,19 +16,12 @@ namespace UnityEngine
     {
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
             if (obj == null)
             {
                 return "";
             }
             MemoryStream stream = new MemoryStream();
             JsonWriterOptions options = new JsonWriterOptions();
-            options.Indented = prettyPrint;
-            options.IndentSize = 4;
             options.Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping;
             using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, options))
             {
@@ -37,35 +30,19 @@ namespace UnityEngine
             return Encoding.UTF8.GetString(stream.ToArray());
         }
 
+        // Empty or unparsable text gives null (the game's callers fall back to their defaults).
         public static T FromJson<T>(string json)
         {
-            object result = FromJson(json, typeof(T));
-            return result == null ? default(T) : (T)result;
-        }
-
-        // Empty or unparsable text gives null (the game's callers fall back to their defaults).
-        public static object FromJson(string json, Type type)
-        {
-            if (typeof(Object).IsAssignableFrom(type))
+            if (typeof(Object).IsAssignableFrom(typeof(T)))
             {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + ".'");
             }
             JsonElement root;
             if (!Serialization.TryParse(json, out root))
             {
-                return null;
+                return default(T);
             }
-            object result = Serialization.NewData(type);
-            return Serialization.ReadObject(root, result, false);
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            JsonElement root;
-            if (objectToOverwrite != null && Serialization.TryParse(json, out root))
-            {
-                Serialization.ReadObject(root, objectToOverwrite, false);
-            }
+            return (T)Serialization.ReadObject(root, Serialization.NewData(typeof(T)), false);
         }
     }
 
@@ -197,11 +174,11 @@ namespace UnityEngine
 
         // ---- Copy (Instantiate) ----
 
-        internal static void CopyFields(object source, object target, Dictionary<object, object> map)
+        internal static void CopyFields(object source, object target, Dictionary<object, object> map, int depth = 0)
         {
             foreach (FieldInfo f in Fields(source.GetType()))
             {
-                f.SetValue(target, CopyValue(f.GetValue(source), map, 0));
+                f.SetValue(target, CopyValue(f.GetValue(source), map, depth));
             }
         }
 
@@ -223,35 +200,42 @@ namespace UnityEngine
             {
                 return value;
             }
-            if (type.IsArray && type.GetArrayRank() == 1)
+            if (ElementType(type) != null)
             {
-                Array source = (Array)value;
-                Array copy = Array.CreateInstance(type.GetElementType(), source.Length);
-                for (int i = 0; i < source.Length; i++)
+                List<object> items = new List<object>();
+                foreach (object item in (IEnumerable)value)
                 {
-                    copy.SetValue(CopyValue(source.GetValue(i), map, depth + 1), i);
+                    items.Add(CopyValue(item, map, depth + 1));
                 }
-                return copy;
-            }
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                IList copy = (IList)Activator.CreateInstance(type);
-                foreach (object item in (IList)value)
-                {
-                    copy.Add(CopyValue(item, map, depth + 1));
-                }
-                return copy;
+                return Sequence(type, items);
             }
             if (IsCustom(type))
             {
                 object copy = NewData(type);
-                foreach (FieldInfo f in Fields(type))
-                {
-                    f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1));
-                }
+                CopyFields(value, copy, map, depth + 1);
                 return copy;
             }
             return value;
+        }
+
+        // An array or List<> of the given type holding the items.
+        private static object Sequence(Type type, List<object> items)
+        {
+            if (type.IsArray)
+            {
+                Array array = Array.CreateInstance(type.GetElementType(), items.Count);
+                for (int i = 0; i < items.Count; i++)
+                {
+                    array.SetValue(items[i], i);
+                }
+                return array;
+            }
+            IList list = (IList)Activator.CreateInstance(type);
+            foreach (object item in items)
+            {
+                list.Add(item);
+            }
+            return list;
         }
 
         // ---- JSON write ----
@@ -340,12 +324,7 @@ namespace UnityEngine
 
         // Fills the serialized fields present in the JSON object; missing keys keep their values.
         // With asAsset, a field of an asset type holds the asset's Resources path.
-        internal static object ReadObject(JsonElement element, object target, bool asAsset)
-        {
-            return ReadObject(element, target, asAsset, 0);
-        }
-
-        private static object ReadObject(JsonElement element, object target, bool asAsset, int depth)
+        internal static object ReadObject(JsonElement element, object target, bool asAsset, int depth = 0)
         {
             foreach (FieldInfo f in Fields(target.GetType()))
             {
@@ -428,21 +407,7 @@ namespace UnityEngine
                         object value = ReadValue(item, element, null, asAsset, depth + 1, out itemOk);
                         items.Add(itemOk ? value : (element.IsValueType ? Activator.CreateInstance(element) : null));
                     }
-                    if (type.IsArray)
-                    {
-                        Array array = Array.CreateInstance(element, items.Count);
-                        for (int i = 0; i < items.Count; i++)
-                        {
-                            array.SetValue(items[i], i);
-                        }
-                        return array;
-                    }
-                    IList list = (IList)Activator.CreateInstance(type);
-                    foreach (object item in items)
-                    {
-                        list.Add(item);
-                    }
-                    return list;
+                    return Sequence(type, items);
                 }
             }
             else if (IsCustom(type) || type.IsValueType)

@@ -16,29 +16,9 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero
-        {
-            get { return new Vector2(0f, 0f); }
-        }
-
-        public static Vector2 one
-        {
-            get { return new Vector2(1f, 1f); }
-        }
-
         public float sqrMagnitude
         {
             get { return x * x + y * y; }
-        }
-
-        public float magnitude
-        {
-            get { return (float)Math.Sqrt(sqrMagnitude); }
-        }
-
-        public static float Distance(Vector2 a, Vector2 b)
-        {
-            return (a - b).magnitude;
         }
 
         public static Vector2 operator +(Vector2 a, Vector2 b)
@@ -106,13 +86,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            z = 0f;
-        }
-
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
@@ -120,7 +93,6 @@ namespace UnityEngine
         public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
         public float sqrMagnitude
         {
@@ -130,15 +102,6 @@ namespace UnityEngine
         public float magnitude
         {
             get { return (float)Math.Sqrt(sqrMagnitude); }
-        }
-
-        public Vector3 normalized
-        {
-            get
-            {
-                float m = magnitude;
-                return m > 1e-5f ? this * (1f / m) : zero;
-            }
         }
 
         public static float Distance(Vector3 a, Vector3 b)
@@ -256,18 +219,9 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public Color(float r, float g, float b) : this(r, g, b, 1f)
-        {
-        }
-
         public static Color white
         {
             get { return new Color(1f, 1f, 1f, 1f); }
-        }
-
-        public static Color clear
-        {
-            get { return new Color(0f, 0f, 0f, 0f); }
         }
 
         public override string ToString()
@@ -296,19 +250,9 @@ namespace UnityEngine
         public float y { get { return m_YMin; } set { m_YMin = value; } }
         public float width { get { return m_Width; } set { m_Width = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
-        public float xMin { get { return m_XMin; } }
-        public float yMin { get { return m_YMin; } }
-        public float xMax { get { return m_XMin + m_Width; } }
-        public float yMax { get { return m_YMin + m_Height; } }
-
         public bool Contains(Vector2 point)
         {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            return Contains((Vector2)point);
+            return point.x >= m_XMin && point.x < m_XMin + m_Width && point.y >= m_YMin && point.y < m_YMin + m_Height;
         }
 
         public override string ToString()
@@ -329,26 +273,19 @@ namespace UnityEngine
             m_Extents = size * 0.5f;
         }
 
-        public Vector3 center { get { return m_Center; } }
-        public Vector3 size { get { return m_Extents * 2f; } }
-        public Vector3 extents { get { return m_Extents; } }
-        public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
     }
 
     public struct Ray
     {
         private Vector3 m_Origin;
-        private Vector3 m_Direction;
 
-        public Ray(Vector3 origin, Vector3 direction)
+        internal Ray(Vector3 origin)
         {
             m_Origin = origin;
-            m_Direction = direction.normalized;
         }
 
         public Vector3 origin { get { return m_Origin; } }
-        public Vector3 direction { get { return m_Direction; } }
     }
 
     public static class Mathf
@@ -358,14 +295,9 @@ namespace UnityEngine
 
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int value) { return Math.Abs(value); }
         public static float Min(float a, float b) { return a < b ? a : b; }
-        public static int Min(int a, int b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
-        public static float Round(float f) { return (float)Math.Round(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
@@ -404,16 +336,6 @@ namespace UnityEngine
         public static int Range(int min, int max)
         {
             return max <= min ? min : generator.Next(min, max);
-        }
-
-        public static float Range(float min, float max)
-        {
-            return min + (float)generator.NextDouble() * (max - min);
-        }
-
-        public static float value
-        {
-            get { return (float)generator.NextDouble(); }
         }
     }
 }

@@ -96,44 +96,24 @@ namespace UnityEngine
             return !Same(x, y);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Runtime.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Runtime.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Runtime.Instantiate(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Runtime.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Instantiate((Object)original);
+            return (T)Runtime.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Instantiate((Object)original, position, rotation);
+            return (T)Runtime.Instantiate(original, null, true, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return (T)Instantiate((Object)original, position, rotation, parent);
+            return (T)Runtime.Instantiate(original, parent, true, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Instantiate((Object)original, parent);
+            return (T)Runtime.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
         }
 
         public static void Destroy(Object obj)

@@ -17,7 +17,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Vector2 center = (Vector2)collider.transform.position + collider.offset;
+                Vector2 center = collider.transform.position;
                 CircleCollider2D circle = collider as CircleCollider2D;
                 float reach = radius + (circle != null ? circle.radius : 0f);
                 if ((center - point).sqrMagnitude <= reach * reach)

@@ -7,7 +7,7 @@ using System.Text.Json.Nodes;
 
 namespace UnityEngine
 {
-    // File: {"int": {key: n}, "float": {key: f}, "string": {key: "s"}} at Host.PlayerPrefsPath,
+    // File: {"int": {key: n}, "string": {key: "s"}} at Host.PlayerPrefsPath,
     // else env RALMENEX_PREFS, else PlayerPrefs.json in the working directory.
     public static class PlayerPrefs
     {
@@ -53,7 +53,6 @@ namespace UnityEngine
                         if (root != null)
                         {
                             Load(root["int"] as JsonObject, n => n.GetValue<int>());
-                            Load(root["float"] as JsonObject, n => n.GetValue<float>());
                             Load(root["string"] as JsonObject, n => n.GetValue<string>());
                         }
                     }
@@ -77,17 +76,12 @@ namespace UnityEngine
         private static void Write()
         {
             JsonObject ints = new JsonObject();
-            JsonObject floats = new JsonObject();
             JsonObject strings = new JsonObject();
             foreach (KeyValuePair<string, object> pair in values)
             {
                 if (pair.Value is int)
                 {
                     ints[pair.Key] = (int)pair.Value;
-                }
-                else if (pair.Value is float)
-                {
-                    floats[pair.Key] = (float)pair.Value;
                 }
                 else
                 {
@@ -96,7 +90,6 @@ namespace UnityEngine
             }
             JsonObject root = new JsonObject();
             root["int"] = ints;
-            root["float"] = floats;
             root["string"] = strings;
             string path = FilePath;
             string folder = Path.GetDirectoryName(path);
@@ -128,22 +121,7 @@ namespace UnityEngine
             }
         }
 
-        public static int GetInt(string key)
-        {
-            return Get(key, 0);
-        }
-
         public static int GetInt(string key, int defaultValue)
-        {
-            return Get(key, defaultValue);
-        }
-
-        public static float GetFloat(string key)
-        {
-            return Get(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
         {
             return Get(key, defaultValue);
         }
@@ -159,11 +137,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value)
-        {
-            Set(key, value);
-        }
-
-        public static void SetFloat(string key, float value)
         {
             Set(key, value);
         }
@@ -189,15 +162,6 @@ namespace UnityEngine
                 {
                     Write();
                 }
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (gate)
-            {
-                Values.Clear();
-                Write();
             }
         }
 

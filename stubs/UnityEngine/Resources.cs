@@ -72,7 +72,6 @@ namespace UnityEngine
                 Debug.LogError("Resources: unreadable asset " + file);
                 return null;
             }
-            string name = LastPart(path);
             JsonElement script;
             Type type = systemTypeInstance;
             if (root.TryGetProperty("m_Script", out script) && script.ValueKind == JsonValueKind.String)
@@ -86,16 +85,14 @@ namespace UnityEngine
             }
             else if (IsArt(type))
             {
-                obj = Placeholder(type, name);
-                loaded[path] = obj;
-                return obj;
+                return LoadPlaceholder(path, type);
             }
             if (type.IsAbstract || type == typeof(ScriptableObject) || !typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 return null;
             }
             ScriptableObject asset = ScriptableObject.CreateInstance(type);
-            asset.name = name;
+            asset.name = LastPart(path);
             loaded[path] = asset;
             Serialization.ReadObject(root, asset, true);
             return Fit(asset, systemTypeInstance);
@@ -109,11 +106,13 @@ namespace UnityEngine
                 return null;
             }
             Object obj = Load(path, type);
-            if (obj == null && IsArt(type))
-            {
-                obj = Placeholder(type, LastPart(path));
-                loaded[path] = obj;
-            }
+            return obj == null && IsArt(type) ? LoadPlaceholder(path, type) : obj;
+        }
+
+        private static Object LoadPlaceholder(string path, Type type)
+        {
+            Object obj = Placeholder(type, LastPart(path));
+            loaded[path] = obj;
             return obj;
         }
 
@@ -156,7 +155,7 @@ namespace UnityEngine
             Object obj;
             if (type == typeof(Sprite))
             {
-                obj = Sprite.Create(new Texture2D(100, 100), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f));
+                obj = new Sprite(new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f));
             }
             else if (type == typeof(AudioClip))
             {
@@ -164,7 +163,7 @@ namespace UnityEngine
             }
             else if (typeof(Texture).IsAssignableFrom(type))
             {
-                obj = new Texture2D(100, 100);
+                obj = new Texture2D();
             }
             else
             {
@@ -196,20 +195,12 @@ namespace UnityEngine
                 {
                     if (t != null && (t.Name == name || t.FullName == name) && typeof(ScriptableObject).IsAssignableFrom(t))
                     {
-                        found = t;
-                        break;
+                        scriptTypes[name] = t;
+                        return t;
                     }
                 }
-                if (found != null)
-                {
-                    break;
-                }
             }
-            if (found != null)
-            {
-                scriptTypes[name] = found;
-            }
-            return found;
+            return null;
         }
     }
 }

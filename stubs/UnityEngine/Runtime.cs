@@ -55,19 +55,26 @@ namespace UnityEngine
             return fallback;
         }
 
+        // A message method with exactly this many parameters, or null.
+        private static MethodInfo FindMessage(Type type, string name, int parameters)
+        {
+            MethodInfo method = FindMethod(type, name, parameters == 1);
+            return method != null && method.GetParameters().Length == parameters ? method : null;
+        }
+
         private static Messages MessagesOf(Type type)
         {
             Messages m;
             if (!messages.TryGetValue(type, out m))
             {
                 m = new Messages();
-                m.Awake = FindMethod(type, "Awake", false);
-                m.OnEnable = FindMethod(type, "OnEnable", false);
-                m.Start = FindMethod(type, "Start", false);
-                m.Update = FindMethod(type, "Update", false);
-                m.OnDisable = FindMethod(type, "OnDisable", false);
-                m.OnDestroy = FindMethod(type, "OnDestroy", false);
-                m.OnApplicationFocus = FindMethod(type, "OnApplicationFocus", true);
+                m.Awake = FindMessage(type, "Awake", 0);
+                m.OnEnable = FindMessage(type, "OnEnable", 0);
+                m.Start = FindMessage(type, "Start", 0);
+                m.Update = FindMessage(type, "Update", 0);
+                m.OnDisable = FindMessage(type, "OnDisable", 0);
+                m.OnDestroy = FindMessage(type, "OnDestroy", 0);
+                m.OnApplicationFocus = FindMessage(type, "OnApplicationFocus", 1);
                 messages[type] = m;
             }
             return m;
@@ -79,10 +86,6 @@ namespace UnityEngine
             if (method == null)
             {
                 return null;
-            }
-            if (args == null && method.GetParameters().Length == 1)
-            {
-                args = new object[] { null };
             }
             try
             {
@@ -97,13 +100,10 @@ namespace UnityEngine
 
         private static void Message(MonoBehaviour behaviour, MethodInfo method)
         {
-            if (method != null && method.GetParameters().Length == 0)
+            object result = Call(behaviour, method, null);
+            if (result is IEnumerator && behaviour && behaviour.gameObject.activeInHierarchy)
             {
-                object result = Call(behaviour, method, null);
-                if (result is IEnumerator && behaviour && behaviour.gameObject.activeInHierarchy)
-                {
-                    behaviour.StartCoroutine((IEnumerator)result);
-                }
+                behaviour.StartCoroutine((IEnumerator)result);
             }
         }
 
@@ -214,17 +214,6 @@ namespace UnityEngine
 
         internal static Object FindObjectOfType(Type type)
         {
-            if (typeof(GameObject).IsAssignableFrom(type))
-            {
-                foreach (GameObject go in objects)
-                {
-                    if (go.activeInHierarchy)
-                    {
-                        return go;
-                    }
-                }
-                return null;
-            }
             foreach (Component c in components)
             {
                 if (!c.destroyed && type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy)
@@ -266,16 +255,6 @@ namespace UnityEngine
             if (!original)
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            ScriptableObject asset = original as ScriptableObject;
-            if (asset != null)
-            {
-                ScriptableObject copy = ScriptableObject.CreateInstance(asset.GetType());
-                Dictionary<object, object> assetMap = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-                assetMap[asset] = copy;
-                Serialization.CopyFields(asset, copy, assetMap);
-                copy.name = asset.name + "(Clone)";
-                return copy;
             }
             GameObject source = original as GameObject;
             Component component = original as Component;
@@ -352,15 +331,20 @@ namespace UnityEngine
 
         // ---- Destroy ----
 
-        internal static void Destroy(Object obj)
+        private static bool RefuseTransform(Object obj)
         {
-            if (!obj)
-            {
-                return;
-            }
             if (obj is Transform)
             {
                 Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+                return true;
+            }
+            return false;
+        }
+
+        internal static void Destroy(Object obj)
+        {
+            if (!obj || RefuseTransform(obj))
+            {
                 return;
             }
             if (!pendingDestroy.Contains(obj))
@@ -371,7 +355,7 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj)
         {
-            if (!obj)
+            if (!obj || RefuseTransform(obj))
             {
                 return;
             }
@@ -381,10 +365,6 @@ namespace UnityEngine
             if (go != null)
             {
                 DestroyTree(go);
-            }
-            else if (component is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
             }
             else if (component != null)
             {
@@ -437,8 +417,6 @@ namespace UnityEngine
             if (behaviour != null)
             {
                 Sleep(behaviour);
-                Coroutines.StopAll(behaviour);
-                Coroutines.CancelInvoke(behaviour, null);
                 if (behaviour.awoken)
                 {
                     Message(behaviour, MessagesOf(behaviour.GetType()).OnDestroy);
@@ -546,7 +524,7 @@ namespace UnityEngine
                 if (behaviour != null && behaviour.awoken && behaviour.isActiveAndEnabled)
                 {
                     MethodInfo method = MessagesOf(behaviour.GetType()).OnApplicationFocus;
-                    if (method != null && method.GetParameters().Length == 1)
+                    if (method != null)
                     {
                         Call(behaviour, method, new object[] { focus });
                     }

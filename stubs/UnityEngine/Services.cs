@@ -41,21 +41,6 @@ namespace UnityEngine
             get { return Runtime.unscaledDeltaTime; }
         }
 
-        public static float time
-        {
-            get { return (float)Runtime.time; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return (float)Runtime.unscaledTime; }
-        }
-
-        public static float realtimeSinceStartup
-        {
-            get { return (float)Runtime.unscaledTime; }
-        }
-
         public static int frameCount
         {
             get { return Runtime.frameCount; }
@@ -84,8 +69,6 @@ namespace UnityEngine
         private static Vector3 pointer;
         private static bool pressPending;
         private static bool down;
-        private static bool held;
-        private static bool up;
 
         public static Vector3 mousePosition
         {
@@ -95,16 +78,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button)
         {
             return button == 0 && down;
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && held;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && up;
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -123,11 +96,9 @@ namespace UnityEngine
             pressPending = true;
         }
 
-        // A press lasts one frame; the release is seen on the next one.
+        // A press lasts one frame.
         internal static void BeginFrame()
         {
-            up = held && !pressPending;
-            held = pressPending;
             down = pressPending;
             pressPending = false;
             keyDown = keyPending;
@@ -142,7 +113,7 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            pressPending = down = held = up = false;
+            pressPending = down = false;
             keyPending = keyDown = KeyCode.None;
             pointer = Vector3.zero;
         }
@@ -162,24 +133,14 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public static string identifier
-        {
-            get { return "com.ralmenex.likes"; }
-        }
-
         public static string bundleIdentifier
         {
-            get { return identifier; }
+            get { return "com.ralmenex.likes"; }
         }
 
         public static string streamingAssetsPath
         {
             get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
-        }
-
-        public static string persistentDataPath
-        {
-            get { return Directory.GetCurrentDirectory(); }
         }
 
         public static int targetFrameRate
@@ -219,27 +180,12 @@ namespace UnityEngine
             Write("", message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write("", message);
-        }
-
         public static void LogWarning(object message)
         {
             Write("Warning: ", message);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            Write("Warning: ", message);
-        }
-
         public static void LogError(object message)
-        {
-            Write("Error: ", message);
-        }
-
-        public static void LogError(object message, Object context)
         {
             Write("Error: ", message);
         }

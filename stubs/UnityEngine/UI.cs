@@ -19,16 +19,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToArray())
@@ -45,16 +35,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
         }
 
         public void Invoke(T0 arg0)
@@ -79,8 +59,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
-        public Color color = Color.white;
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
@@ -160,7 +138,6 @@ namespace UnityEngine.UI
 
     public class LayoutElement : UIBehaviour
     {
-        public float preferredWidth = -1f;
         public float preferredHeight = -1f;
     }
 }

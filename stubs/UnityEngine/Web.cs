@@ -15,6 +15,7 @@ namespace UnityEngine
         private static readonly HttpClient client = new HttpClient();
 
         private readonly string urlField;
+        private readonly int cacheGeneration = Caching.Generation;
         private volatile bool done;
         private byte[] data;
         private string errorField;
@@ -78,7 +79,7 @@ namespace UnityEngine
                 }
                 if (errorField == null && version >= 0)
                 {
-                    Caching.Store(urlField, version, data);
+                    Caching.Store(urlField, version, data, cacheGeneration);
                 }
             }
             catch (Exception e)
@@ -98,11 +99,6 @@ namespace UnityEngine
             get { return done; }
         }
 
-        public float progress
-        {
-            get { return done ? 1f : 0f; }
-        }
-
         public override bool keepWaiting
         {
             get { return !done; }
@@ -113,25 +109,14 @@ namespace UnityEngine
             get { return done ? errorField : null; }
         }
 
-        public byte[] bytes
-        {
-            get { return done && data != null ? data : new byte[0]; }
-        }
-
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(bytes); }
-        }
-
-        // A blank placeholder texture that keeps the downloaded bytes.
+        // A blank placeholder texture (the bytes are not decoded).
         public Texture2D texture
         {
             get
             {
                 if (textureField == null && done)
                 {
-                    textureField = new Texture2D(100, 100);
-                    textureField.data = bytes;
+                    textureField = new Texture2D();
                 }
                 return textureField;
             }
@@ -158,6 +143,7 @@ namespace UnityEngine
     {
         private static readonly object gate = new object();
         private static Dictionary<string, byte[]> entries;
+        private static int generation;
 
         public static bool ready
         {
@@ -180,10 +166,26 @@ namespace UnityEngine
             }
         }
 
-        internal static void Store(string url, int version, byte[] data)
+        internal static int Generation
+        {
+            get
+            {
+                lock (gate)
+                {
+                    return generation;
+                }
+            }
+        }
+
+        // A download begun before the cache was last unloaded (Host.Reset, another PlayerPrefs file) is not stored.
+        internal static void Store(string url, int version, byte[] data, int since)
         {
             lock (gate)
             {
+                if (since != generation)
+                {
+                    return;
+                }
                 Entries[Key(url, version)] = data;
                 JsonObject index = new JsonObject();
                 foreach (KeyValuePair<string, byte[]> pair in entries)
@@ -199,6 +201,7 @@ namespace UnityEngine
             lock (gate)
             {
                 entries = null;
+                generation++;
             }
         }
 
@@ -258,11 +261,6 @@ namespace UnityEngine
         // A listed asset is a blank placeholder of that name; names match without case, by full name or file name.
         public T LoadAsset<T>(string name) where T : Object
         {
-            return LoadAsset(name, typeof(T)) as T;
-        }
-
-        public Object LoadAsset(string name, Type type)
-        {
             Object asset;
             if (destroyed || name == null)
             {
@@ -275,22 +273,10 @@ namespace UnityEngine
                 {
                     return null;
                 }
-                if (type == typeof(Object) || type == typeof(Sprite))
-                {
-                    asset = Resources.Placeholder(typeof(Sprite), name);
-                }
-                else if (type == typeof(AudioClip) || typeof(Texture).IsAssignableFrom(type))
-                {
-                    asset = Resources.Placeholder(type, name);
-                }
-                else if (typeof(ScriptableObject).IsAssignableFrom(type))
-                {
-                    asset = ScriptableObject.CreateInstance(type);
-                    asset.name = name;
-                }
+                asset = Resources.Placeholder(typeof(T), name);
                 assets[name] = asset;
             }
-            return type.IsInstanceOfType(asset) ? asset : null;
+            return asset as T;
         }
 
         // Unload(false) keeps the assets already loaded; Unload(true) destroys them too.
