@@ -8,7 +8,7 @@ static class StoreCatalogue
 {
     /// <summary>
     /// id → (price, currency) from the stand-in's test override or the setting; null when there is no
-    /// catalogue (every product then sells at 0.99 USD).
+    /// catalogue (every product then sells at 0.99 USD, see TryGetPrice).
     /// </summary>
     internal static Dictionary<string, KeyValuePair<string, string>> Load(string file)
     {
@@ -33,5 +33,15 @@ static class StoreCatalogue
             }
         }
         return catalogue;
+    }
+
+    /// <summary>
+    /// Whether the catalogue sells the product, and at what (price, currency); without a catalogue every
+    /// product sells at 0.99 USD.
+    /// </summary>
+    internal static bool TryGetPrice(Dictionary<string, KeyValuePair<string, string>> catalogue, string id, out KeyValuePair<string, string> price)
+    {
+        price = new KeyValuePair<string, string>("0.99", "USD");
+        return catalogue == null || catalogue.TryGetValue(id, out price);
     }
 }

@@ -51,7 +51,7 @@ namespace Facebook.Unity
         {
             Record("LogInWithReadPermissions " + string.Join(",", permissions ?? new string[0]));
             account = FacebookAccount.Load();
-            AccessToken.CurrentAccessToken = account == null ? null : new AccessToken("facebook-stand-in:" + account.id, account.id);
+            AccessToken.CurrentAccessToken = account == null ? null : new AccessToken("facebook-stand-in:" + account.id);
             Result result = new Result();
             result.Cancelled = account == null;
             if (callback != null)
@@ -73,21 +73,8 @@ namespace Facebook.Unity
         /// </summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
-            string path = query ?? string.Empty;
+            string path = (query ?? string.Empty).Trim('/');
             string fields = null;
-            int q = path.IndexOf('?');
-            if (q >= 0)
-            {
-                foreach (string part in path.Substring(q + 1).Split('&'))
-                {
-                    if (part.StartsWith("fields="))
-                    {
-                        fields = Uri.UnescapeDataString(part.Substring(7));
-                    }
-                }
-                path = path.Substring(0, q);
-            }
-            path = path.Trim('/');
             if (formData != null && formData.ContainsKey("fields"))
             {
                 fields = formData["fields"];
@@ -151,7 +138,6 @@ namespace Facebook.Unity
             {
                 postCount++;
                 result.PostId = account.id + "_" + postCount;
-                FacebookStandIn.Shares.Add(contentURL == null ? string.Empty : contentURL.ToString());
             }
             if (callback != null)
             {
@@ -185,10 +171,9 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        internal AccessToken(string tokenString, string userId)
+        internal AccessToken(string tokenString)
         {
             TokenString = tokenString;
-            UserId = userId;
         }
 
         /// <summary>
@@ -197,8 +182,6 @@ namespace Facebook.Unity
         public static AccessToken CurrentAccessToken { get; internal set; }
 
         public string TokenString { get; private set; }
-
-        public string UserId { get; private set; }
     }
 
     /// <summary>
@@ -233,7 +216,5 @@ namespace Facebook.Unity
         public static string AccountPath;
         // Test-only: every SDK call, in order (e.g. "Init", "API GET me fields=first_name, last_name, picture", "AppInvite https://...").
         public static readonly List<string> Requests = new List<string>();
-        // Test-only: the links shared with ShareLink.
-        public static readonly List<string> Shares = new List<string>();
     }
 }

@@ -24,16 +24,14 @@ namespace Firebase.Database
         }
 
         /// <summary>
-        /// Only recorded; transactions run against the local file either way.
+        /// No effect: transactions run against the local file either way.
         /// </summary>
         public void GoOnline()
         {
-            DatabaseStandIn.Online = true;
         }
 
         public void GoOffline()
         {
-            DatabaseStandIn.Online = false;
         }
 
         internal static string FilePath()
@@ -216,7 +214,5 @@ namespace Firebase.Database
     {
         // Test-only: overrides the database file (RALMENEX_DATABASE, default database.json in the working dir); null uses the setting.
         public static string Path;
-        // Test-only: the state last set by GoOnline/GoOffline.
-        public static bool Online { get; internal set; } = true;
     }
 }

@@ -59,14 +59,12 @@ namespace GooglePlayGames
     {
         public bool authenticated { get; private set; }
 
-        public string id { get; private set; }
-
         /// <summary>
         /// Succeeds when the account file has a "playGames" section with an id.
         /// </summary>
         public void Authenticate(Action<bool> callback)
         {
-            id = LoadId();
+            string id = LoadId();
             authenticated = id != null;
             Console.WriteLine("Google Play Games: sign-in " + (authenticated ? SignInStatus.Success + " as " + id : SignInStatus.Canceled.ToString()));
             if (callback != null)

@@ -74,18 +74,12 @@ namespace I2.Loc
 
         static string ResourcesFolder()
         {
-            if (!string.IsNullOrEmpty(LocalizationStandIn.ResourcesPath))
+            if (!string.IsNullOrEmpty(UnityEngine.Host.ResourcesPath))
             {
-                return LocalizationStandIn.ResourcesPath;
+                return UnityEngine.Host.ResourcesPath;
             }
             string env = Environment.GetEnvironmentVariable("RALMENEX_RESOURCES");
             return string.IsNullOrEmpty(env) ? Path.Combine(AppContext.BaseDirectory, "Resources") : env;
         }
-    }
-
-    public static class LocalizationStandIn
-    {
-        // Test-only: overrides the resources folder (RALMENEX_RESOURCES, default <AppContext.BaseDirectory>/Resources); null uses the setting.
-        public static string ResourcesPath;
     }
 }

@@ -20,7 +20,7 @@ namespace UnityEngine.Advertisements
     {
         public static bool IsReady(string placementId)
         {
-            return UnityAdsStandIn.Ready;
+            return true;
         }
 
         public static void Show(string placementId)
@@ -30,19 +30,10 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            ShowResult result;
-            if (!IsReady(placementId))
-            {
-                Console.WriteLine("Unity Ads: placement " + placementId + " not ready");
-                result = ShowResult.Failed;
-            }
-            else
-            {
-                UnityAdsStandIn.Shown.Add(placementId);
-                bool closed = UnityAdsStandIn.CloseRewardedEarly || Environment.GetEnvironmentVariable("RALMENEX_REWARDED") == "closed";
-                result = closed ? ShowResult.Skipped : ShowResult.Finished;
-                Console.WriteLine("Unity Ads: showing " + placementId + ": " + result);
-            }
+            UnityAdsStandIn.Shown.Add(placementId);
+            bool closed = UnityAdsStandIn.CloseRewardedEarly || Environment.GetEnvironmentVariable("RALMENEX_REWARDED") == "closed";
+            ShowResult result = closed ? ShowResult.Skipped : ShowResult.Finished;
+            Console.WriteLine("Unity Ads: showing " + placementId + ": " + result);
             if (showOptions != null && showOptions.resultCallback != null)
             {
                 showOptions.resultCallback(result);
@@ -52,8 +43,6 @@ namespace UnityEngine.Advertisements
 
     public static class UnityAdsStandIn
     {
-        // Test-only: whether placements are ready (default true).
-        public static bool Ready = true;
         // Test-only: placement ids shown, in order.
         public static readonly List<string> Shown = new List<string>();
         // Test-only: the viewer closes videos early, giving Skipped (as does RALMENEX_REWARDED=closed).

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine.Purchasing
@@ -18,17 +19,13 @@ namespace UnityEngine.Purchasing
             ProductCollection products = new ProductCollection();
             foreach (KeyValuePair<ProductDefinition, IDs> entry in builder.products)
             {
-                KeyValuePair<string, string> price = new KeyValuePair<string, string>("0.99", "USD");
-                bool sold = catalogue == null;
-                if (catalogue != null)
+                KeyValuePair<string, string> price;
+                bool sold = StoreCatalogue.TryGetPrice(catalogue, entry.Key.id, out price);
+                foreach (KeyValuePair<string, string> storeId in entry.Value)
                 {
-                    sold = catalogue.TryGetValue(entry.Key.id, out price);
-                    foreach (KeyValuePair<string, string> storeId in entry.Value)
+                    if (!sold && storeId.Key != null)
                     {
-                        if (!sold && storeId.Key != null)
-                        {
-                            sold = catalogue.TryGetValue(storeId.Key, out price);
-                        }
+                        sold = StoreCatalogue.TryGetPrice(catalogue, storeId.Key, out price);
                     }
                 }
                 if (sold)
@@ -36,7 +33,7 @@ namespace UnityEngine.Purchasing
                     products.Add(new Product(entry.Key, new ProductMetadata(decimal.Parse(price.Key, CultureInfo.InvariantCulture), price.Value)));
                 }
             }
-            if (!products.all.GetEnumerator().MoveNext())
+            if (!products.all.Any())
             {
                 Console.WriteLine("Unity IAP: initialization failed, no products available");
                 listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
@@ -87,7 +84,7 @@ namespace UnityEngine.Purchasing
             public void RestoreTransactions(Action<bool> callback)
             {
                 Console.WriteLine("Unity IAP: restoring purchases");
-                foreach (Product product in new List<Product>(collection.all))
+                foreach (Product product in collection.all)
                 {
                     if (product.definition.type == ProductType.NonConsumable && StoreStandIn.IsPaid(product.definition.id))
                     {

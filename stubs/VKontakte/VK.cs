@@ -86,7 +86,7 @@ namespace RalmeNex.VKontakte
             Console.WriteLine("VK: API " + request);
 
             VKAPIRequestResult result = new VKAPIRequestResult();
-            if (account == null || AccessToken == null)
+            if (account == null)
             {
                 result.error = new VKError { code = 5, description = "User authorization failed", failureReason = "not logged in" };
             }
@@ -107,7 +107,7 @@ namespace RalmeNex.VKontakte
                 List<object> items = new List<object>();
                 foreach (VKUser friend in friends.Take(count))
                 {
-                    items.Add(Param(p, "extended") == "1" ? (object)UserDict(friend) : friend.id);
+                    items.Add(UserDict(friend));
                 }
                 result.response = new Dictionary<string, object> { { "count", (long)friends.Count }, { "items", items } };
             }
