@@ -140,14 +140,11 @@ public class CupController : MonoBehaviour
         Vector3 position = old.GoTransform.position;
         int index = balls.IndexOf(old);
         Ball ball = SpawnBall(prefab, position, false);
-        balls.Remove(ball);
         if (index >= 0)
         {
+            // SpawnBall appended it.
+            balls.RemoveAt(balls.Count - 1);
             balls[index] = ball;
-        }
-        else
-        {
-            balls.Add(ball);
         }
         ball.SetColor(color);
 

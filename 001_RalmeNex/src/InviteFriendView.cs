@@ -28,8 +28,9 @@ public class InviteFriendView : MonoBehaviour
         name = "Friend_" + profile.Id;
         nameText.text = profile.Fullname;
         awardText.text = string.Format("+{0}", award.FullAmountText);
-        awardCurrencyIcon.sprite = award.CurrencyIcon;
-        awardCurrencyIcon.gameObject.SetActive(award.CurrencyIcon != null);
+        Sprite icon = award.CurrencyIcon;
+        awardCurrencyIcon.sprite = icon;
+        awardCurrencyIcon.gameObject.SetActive(icon != null);
         SetState(true, false, false, false);
         if (profile.Photo != null)
         {

@@ -90,18 +90,6 @@ public class LevelTableController : MonoBehaviour
         SelectLevel(gameScenario.GetLevelById(levelId));
     }
 
-    /// <summary>
-    /// Same as tapping the button "Episode_&lt;episodeId&gt;".
-    /// </summary>
-    public void OnEpisodeBtn(string episodeId)
-    {
-        foreach (Episode episode in episodeButtons.Keys)
-        {
-            if (episode.Config.episodeID.ToString() == episodeId)
-                SelectEpisode(episode);
-        }
-    }
-
     void SelectLevel(Level level)
     {
         // Locked levels cannot be played.

@@ -9,36 +9,31 @@ public class WalletController : MonoBehaviour
     public Text coinsText;
     public ShopViewController shopViewController;
 
-    Player player;
-    float shownAmount = -1f;
+    PlayerMoney coins;
+    float shownAmount;
 
     public void Init(Player player)
     {
-        this.player = player;
-        UpdateBalance();
+        coins = player.Wallet.Get(MoneyType.Coins);
+        ShowBalance();
     }
 
     public void Terminate()
     {
-        player = null;
-        shownAmount = -1f;
+        coins = null;
     }
 
     void Update()
     {
         // Nothing raises an event when the wallet changes, so the balance is polled.
-        if (player != null)
-            UpdateBalance();
+        if (coins != null && coins.amount != shownAmount)
+            ShowBalance();
     }
 
-    void UpdateBalance()
+    void ShowBalance()
     {
-        PlayerMoney coins = player.Wallet.Get(MoneyType.Coins);
-        if (coins.amount != shownAmount)
-        {
-            shownAmount = coins.amount;
-            coinsText.text = coins.FullAmountText;
-        }
+        shownAmount = coins.amount;
+        coinsText.text = coins.FullAmountText;
     }
 
     public void OnShopBtn()
