@@ -3,7 +3,6 @@
 // ~0.1 s of frames after each.
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -14,8 +13,6 @@ public static class Program
 {
     public static int Main(string[] options)
     {
-        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("RALMENEX_PREFS")))
-            Host.PlayerPrefsPath = Path.Combine(Directory.GetCurrentDirectory(), "PlayerPrefs.json");
         Scenes.Register();
         SceneManager.LoadScene(options.Length > 0 && options[0] == "vk" ? "VkontakteExample" : "Init");
         for (int i = 0; i < 30 * 30 && Current() == null; i++)
@@ -85,11 +82,12 @@ public static class Program
     static void Tap(GameObject go)
     {
         UIViewController screen = Current();
-        if (go.GetComponent<Ball>() == null && (screen == null || !Under(go.transform, screen.transform)))
+        Ball ball = go.GetComponent<Ball>();
+        if (ball == null && (screen == null || !Under(go.transform, screen.transform)))
             throw new ArgumentException(go.name + " is not on the current screen");
         Button button = go.GetComponent<Button>();
         Toggle toggle = go.GetComponent<Toggle>();
-        if (go.GetComponent<Ball>() != null)
+        if (ball != null)
             Host.SetPointer(go.transform.position);
         else if (button != null)
             Host.Click(button);

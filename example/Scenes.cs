@@ -119,7 +119,8 @@ public static class Scenes
             ShopItemChild<ShopItemController>(shots, "Shots_Pack"),
             ShopItemChild<FreeShopItemController>(shots, "Free_Shot"),
             ShopItemChild<ShopItemController>(shots, "Shots_Unlimited") };
-        Screen<ShopViewController>().specialOfferController = Filled(Add<ComboShopItemController>(Screen<ShopViewController>(), "specialOfferController"));
+        ShopViewController shop = Screen<ShopViewController>();
+        shop.specialOfferController = Filled(Add<ComboShopItemController>(shop, "specialOfferController"));
 
         SettingsViewController settings = Screen<SettingsViewController>();
         settings.socialPanelsCtrls = new List<SocialNetworkPanelController>();
@@ -188,11 +189,11 @@ public static class Scenes
     static Game BuildGamePrefab()
     {
         GameObject go = Host.MakePrefab(new GameObject("Game"));
-        go.AddComponent<InputController>();
-        go.AddComponent<CupController>();
+        InputController input = go.AddComponent<InputController>();
+        CupController cup = go.AddComponent<CupController>();
         Game g = go.AddComponent<Game>();
-        g.inputController = go.GetComponent<InputController>();
-        g.cupController = go.GetComponent<CupController>();
+        g.inputController = input;
+        g.cupController = cup;
         g.levelCompletedEffect = EffectPrefab("LevelCompleted");
         g.levelFailedEffect = EffectPrefab("LevelFailed");
         g.megaPopularEffect = EffectPrefab("MegaPopular");
@@ -247,10 +248,11 @@ public static class Scenes
         ball.ballType = type;
         ball.config = Resources.Load<GameSpritesConfig>("Configs/BallSprites/" + type);
         bool special = type == BallType.Bomb || type == BallType.StepsBonus || type == BallType.Crop || type == BallType.Dislike || type == BallType.Europe;
+        bool stone = type == BallType.StoneLight || type == BallType.StoneMedium || type == BallType.StoneHard;
         ball.ballColor = special ? BallColor.NOColor : BallColor.AnyColor;
-        if (type == BallType.Dislike || type == BallType.StoneLight || type == BallType.StoneMedium || type == BallType.StoneHard)
+        if (type == BallType.Dislike || stone)
             ball.touchable = false;
-        if (type == BallType.StoneLight || type == BallType.StoneMedium || type == BallType.StoneHard)
+        if (stone)
             ball.score = 2 + (type - BallType.StoneLight) * 2;
         if (ball is BallCrop)
             ((BallCrop)ball).cropRect = new Rect(-2f, -3.8f, 4f, 3f);
@@ -296,15 +298,15 @@ public static class Scenes
 
     static object Make(Type t, string name, Transform parent, bool inPrefab, int depth)
     {
-        if (!inPrefab)
+        if (!inPrefab && t != typeof(UIViewController))
         {
             foreach (KeyValuePair<Type, Component> pair in shared)
             {
-                if (t.IsAssignableFrom(pair.Key) && t != typeof(UIViewController))
+                if (t.IsAssignableFrom(pair.Key))
                     return pair.Value;
             }
         }
-        if (t.IsSubclassOf(typeof(UIViewController)) || t == typeof(UIViewController) || t == typeof(UINavigationController) || t == typeof(Game))
+        if (typeof(UIViewController).IsAssignableFrom(t) || t == typeof(UINavigationController) || t == typeof(Game))
             return null;
         if (name.EndsWith("Prefab") && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
             return Prefab(t, name, depth);
@@ -321,12 +323,9 @@ public static class Scenes
         if (t == typeof(AudioClip))
             return Host.Placeholder<AudioClip>(name);
         if (t == typeof(Sprite[]))
-        {
-            Sprite[] sprites = new Sprite[SpriteListSize];
-            for (int i = 0; i < sprites.Length; i++)
-                sprites[i] = Host.Placeholder<Sprite>(name + "_" + i);
-            return sprites;
-        }
+            return Sprites(name);
+        if (t == typeof(List<Sprite>))
+            return new List<Sprite>(Sprites(name));
         if (t.IsArray)
             return Array.CreateInstance(t.GetElementType(), 0);
         if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
@@ -334,14 +333,22 @@ public static class Scenes
             Type item = t.GetGenericArguments()[0];
             IList list = (IList)Activator.CreateInstance(t);
             bool widgets = typeof(Component).IsAssignableFrom(item) && !item.IsAbstract && !item.IsSubclassOf(typeof(UIViewController));
-            int count = item == typeof(Sprite) ? SpriteListSize : widgets && depth < MaxDepth ? ListSize : 0;
+            int count = widgets && depth < MaxDepth ? ListSize : 0;
             for (int i = 0; i < count; i++)
-                list.Add(item == typeof(Sprite) ? Host.Placeholder<Sprite>(name + "_" + i) : Widget(item, Child(parent, name + "_" + i).gameObject, inPrefab, depth + 1));
+                list.Add(Widget(item, Child(parent, name + "_" + i).gameObject, inPrefab, depth + 1));
             return list;
         }
         if (t.IsClass && t.IsDefined(typeof(SerializableAttribute)) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             return Activator.CreateInstance(t, true);
         return null;
+    }
+
+    static Sprite[] Sprites(string name)
+    {
+        Sprite[] sprites = new Sprite[SpriteListSize];
+        for (int i = 0; i < sprites.Length; i++)
+            sprites[i] = Host.Placeholder<Sprite>(name + "_" + i);
+        return sprites;
     }
 
     static Component Widget(Type t, GameObject go, bool inPrefab, int depth)

@@ -165,6 +165,15 @@ public abstract class GameTest : IDisposable
         NewProcess();
     }
 
+    // The signed-in social accounts (Facebook, VK, Play Games sections) in a file of the test's folder.
+    protected string WriteAccount(string json)
+    {
+        string path = Path.Combine(dir, "account.json");
+        File.WriteAllText(path, json);
+        FacebookStandIn.AccountPath = VKStandIn.AccountPath = PlayGamesStandIn.AccountPath = path;
+        return path;
+    }
+
     protected static UINavigationController Nav
     {
         get { return UnityEngine.Object.FindObjectOfType<UINavigationController>(); }
@@ -273,14 +282,19 @@ public abstract class GameTest : IDisposable
         User.Player.Inventory.Followers.Add(level.ID, rating);
     }
 
+    // The level's briefing and a click on Play, then frames until the game screen is up.
+    protected static Game PlayLevel(LevelDescriptionViewController briefing, Level level)
+    {
+        briefing.InitWithLevel(level);
+        Assert.True(Host.Click(briefing.playBtn));
+        RunUntil(() => Current is GameViewController);
+        return UnityEngine.Object.FindObjectOfType<Game>();
+    }
+
     // Briefing, Play, the game reaches the score and runs out of steps, then the result screen.
     protected static LevelResultViewController PlayToResult(MainMenuViewController menu, string levelId, int score)
     {
-        LevelDescriptionViewController briefing = menu.levelDescriptionController;
-        briefing.InitWithLevel(User.Player.GameScenario.GetLevelById(levelId));
-        Assert.True(Host.Click(briefing.playBtn));
-        RunUntil(() => Current is GameViewController);
-        Game game = UnityEngine.Object.FindObjectOfType<Game>();
+        Game game = PlayLevel(menu.levelDescriptionController, User.Player.GameScenario.GetLevelById(levelId));
         game.Progress.AddScore(score);
         while (!game.Progress.IsFinished)
             game.Progress.NextStep();

@@ -1,6 +1,4 @@
-using System.IO;
 using Firebase.Analytics;
-using GooglePlayGames;
 using RalmeNex.VKontakte;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -9,21 +7,13 @@ using Xunit;
 // The in-game tutorial, the settings screen's links and VK community, leaderboards and achievements (jobs 18, 10, 13).
 public class MenuExtrasTests : GameTest
 {
-    void WriteAccount()
-    {
-        string path = Path.Combine(dir, "account.json");
-        File.WriteAllText(path, "{\"vk\":{\"id\":7,\"first_name\":\"Ann\",\"last_name\":\"Lee\"},\"playGames\":{\"id\":\"g1\"}}");
-        VKStandIn.AccountPath = PlayGamesStandIn.AccountPath = path;
-    }
+    const string Account = "{\"vk\":{\"id\":7,\"first_name\":\"Ann\",\"last_name\":\"Lee\"},\"playGames\":{\"id\":\"g1\"}}";
 
     static Game PlayFirstLevel()
     {
-        LevelDescriptionViewController briefing = Screen<LevelDescriptionViewController>();
-        briefing.InitWithLevel(User.Player.GameScenario.ScenarioLevels[0]);
-        Assert.True(Host.Click(briefing.playBtn));
-        RunUntil(() => Current is GameViewController);
+        Game game = PlayLevel(Screen<LevelDescriptionViewController>(), User.Player.GameScenario.ScenarioLevels[0]);
         Host.RunFor(2.5f);
-        return Object.FindObjectOfType<Game>();
+        return game;
     }
 
     static bool Logged(string unity, string firebase)
@@ -59,7 +49,7 @@ public class MenuExtrasTests : GameTest
     [Fact]
     public void Settings_LinkOpensUrl_JoiningVKCommunityOffersItsPage()
     {
-        WriteAccount();
+        WriteAccount(Account);
         StartToMainMenu();
         Call("botomPanelController", "OnSettingsBtn");
         SettingsViewController settings = Assert.IsType<SettingsViewController>(Current);
@@ -83,7 +73,7 @@ public class MenuExtrasTests : GameTest
     [Fact]
     public void BottomPanel_LeaderboardsAndAchievements_OpenPlayGamesUI()
     {
-        WriteAccount();
+        WriteAccount(Account);
         StartToMainMenu();
         Assert.True(GameService.Instance.IsAuthenticated);
         using (ConsoleLog log = new ConsoleLog())

@@ -15,14 +15,6 @@ public class SocialAndCloudTests : GameTest
         "{\"id\":11,\"first_name\":\"Bo\"},{\"id\":12,\"first_name\":\"Cy\"},{\"id\":13,\"first_name\":\"Di\",\"is_app_user\":1}]}," +
         "\"facebook\":{\"id\":\"42\",\"first_name\":\"Ann\",\"last_name\":\"Lee\"},\"playGames\":{\"id\":\"g1\"}}";
 
-    string WriteAccount(string json)
-    {
-        string path = Path.Combine(dir, "account.json");
-        File.WriteAllText(path, json);
-        FacebookStandIn.AccountPath = VKStandIn.AccountPath = PlayGamesStandIn.AccountPath = path;
-        return path;
-    }
-
     static SocialNetworkPanelController OpenSettingsPanel(MainMenuViewController menu, SocialNetworkType network)
     {
         menu.botomPanelController.OnSettingsBtn();

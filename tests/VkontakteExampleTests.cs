@@ -1,4 +1,3 @@
-using System.IO;
 using RalmeNex.VKontakte;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -21,8 +20,7 @@ public class VkontakteExampleTests : GameTest
         Call("VkontakteExample", "VKLogin");
         Assert.Equal("Error: -1:The user cancelled the login", Message);
 
-        VKStandIn.AccountPath = Path.Combine(dir, "account.json");
-        File.WriteAllText(VKStandIn.AccountPath, "{\"vk\":{\"id\":7,\"first_name\":\"Ann\"}}");
+        WriteAccount("{\"vk\":{\"id\":7,\"first_name\":\"Ann\"}}");
         Call("VkontakteExample", "VKInit");
         Assert.Equal("state: VKAuthorizationInitialized \n", Message);
         Call("VkontakteExample", "VKLogin");
