@@ -109,6 +109,7 @@ public static class Program
             if (asset != null)
             {
                 m.Invoke(asset, null);
+                Host.SaveAsset((ScriptableObject)asset);
                 return true;
             }
         }

@@ -20,6 +20,9 @@ public static class Scenes
     // manager, the Game prefab), wired by type.
     static readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
     static readonly List<GameObject> roots = new List<GameObject>();
+    // Button fields whose handler is not named On<FieldName>.
+    static readonly Dictionary<string, string> handlers = new Dictionary<string, string> {
+        { "buyButton", "OnBuyBtnPressed" }, { "inviteButton", "OnInviteBtn" }, { "noPhotoBtn", "OnItemClick" } };
 
     // Full-page screens; every other screen is a dialog over the one below.
     static readonly HashSet<Type> pages = new HashSet<Type> {
@@ -154,11 +157,26 @@ public static class Scenes
         }
 
         Screen<NoAdsViewController>().shopItemController.shopItem = Resources.Load<ShopItem>("Items/No_Ads");
+        Screen<RateViewController>().feedbackView.storeAppId = Application.bundleIdentifier;
         Screen<EpisodeAvailableViewController>().unlockShopItemController.shopItem = Resources.Load<ShopItem>("Items/Episode_Unlock");
         // The in-game booster buttons live in the game screen's boosters panel.
         GameViewController gameView = Screen<GameViewController>();
         UnityEngine.Object.DestroyImmediate(gameView.boostersController.panelView.gameObject);
         gameView.boostersController.panelView = gameView.boostersPanelView;
+
+        // Buttons whose handler is on another object, or that no field holds.
+        LevelResultViewController result = Screen<LevelResultViewController>();
+        Host.AddPersistentListener(result.vkShareBtn.shareButton.onClick, result, "OnVKShareBtn");
+        Host.AddPersistentListener(result.fbShareBtn.shareButton.onClick, result, "OnFBShareBtn");
+        InGameBoostersController boosters = gameView.boostersController;
+        Host.AddPersistentListener(boosters.openPanelButton.onClick, gameView.boostersPanelView, "Show");
+        for (int i = 0; i < boosters.boosterButtons.Count; i++)
+            Host.AddPersistentListener(boosters.boosterButtons[i].onClick, boosters, "OnBoosterBtn", i);
+        BoosterItemView boosterItem = Screen<LevelDescriptionViewController>().boostersController.boosterItemPrefab;
+        Host.AddPersistentListener(boosterItem.gameObject.AddComponent<Button>().onClick, boosterItem, "OnBoosterClick");
+        NoAdsViewController noAds = Screen<NoAdsViewController>();
+        Host.AddPersistentListener(Add<Button>(noAds, "restoreBtn").onClick, noAds, "OnRestoreBtn");
+        Host.AddPersistentListener(Add<Button>(mainMenu, "noAdsBtn").onClick, nav, "Push", noAds);
     }
 
     static T Add<T>(Component parent, string name) where T : Component
@@ -372,14 +390,18 @@ public static class Scenes
         return c;
     }
 
-    // The scene's click wiring: a Button or Toggle field calls its owner's On<FieldName>().
+    // The scene's click wiring: a Button or Toggle field calls its owner's On<FieldName>(), or the handler
+    // that `handlers` names; a button keeps its listener in the clones of a prefab.
     static void Listen(Component owner, string field, object widget)
     {
-        MethodInfo handler = owner.GetType().GetMethod("On" + char.ToUpper(field[0]) + field.Substring(1), Type.EmptyTypes);
+        string name;
+        if (!handlers.TryGetValue(field, out name))
+            name = "On" + char.ToUpper(field[0]) + field.Substring(1);
+        MethodInfo handler = owner.GetType().GetMethod(name, Type.EmptyTypes);
         if (handler == null)
             return;
         if (widget is Button)
-            ((Button)widget).onClick.AddListener(() => handler.Invoke(owner, null));
+            Host.AddPersistentListener(((Button)widget).onClick, owner, name);
         else if (widget is Toggle)
             ((Toggle)widget).onValueChanged.AddListener(on => handler.Invoke(owner, null));
     }

@@ -48,13 +48,13 @@ public class BriefingAndResultTests : GameTest
         Assert.Equal("3", bomb.countText.text);
         Assert.False(bomb.selectedView.activeSelf);
 
-        bomb.OnBoosterClick();
+        Assert.True(TapButton("Booster_Bomb"));
         Assert.True(bomb.selectedView.activeSelf);
-        bomb.OnBoosterClick();
+        Assert.True(TapButton("Booster_Bomb"));
         Assert.False(bomb.selectedView.activeSelf);
-        bomb.OnBoosterClick();
+        Assert.True(TapButton("Booster_Bomb"));
 
-        briefing.OnPlayBtn();
+        Assert.True(TapButton("playBtn"));
         Host.RunFor(2.2f);
         Game game = UnityEngine.Object.FindObjectOfType<Game>();
         Assert.Single(game.cupController.balls, b => b.ballType == BallType.Bomb);
@@ -78,12 +78,36 @@ public class BriefingAndResultTests : GameTest
         Assert.True(briefing.IsVisible);
         Assert.StartsWith("19:5", shots.timeToNextShotText.text);
 
-        shots.shopItemControllers[0].OnBuyBtnPressed();
+        Assert.True(TapButton("Shots_Pack/buyButton"));
         Host.RunFor(1f);
         Assert.Equal(10, lives.AvailableLivesCount);
         Assert.Equal(60f, User.Player.Wallet.Get(MoneyType.Coins).amount);
         Assert.Same(briefing, Current);
         Assert.Equal("10", briefing.shotsCountText.text);
+    }
+
+    [Fact]
+    public void NoLives_FreeShotVideoGivesOneLife_NotAgainDuringItsCooldown()
+    {
+        Start();
+        Lives lives = User.Player.Inventory.Lives;
+        for (int i = 0; i < 10; i++)
+            lives.SpendLife();
+        LevelDescriptionViewController briefing = OpenBriefing("Level_1_1");
+        Assert.True(TapButton("playBtn"));
+        Assert.IsType<ShotsViewController>(Current);
+
+        Assert.True(TapButton("Free_Shot/buyButton"));
+        Host.RunFor(0.5f);
+        Assert.Equal(1, lives.AvailableLivesCount);
+        Assert.Same(briefing, Current);
+
+        lives.SpendLife();
+        Assert.True(TapButton("playBtn"));
+        Assert.IsType<ShotsViewController>(Current);
+        Assert.False(TapButton("Free_Shot/buyButton"));
+        Host.RunFor(0.5f);
+        Assert.Equal(0, lives.AvailableLivesCount);
     }
 
     [Fact]

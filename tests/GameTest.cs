@@ -234,6 +234,16 @@ public abstract class GameTest : IDisposable
         Host.RunFor(0.1f);
     }
 
+    // The host's `tap <button>`: a click on the named button, then frames; false when the button is disabled.
+    protected static bool TapButton(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        Assert.True(go != null, "no active object " + name);
+        bool clicked = Host.Click(go.GetComponent<Button>());
+        Host.RunFor(0.1f);
+        return clicked;
+    }
+
     // The host's `back` (the Android back key).
     protected static void Back()
     {

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Firebase.Analytics;
 using RalmeNex.VKontakte;
 using UnityEngine;
@@ -19,6 +21,31 @@ public class MenuExtrasTests : GameTest
     static bool Logged(string unity, string firebase)
     {
         return UnityAnalyticsStandIn.Events.Exists(e => e.Key == unity) && FirebaseAnalyticsStandIn.Events.Exists(e => e.Key == firebase);
+    }
+
+    [Fact]
+    public void EditorCommands_ShareConfigSetLevelsThenFillVKTerms_InTheHost_ShareStillPays()
+    {
+        WriteAccount(Account);
+        TextReader input = Console.In;
+        Console.SetIn(new StringReader("call ShareConfig SetLevels\ncall ShareConfig FillVKTerms\nquit\n"));
+        try
+        {
+            Program.Main(new string[0]);
+        }
+        finally
+        {
+            Console.SetIn(input);
+        }
+        ShareConfig config = Resources.Load<ShareConfig>("ShareConfig");
+        GameScenario scenario = User.Player.GameScenario;
+        Assert.Equal(scenario.ScenarioLevels.Count + scenario.TimeEpisode.Levels.Count, config.levels.Count);
+        Assert.All(config.levels, l => Assert.Equal(20, l.vkontakte.messageLocalisationTerms.Count));
+
+        PlayToResult(ToMainMenu(), "Level_1_1", 600);
+        int coins = Coins;
+        Assert.True(TapButton("vkShareBtn/shareButton"));
+        Assert.Equal(coins + 5, Coins);
     }
 
     [Fact]

@@ -117,7 +117,7 @@ public class PlayLevelTests : GameTest
         Assert.Same(playOn, Current);
         Assert.Equal(0f, Time.timeScale);
 
-        playOn.shopItemController.OnBuyBtnPressed();
+        Assert.True(TapButton("PlayOnViewController/shopItemController/buyButton"));
         Host.RunFor(0.2f);
         Assert.Same(Screen<GameViewController>(), Current);
         Assert.Equal(1f, Time.timeScale);
@@ -137,6 +137,31 @@ public class PlayLevelTests : GameTest
         Assert.Equal(0, level.Data.Highscores);
         Assert.Equal(0, Followers.LoadFromPrefs().Count);
         Assert.Empty(raised);
+    }
+
+    [Fact]
+    public void InGameBoosters_PanelPausesTheLevel_OwnedBoosterDropsIntoTheCup_MissingOneOpensItsPurchase()
+    {
+        Game game = Play(1, 3);
+        ConsumableItem bombs = User.Player.Inventory.GetConsumableItem("Bomb");
+        bombs.Add(1);
+        GameObject panel = Screen<GameViewController>().boostersPanelView.panel;
+        int inCup = game.cupController.balls.Count(b => b.ballType == BallType.Bomb);
+
+        Assert.True(TapButton("openPanelButton"));
+        Assert.True(panel.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+
+        Assert.True(TapButton("boosterButtons_0"));
+        Host.RunFor(1f);
+        Assert.Equal(0, bombs.Count);
+        Assert.False(panel.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(inCup + 1, game.cupController.balls.Count(b => b.ballType == BallType.Bomb));
+
+        Assert.True(TapButton("openPanelButton"));
+        Assert.True(TapButton("boosterButtons_0"));
+        Assert.Equal("Bomb", Assert.IsType<ConsumableViewController>(Current).shopItemController.titleText.text);
     }
 
     [Fact]

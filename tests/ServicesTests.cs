@@ -175,7 +175,7 @@ public class ServicesTests : GameTest
         using (ConsoleLog log = new ConsoleLog())
         {
             rate.feedbackView.gameObject.SendMessage("OnRateBtn");
-            Assert.Contains("Store review page", log.Text);
+            Assert.Contains("Store review page: " + Application.bundleIdentifier, log.Text);
         }
         Assert.Same(result, Current);
         Assert.Equal(RalmeNex.GameVersion.Revision, User.Player.Settings.RateWasShownAtVersion);

@@ -41,16 +41,20 @@ public class ShopAndAdsTests : GameTest
         ConsumableItem bombs = User.Player.Inventory.GetConsumableItem(BallType.Bomb.ToString());
 
         Call("levelTableController", "OnLevelBtn", "Level_1_2");
-        Call("Booster_Bomb", "OnBoosterClick");
+        Assert.True(TapButton("Booster_Bomb"));
         Assert.Equal("x3", Assert.IsType<ConsumableViewController>(Current).countText.text);
 
-        Call("shopItemController", "OnBuyBtnPressed");
+        Assert.True(TapButton("shopItemController/buyButton"));
         Assert.IsType<ShopViewController>(Current);
         Assert.Equal(15, Coins);
         Assert.Equal(0, bombs.Count);
 
         int videos = RewardedVideos;
-        Call("FreeShopItem_Free_Coins", "OnBuyBtnPressed");
+        using (ConsoleLog log = new ConsoleLog())
+        {
+            Assert.True(TapButton("FreeShopItem_Free_Coins/buyButton"));
+            Assert.DoesNotContain("Error", log.Text);
+        }
         Assert.Equal(videos + 1, RewardedVideos);
         Assert.False(AudioListener.pause);
         Assert.False(Screen<ShopViewController>().IsVisible);
@@ -75,7 +79,7 @@ public class ShopAndAdsTests : GameTest
         Assert.Equal("$1.49", small.priceView.amountText.text);
         Assert.True(small.buyButton.enabled);
 
-        Call("ShopItem_Wallet_Small", "OnBuyBtnPressed");
+        Assert.True(TapButton("ShopItem_Wallet_Small/buyButton"));
         Assert.Equal(30, Coins);
         Assert.Equal(0, User.GameExperience.NumberOfRealPurchases);
         Assert.IsType<ShopViewController>(Current);
@@ -88,7 +92,7 @@ public class ShopAndAdsTests : GameTest
         StartToMainMenu();
         Call("walletController", "OnShopBtn");
 
-        Call("ShopItem_Wallet_Medium", "OnBuyBtnPressed");
+        Assert.True(TapButton("ShopItem_Wallet_Medium/buyButton"));
         Host.RunFor(0.5f);
 
         Assert.Equal(330, Coins);
@@ -98,19 +102,20 @@ public class ShopAndAdsTests : GameTest
     }
 
     [Fact]
-    public void NoAdsScreen_RestoreWithNothingPaidKeepsAds_PaidRestoreTurnsAdsOffAndCloses()
+    public void NoAdsScreen_UnpaidBuyAndRestoreKeepAds_PaidRestoreTurnsAdsOffAndCloses()
     {
         StartToMainMenu();
-        NoAdsViewController noAds = Screen<NoAdsViewController>();
-        Nav.Push(noAds);
-        Host.RunFor(0.1f);
+        Assert.True(TapButton("noAdsBtn"));
+        NoAdsViewController noAds = Assert.IsType<NoAdsViewController>(Current);
+        Assert.Equal("$0.99", noAds.shopItemController.priceView.amountText.text);
 
-        Call("NoAdsViewController", "OnRestoreBtn");
+        Assert.True(TapButton("shopItemController/buyButton"));
+        Assert.True(TapButton("restoreBtn"));
         Assert.True(User.Player.Settings.Advertisement);
         Assert.Same(noAds, Current);
 
         StoreStandIn.SetPaid("com.ralmenex.noads");
-        Call("NoAdsViewController", "OnRestoreBtn");
+        Assert.True(TapButton("restoreBtn"));
         Assert.False(User.Player.Settings.Advertisement);
         Assert.IsType<MainMenuViewController>(Current);
     }

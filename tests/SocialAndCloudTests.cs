@@ -63,7 +63,7 @@ public class SocialAndCloudTests : GameTest
         Assert.Same(invite, Current);
         Assert.Equal(2, invite.friendViews.Count);
         Assert.Null(Friend(13));
-        Friend(11).SendMessage("OnInviteBtn");
+        Assert.True(TapButton("Friend_11/inviteButton"));
         Assert.Equal(coins + 5, Coins);
         Assert.True(Friend(11).invitedView.activeSelf);
         Assert.Contains(VKStandIn.Requests, r => r.StartsWith("apps.sendRequest user_id=11&type=invite"));
@@ -113,15 +113,16 @@ public class SocialAndCloudTests : GameTest
         LevelResultViewController result = PlayToResult(StartToMainMenu(), "Level_1_1", 600);
         int coins = Coins;
 
-        result.gameObject.SendMessage("OnFBShareBtn");
+        Assert.True(TapButton("fbShareBtn/shareButton"));
         Assert.Equal(coins, Coins);
         Assert.True(result.fbShareBtn.shareButton.enabled);
         Assert.True(result.fbShareBtn.awardView.activeSelf);
 
-        result.gameObject.SendMessage("OnVKShareBtn");
+        Assert.True(TapButton("vkShareBtn/shareButton"));
         Assert.Equal(coins + 5, Coins);
         Assert.Contains(VKStandIn.Requests, r => r.StartsWith("wall.repost object=" + result.levelsShareConfig.levels[0].vkontakte.objectId + "&"));
-        Assert.False(Host.Click(result.vkShareBtn.shareButton));
+        Assert.False(TapButton("vkShareBtn/shareButton"));
+        Assert.Equal(coins + 5, Coins);
         Assert.True(result.vkShareBtn.sharedView.activeSelf);
     }
 

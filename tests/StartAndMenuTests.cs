@@ -39,6 +39,20 @@ public class StartAndMenuTests : GameTest
     }
 
     [Fact]
+    public void TimeList_UnlockedLevelWithoutPhoto_ItsButtonOpensTheBriefing()
+    {
+        PlayerPrefs.SetString("User.Player.TimeEpisodeUpdated.Time", System.DateTime.UtcNow.AddDays(-1).ToString());
+        StartToMainMenu();
+        Call("botomPanelController", "OnSettingsBtn");
+        Back();
+        Assert.False(Screen<MainMenuViewController>().timeLevelListController.noPicturesView.activeSelf);
+
+        Assert.True(TapButton("Post_Time_1/noPhotoBtn"));
+        LevelDescriptionViewController briefing = Assert.IsType<LevelDescriptionViewController>(Current);
+        Assert.Equal(User.Player.GameScenario.TimeEpisode.Levels[0].Config.Title, briefing.titleText.text);
+    }
+
+    [Fact]
     public void Navigation_PageHidesTheOneBelow_OverlayKeepsItVisible_BackShowsItAgain()
     {
         StartToMainMenu();

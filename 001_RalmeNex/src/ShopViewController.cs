@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -98,8 +99,15 @@ public class ShopViewController : UIViewController
         if (receipt.Status == PurchaseStatus.OK && price != null && User.Player.Wallet.Enough(price, out shortage))
         {
             finishStatus = true;
-            Back();
+            StartCoroutine(CloseAfterReceipt());
         }
+    }
+
+    // The item ends its receipt handling (UpdatePrice) on the open shop; the shop closes on the next frame.
+    IEnumerator CloseAfterReceipt()
+    {
+        yield return null;
+        Back();
     }
 
     static List<ShopItemController> CreateControllers<T>(List<ShopItem> items, T prefab, Transform container, string namePrefix) where T : ShopItemController

@@ -77,6 +77,26 @@ namespace UnityEngine
             return true;
         }
 
+        // Host-only (not Unity API): a listener as a scene or prefab holds it: the target's method by name, with an
+        // optional int or object argument. Instantiate keeps it, aimed at the clone when the target is inside the copy.
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, Object target, string methodName, object argument = null)
+        {
+            UnityEngine.Events.PersistentCall call = new UnityEngine.Events.PersistentCall();
+            call.target = target;
+            call.methodName = methodName;
+            call.hasArgument = argument != null;
+            call.intArgument = argument is int ? (int)argument : 0;
+            call.objectArgument = argument as Object;
+            unityEvent.persistentCalls.Add(call);
+        }
+
+        // Host-only (not Unity API): the editor saving an asset after an inspector command, through Unity's
+        // serialization rules: no data-class, list or array field stays null.
+        public static void SaveAsset(ScriptableObject asset)
+        {
+            Serialization.FillNulls(asset);
+        }
+
         // Host-only (not Unity API): a blank placeholder asset (Sprite, Texture2D or AudioClip) with this name.
         public static T Placeholder<T>(string name) where T : Object
         {

@@ -238,6 +238,41 @@ namespace UnityEngine
             return list;
         }
 
+        // ---- Serialize in place (the editor saving an asset) ----
+
+        // Unity's serializer leaves no data-class, list or array field null: each becomes an empty one.
+        internal static void FillNulls(object target, int depth = 0)
+        {
+            foreach (FieldInfo f in Fields(target.GetType()))
+            {
+                Type type = f.FieldType;
+                object value = f.GetValue(target);
+                if (value == null && (IsCustom(type) || ElementType(type) != null))
+                {
+                    value = IsCustom(type) ? NewData(type) : Sequence(type, new List<object>());
+                    f.SetValue(target, value);
+                }
+                if (value == null || depth >= MaxDepth)
+                {
+                    continue;
+                }
+                if (IsCustom(type))
+                {
+                    FillNulls(value, depth + 1);
+                }
+                else if (ElementType(type) != null && IsCustom(ElementType(type)))
+                {
+                    foreach (object item in (IEnumerable)value)
+                    {
+                        if (item != null)
+                        {
+                            FillNulls(item, depth + 1);
+                        }
+                    }
+                }
+            }
+        }
+
         // ---- JSON write ----
 
         internal static void WriteObject(Utf8JsonWriter writer, object obj, int depth)

@@ -100,7 +100,9 @@ namespace UnityEngine
             JsonSerializerOptions options = new JsonSerializerOptions();
             options.WriteIndented = true;
             options.Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping;
-            File.WriteAllText(path, root.ToJsonString(options));
+            // Written beside the file, then moved over it: a program ended mid-save leaves the previous file whole.
+            File.WriteAllText(path + ".tmp", root.ToJsonString(options));
+            File.Move(path + ".tmp", path, true);
         }
 
         private static T Get<T>(string key, T defaultValue)

@@ -10,8 +10,33 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
+    // A listener set in a scene or prefab: a method of a target object, with its inspector argument. It is
+    // serialized, so Instantiate copies it and a clone's listener targets the clone.
+    [Serializable]
+    internal sealed class PersistentCall
+    {
+        [SerializeField] internal Object target;
+        [SerializeField] internal string methodName;
+        [SerializeField] internal bool hasArgument;
+        [SerializeField] internal int intArgument;
+        [SerializeField] internal Object objectArgument;
+
+        internal void Invoke()
+        {
+            // A destroyed target is not called, as in Unity.
+            if (!target)
+            {
+                return;
+            }
+            object argument = objectArgument != null ? (object)objectArgument : intArgument;
+            Runtime.Call(target, Runtime.FindMethod(target.GetType(), methodName, hasArgument), hasArgument ? new object[] { argument } : null);
+        }
+    }
+
+    [Serializable]
     public class UnityEvent
     {
+        [SerializeField] internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
         private readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
@@ -19,8 +44,13 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
+        // Persistent listeners first, then the ones added at run time.
         public void Invoke()
         {
+            foreach (PersistentCall call in persistentCalls.ToArray())
+            {
+                call.Invoke();
+            }
             foreach (UnityAction call in listeners.ToArray())
             {
                 call();
@@ -104,11 +134,12 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        [Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
 
-        [NonSerialized] public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
     public class Toggle : Selectable
