@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -120,8 +119,7 @@ public class StartAndMenuTests : GameTest
         Assert.Equal("3", available.followersNeededText.text);
         available.OnCloseBtn();
         Host.RunFor(0.1f);
-        Host.Click(GameObject.Find("Episode_2").GetComponent<Button>());
-        Host.RunFor(0.1f);
+        TapButton("Episode_2");
         Assert.Same(available, Current);
         available.OnCloseBtn();
         Host.RunFor(0.1f);

@@ -245,22 +245,23 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in Fields(target.GetType()))
             {
-                Type type = f.FieldType;
+                bool custom = IsCustom(f.FieldType);
+                Type element = ElementType(f.FieldType);
                 object value = f.GetValue(target);
-                if (value == null && (IsCustom(type) || ElementType(type) != null))
+                if (value == null && (custom || element != null))
                 {
-                    value = IsCustom(type) ? NewData(type) : Sequence(type, new List<object>());
+                    value = custom ? NewData(f.FieldType) : Sequence(f.FieldType, new List<object>());
                     f.SetValue(target, value);
                 }
                 if (value == null || depth >= MaxDepth)
                 {
                     continue;
                 }
-                if (IsCustom(type))
+                if (custom)
                 {
                     FillNulls(value, depth + 1);
                 }
-                else if (ElementType(type) != null && IsCustom(ElementType(type)))
+                else if (element != null && IsCustom(element))
                 {
                     foreach (object item in (IEnumerable)value)
                     {
