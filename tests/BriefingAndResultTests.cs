@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using RalmeNex.RealDateTime;
 using UnityEngine;
@@ -169,6 +171,74 @@ public class BriefingAndResultTests : GameTest
         Assert.Equal(followers.ToString(), menu.followersCountText.text);
         Assert.Equal("First selfie " + rating + "/3", Label("Level_Level_1_1"));
         Assert.Equal("Morning coffee", Label("Level_Level_1_2"));
+    }
+
+    [Fact]
+    public void MissingTerms_ShopBriefingGameAndResult_KeepTheirEnglishTexts()
+    {
+        // A language without these terms: the game's data as shipped, less their lines in the term file.
+        string[] missing = { "TapsLeft", "SecondsLeft", "LevelTargetLikes", "YouGotFollower", "YouGotFollowers", "UnlimitedShots_Label" };
+        string shipped = Path.Combine(AppContext.BaseDirectory, "Resources");
+        Host.ResourcesPath = Path.Combine(dir, "Resources");
+        foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(Host.ResourcesPath, Path.GetRelativePath(shipped, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.WriteAllLines(copy, File.ReadAllLines(file).Where(line => !missing.Any(term => line.Contains("\"" + term + "\""))));
+        }
+
+        MainMenuViewController menu = StartToMainMenu();
+        Call("walletController", "OnShopBtn");
+        Assert.Equal("Unlimited shots 2h.", ((ComboShopItemController)Screen<ShopViewController>().specialOfferController).unlimitedLivesView.labelText.text);
+        Back();
+
+        LevelDescriptionViewController briefing = OpenBriefing("Level_1_1");
+        Assert.Equal("Get 200 likes in 12 taps", briefing.taskDescriptionText.text);
+        Game game = PlayLevel(briefing, User.Player.GameScenario.GetLevelById("Level_1_1"));
+        Assert.Equal("Taps: 12", Screen<GameViewController>().stepText.text);
+        game.Progress.AddScore(600);
+        while (!game.Progress.IsFinished)
+            game.Progress.NextStep();
+        game.QuitGame();
+        RunUntil(() => Current is LevelResultViewController);
+        LevelResultViewController result = (LevelResultViewController)Current;
+        RunUntil(() => result.continueBtn.gameObject.activeSelf, 20000);
+        Assert.Equal("You got " + User.Player.Inventory.Followers.Count + " new followers", result.newFollowersText.text);
+
+        // A level that counts seconds shows them as mm:ss.
+        result.OnContinueBtn();
+        Host.RunFor(0.1f);
+        Level seconds = User.Player.GameScenario.GetLevelById("Level_1_3");
+        seconds.Unlock();
+        PlayLevel(ToMainMenu().levelDescriptionController, seconds);
+        Assert.Matches("^[0-9]{2}:[0-9]{2}$", Screen<GameViewController>().stepText.text);
+    }
+
+    [Fact]
+    public void SavedTimes_LoadAfterTheDeviceLanguageChanges()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Start();
+            Lives lives = User.Player.Inventory.Lives;
+            lives.SpendLife();
+            lives.MakeUnlimited(1);
+            System.DateTime episode = User.Player.GameScenario.TimeEpisode.UpdatedTime;
+
+            Restart();
+            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+            Start();
+            lives = User.Player.Inventory.Lives;
+            Assert.Equal(9, lives.AvailableLivesCount);
+            Assert.True(lives.IsUnlimited);
+            Assert.Equal(episode.ToString("s"), User.Player.GameScenario.TimeEpisode.UpdatedTime.ToString("s"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

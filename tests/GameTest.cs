@@ -58,6 +58,7 @@ public abstract class GameTest : IDisposable
         foreach (string name in settings)
             Environment.SetEnvironmentVariable(name, saved[name]);
         Host.Reset();
+        Host.ResourcesPath = null;
         Directory.Delete(dir, true);
     }
 

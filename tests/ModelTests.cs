@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using RalmeNex.FirebaseCloud;
 using UnityEngine;
 using Xunit;
@@ -67,7 +68,7 @@ public class ModelTests : GameTest
         TimeEpisodeConfig config = Resources.Load<GameScenarioConfig>(Player.gameScenarioAssetName).timeEpisode;
         int minutes = config.levels[1].minutesForUnlock;
         Assert.True(config.levels[0].minutesForUnlock <= minutes);
-        PlayerPrefs.SetString(updatedKey, DateTime.UtcNow.AddMinutes(-minutes - 1).ToString());
+        PlayerPrefs.SetString(updatedKey, DateTime.UtcNow.AddMinutes(-minutes - 1).ToString(CultureInfo.InvariantCulture));
         TimeEpisode episode = User.Player.GameScenario.TimeEpisode;
 
         // Its ball types are in no unlocked level yet.
@@ -86,7 +87,7 @@ public class ModelTests : GameTest
         Assert.InRange((episode.NextLevelUnlockTime - DateTime.UtcNow).TotalMinutes, minutes - 1, minutes);
 
         // The app starts again once that wait is over.
-        PlayerPrefs.SetString(updatedKey, DateTime.UtcNow.AddMinutes(-minutes - 1).ToString());
+        PlayerPrefs.SetString(updatedKey, DateTime.UtcNow.AddMinutes(-minutes - 1).ToString(CultureInfo.InvariantCulture));
         TimeEpisode later = new Player().GameScenario.TimeEpisode;
         later.Update();
         Assert.True(later.Levels[1].IsUnlocked);
@@ -147,6 +148,22 @@ public class ModelTests : GameTest
         Assert.True(progress.IsCompleted);
         Assert.False(progress.IsPlaying);
         Assert.False(progress.IsFinished);
+    }
+
+    [Fact]
+    public void GameProgress_RatingChangesOnTheScoreThatCrossesAThreshold()
+    {
+        LevelGameConfig config = User.Player.GameScenario.GetLevelById("Level_1_1").Config.GetGameConfig(false);
+        GameProgress progress = new GameProgress(config, config.type);
+        List<int> ratings = new List<int>();
+        progress.onRatingChanged += ratings.Add;
+
+        progress.AddScore(config.levelLikes.bronzeLikeScore - 1);
+        Assert.Empty(ratings);
+        progress.AddScore(1);
+        Assert.Equal(new[] { 1 }, ratings);
+        progress.AddScore(config.levelLikes.goldLikeScore);
+        Assert.Equal(new[] { 1, 3 }, ratings);
     }
 
     [Fact]

@@ -81,6 +81,10 @@ public class ServicesTests : GameTest
         Assert.Contains(UnityEvents.Events, e => e.Key == "RealPurchase" && (int)e.Value["NumberOfCompletedLevels"] == 1);
         Assert.Equal(2, User.GameExperience.NumberOfRealPurchases);
         Assert.Equal(2 * WalletSmall.priceInUSD, User.GameExperience.MoneySpent);
+        // The export holds the dated sessions and the purchases.
+        string export = RalmeNex.Analytics.Analytics.ToJSON();
+        Assert.Contains("\"StartDate\":\"" + DateTime.UtcNow.ToString("yyyy-MM-dd"), export);
+        Assert.Contains("\"PriceInUSD\":" + WalletSmall.priceInUSD, export);
     }
 
     [Fact]

@@ -189,7 +189,7 @@ public class ShopAndAdsTests : GameTest
     public void SpecialOffer_ExpiredSavedOfferIsNotStartedAgain()
     {
         PlayerPrefs.SetString("Shop.SpecialOffers.Current.ID", "Offer_Starter");
-        PlayerPrefs.SetString("Shop.SpecialOffers.Current.ActivatedTime", DateTime.UtcNow.AddHours(-3).ToString());
+        PlayerPrefs.SetString("Shop.SpecialOffers.Current.ActivatedTime", DateTime.UtcNow.AddHours(-3).ToString(System.Globalization.CultureInfo.InvariantCulture));
 
         Assert.Null(Shop.Instance.SpecialOffers.GetActualOffer(User.Player));
     }

@@ -1,9 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Facebook.Unity;
 using GooglePlayGames;
 using RalmeNex.Social;
+using RalmeNex.Utils.Network;
 using RalmeNex.VKontakte;
 using UnityEngine;
 using Xunit;
@@ -85,6 +88,70 @@ public class SocialAndCloudTests : GameTest
         Assert.Null(Friend(11));
         Assert.NotNull(Friend(12));
         Assert.Single(invite.friendViews);
+    }
+
+    // A network whose invite answers wait until the test lets them through.
+    public class HeldInvites : DispatchProxy
+    {
+        public ISocialNetwork network;
+        public readonly List<Action> answers = new List<Action>();
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            if (method.Name != "InviteFriend")
+                return method.Invoke(network, args);
+            answers.Add(() => method.Invoke(network, args));
+            return null;
+        }
+    }
+
+    [Fact]
+    public void InviteFriends_AnswerAfterTheScreenClosed_PaysAndRecordsTheFriend()
+    {
+        WriteAccount(Account);
+        MainMenuViewController menu = StartToMainMenu();
+        ISocialNetwork proxy = DispatchProxy.Create<ISocialNetwork, HeldInvites>();
+        HeldInvites held = (HeldInvites)proxy;
+        held.network = SocialNetworks.GetSocialNetworkByType(SocialNetworkType.VKontakte);
+        var networks = (Dictionary<SocialNetworkType, ISocialNetwork>)typeof(SocialNetworks).GetField("socialNetworks", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        networks[SocialNetworkType.VKontakte] = proxy;
+        menu.botomPanelController.OnInviteFriendsBtn();
+        InviteFriendsViewController invite = (InviteFriendsViewController)Current;
+        invite.OnSelectVKBtn();
+        int coins = Coins;
+
+        Assert.True(TapButton("Friend_11/inviteButton"));
+        invite.Back();
+        Host.RunFrame();
+        Assert.Null(Friend(11));
+        held.answers.ForEach(answer => answer());
+
+        Assert.Equal(coins + 5, Coins);
+        Assert.Contains("11", invite.invitedFriendsIds[SocialNetworkType.VKontakte]);
+    }
+
+    [Fact]
+    public void Photos_ACallbackLoadingAnotherPhoto_EachCallbackRunsOnce()
+    {
+        string[] urls = new string[3];
+        for (int i = 0; i < urls.Length; i++)
+        {
+            urls[i] = Path.Combine(dir, i + ".png");
+            File.WriteAllText(urls[i], "png");
+            urls[i] = "file://" + urls[i];
+        }
+        int first = 0;
+        Texture2D second = null;
+        Texture2D third = null;
+
+        using (ConsoleLog log = new ConsoleLog())
+        {
+            TextureLoader.LoadTexture(urls[0], t => { first++; TextureLoader.LoadTexture(urls[1], photo => second = photo); });
+            TextureLoader.LoadTexture(urls[2], photo => third = photo);
+            RunUntil(() => second != null && third != null);
+            Assert.DoesNotContain("Exception", log.Text);
+        }
+        Assert.Equal(1, first);
     }
 
     [Fact]

@@ -40,7 +40,7 @@ public class StartAndMenuTests : GameTest
     [Fact]
     public void TimeList_UnlockedLevelWithoutPhoto_ItsButtonOpensTheBriefing()
     {
-        PlayerPrefs.SetString("User.Player.TimeEpisodeUpdated.Time", System.DateTime.UtcNow.AddDays(-1).ToString());
+        PlayerPrefs.SetString("User.Player.TimeEpisodeUpdated.Time", System.DateTime.UtcNow.AddDays(-1).ToString(System.Globalization.CultureInfo.InvariantCulture));
         StartToMainMenu();
         Call("botomPanelController", "OnSettingsBtn");
         Back();

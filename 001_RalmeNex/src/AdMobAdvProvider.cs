@@ -42,6 +42,8 @@ public class AdMobAdvProvider : IAdvProvider
 		// is not replaced by a fresh request.
 		if (!IsInterstitialAvailable) {
 			UnityEngine.Debug.Log ("Admob !IsInterstitialAvailable - try cache");
+			if (interstitial != null)
+				interstitial.Destroy ();
 			interstitial = new InterstitialAd (interstitialUnitId);
 			AdRequest request = new AdRequest.Builder ().Build ();
 			interstitial.LoadAd (request);

@@ -44,7 +44,7 @@ public class BundleLoader : MonoBehaviour
     {
         get
         {
-            string localRootUrl = Path.Combine(Application.streamingAssetsPath, androidLocalRootUrl);
+            string localRootUrl = Path.Combine(Application.streamingAssetsPath, Application.platform == RuntimePlatform.IPhonePlayer ? iOSLocalRootUrl : androidLocalRootUrl);
             return localRootUrl;
         }
     }
@@ -53,7 +53,7 @@ public class BundleLoader : MonoBehaviour
     {
         get
         {
-            string remoteRootUrl = androidRemoteRootUrl;
+            string remoteRootUrl = Application.platform == RuntimePlatform.IPhonePlayer ? iOSRemoteRootUrl : androidRemoteRootUrl;
             return remoteRootUrl;
         }
     }

@@ -56,7 +56,9 @@ public class Game : MonoBehaviour
             {
                 string tapsLable = "Taps: {0}";
                 string key = "TapsLeft";
-                I2.Loc.LocalizationManager.TryGetTermTranslation(key, out tapsLable);
+                string translation;
+                if (I2.Loc.LocalizationManager.TryGetTermTranslation(key, out translation))
+                    tapsLable = translation;
                 return string.Format(tapsLable, Progress.Steps);
             }
 
@@ -69,7 +71,9 @@ public class Game : MonoBehaviour
                                                     ts.Seconds.ToString("D2").Replace("-", string.Empty));
                 string scLabel = "{0}";
                 string key = "SecondsLeft";
-                I2.Loc.LocalizationManager.TryGetTermTranslation(key, out scLabel);
+                string translation;
+                if (I2.Loc.LocalizationManager.TryGetTermTranslation(key, out translation))
+                    scLabel = translation;
                 return string.Format(scLabel, timeStr);
             }
 
@@ -195,7 +199,7 @@ public class Game : MonoBehaviour
     [ContextMenu("AddBooster")]
     public void AddBooster()
     {
-        int index = UnityEngine.Random.Range(0, GameConfig.availableBoosters.Count - 1);
+        int index = UnityEngine.Random.Range(0, GameConfig.availableBoosters.Count);
         BallType item = GameConfig.availableBoosters[index];
         var boosterItem = player.Inventory.GetConsumableItem(item.ToString());
         if (boosterItem.Spend(1))

@@ -115,8 +115,8 @@ public class GameProgress
 
     public void AddScore(int value)
     {
-        int currentRaingIndex = RatingIndex;
         Score += value;
+        int currentRaingIndex = RatingIndex;
         if (currentRaingIndex != lastRating)
         {
             if (onRatingChanged != null) onRatingChanged(currentRaingIndex);

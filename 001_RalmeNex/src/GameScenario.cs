@@ -82,7 +82,7 @@ public class GameScenario
 			}
 
 			if (level.Data.Rating == 3) {
-				level = levels [UnityEngine.Random.Range (0, levels.Count - 1)];
+				level = levels [UnityEngine.Random.Range (0, levels.Count)];
 			}
 			return level;
 		}

@@ -158,8 +158,11 @@ public class InviteFriendsViewController : UIViewController
         friendViews[friend].SetLoadingState();
 		SocialNetwork.InviteFriend (friend, InviteFriendMessage, (SocialNetworkRequestState state) =>
 		{
+			// The screen may have closed and removed the row before the answer arrives.
+			InviteFriendView view;
 			if (state.state == SocialNetworkRequestState.RequestState.Completed) {
-				friendViews [friend].SetInvitedState ();
+				if (friendViews.TryGetValue (friend, out view))
+					view.SetInvitedState ();
                 this.invitedFriendsIds[selectedSocialNetwork].Add(friend.Id);
                 // The award is paid only on success, once per invited friend in this session.
                 User.Player.Wallet.Deposit(inviteAward);
@@ -169,9 +172,9 @@ public class InviteFriendsViewController : UIViewController
 					this.audioSource.PlayOneShot (this.inviteAwardSfx);
 				}
 			}
-			else
+			else if (friendViews.TryGetValue (friend, out view))
 			{
-				friendViews[friend].SetErrorState();
+				view.SetErrorState();
 			}
 		});
     }

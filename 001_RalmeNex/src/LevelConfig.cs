@@ -79,7 +79,9 @@ public class LevelConfig : RemoteConfigObject {
 			// Fallback text used if the term lookup leaves it in place; the target shown is always
 			// the bronze score.
 			title = "Get {0} likes";
-			LocalizationManager.TryGetTermTranslation(term, out title);
+			string translation;
+			if (LocalizationManager.TryGetTermTranslation(term, out translation))
+				title = translation;
 			return string.Format(title, GetGameConfig(false).levelLikes.bronzeLikeScore);
 		}
 	}
@@ -91,7 +93,9 @@ public class LevelConfig : RemoteConfigObject {
 			{
 				string term = "LevelTargetTasks";
 				title = "Collect all orders";
-				LocalizationManager.TryGetTermTranslation (term, out title);
+				string translation;
+				if (LocalizationManager.TryGetTermTranslation (term, out translation))
+					title = translation;
 			}
 			return title;
 		}

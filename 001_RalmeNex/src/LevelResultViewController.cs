@@ -50,7 +50,9 @@ public class LevelResultViewController : UIViewController
 			string followerLanguageTerm = levelResult.FollowersAward > 1 ? "YouGotFollowers" : "YouGotFollower";
 			// If the term is missing the English template is kept as the fallback; one follower
 			// uses the singular term.
-			LocalizationManager.TryGetTermTranslation(followerLanguageTerm, out followerTextTemplate);
+			string translation;
+			if (LocalizationManager.TryGetTermTranslation(followerLanguageTerm, out translation))
+				followerTextTemplate = translation;
 			return string.Format(followerTextTemplate, levelResult.FollowersAward);
 		}
 	}

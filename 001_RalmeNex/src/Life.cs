@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -29,7 +30,7 @@ public class Life
         }
         // With nothing saved, the available time is DateTime.MinValue, so the life counts as
         // available.
-        return new Life() { index = id, AvailableTime = DateTime.Parse(PlayerPrefs.GetString("Lives." + id, DateTime.MinValue.ToString())) };
+        return new Life() { index = id, AvailableTime = DateTime.Parse(PlayerPrefs.GetString("Lives." + id, DateTime.MinValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture) };
     }
 
     private DateTime availableTime;
@@ -44,7 +45,7 @@ public class Life
         {
             availableTime = value;
             // Every change is written and saved at once.
-            PlayerPrefs.SetString("Lives." + index, availableTime.ToString());
+            PlayerPrefs.SetString("Lives." + index, availableTime.ToString(CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 using RalmeNex;
@@ -23,7 +24,7 @@ public class Lives
     {
         string key = "Lives.UnlimitedTo";
         DateTime defaultValue = DateTime.MinValue;
-        return new Lives() { UnlimitedTo = DateTime.Parse(PlayerPrefs.GetString(key, defaultValue.ToString())) };
+        return new Lives() { UnlimitedTo = DateTime.Parse(PlayerPrefs.GetString(key, defaultValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture) };
     }
 
     private DateTime unlimitedTo;
@@ -45,7 +46,7 @@ public class Lives
             }
             else
             {
-                PlayerPrefs.SetString("Lives.UnlimitedTo", unlimitedTo.ToString());
+                PlayerPrefs.SetString("Lives.UnlimitedTo", unlimitedTo.ToString(CultureInfo.InvariantCulture));
             }
         }
     }

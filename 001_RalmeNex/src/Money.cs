@@ -64,7 +64,9 @@ public class Money
                     // The format has no placeholder, so the key is always "Free" whatever the
                     // code.
                     string key = string.Format("Free",currencyCode);
-                    I2.Loc.LocalizationManager.TryGetTermTranslation(key, out title);
+                    string translation;
+                    if (I2.Loc.LocalizationManager.TryGetTermTranslation(key, out translation))
+                        title = translation;
                     return title;
                 }else return amount.ToString();
             }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -17,9 +18,10 @@ public class Roulette
 	private static Roulette LoadFromPrefs(RouletteConfig config)
 	{
 		// With no saved value this is now, so the wheel counts as available soon after first use.
-		DateTime availableTime = DateTime.Parse(PlayerPrefs.GetString("Roulette.availableTime",DateTime.UtcNow.ToString()));
+		DateTime availableTime = DateTime.Parse(PlayerPrefs.GetString("Roulette.availableTime",DateTime.UtcNow.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 
 		return new Roulette {
+			Config = config,
 			AvailableTime = availableTime
 		};
 	}
@@ -41,7 +43,7 @@ public class Roulette
 		}
 	}
 
-	public Roulette Config {
+	public RouletteConfig Config {
 		get;
 		private set;
 	}
@@ -56,7 +58,7 @@ public class Roulette
 		{
 			availableTime = value;
 			// Every assignment is written to PlayerPrefs at once.
-			PlayerPrefs.SetString("Roulette.availableTime", availableTime.ToString());
+			PlayerPrefs.SetString("Roulette.availableTime", availableTime.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 

@@ -166,8 +166,8 @@ public class SpecialOffers
             CurrentOffer = new SpecialOffer(offerConfig);
             // Id and start time are stored so the timer goes on across app restarts.
             PlayerPrefs.SetString("Shop.SpecialOffers.Current.ID", CurrentOffer.ID);
-            // Stored with the current culture's default format, which Parse reads back below.
-            PlayerPrefs.SetString("Shop.SpecialOffers.Current.ActivatedTime", CurrentOffer.ActivatedTime.ToString());
+            // Stored in the invariant culture's format, which Parse reads back below.
+            PlayerPrefs.SetString("Shop.SpecialOffers.Current.ActivatedTime", CurrentOffer.ActivatedTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
         else
         {
@@ -207,7 +207,7 @@ public class SpecialOffers
             const string KEY_ACTIVATED = "Shop.SpecialOffers.Current.ActivatedTime";
             // A missing time falls back to MinValue, which makes the restored offer already
             // expired.
-            System.DateTime oldActivatedTime = System.DateTime.Parse(PlayerPrefs.GetString( KEY_ACTIVATED, System.DateTime.MinValue.ToString() ));
+            System.DateTime oldActivatedTime = System.DateTime.Parse(PlayerPrefs.GetString( KEY_ACTIVATED, System.DateTime.MinValue.ToString(System.Globalization.CultureInfo.InvariantCulture) ), System.Globalization.CultureInfo.InvariantCulture);
             SpecialOfferConfig oldConfig = result.GetOfferConfigById(oldId);
             // A stored id no longer in the config is ignored and no offer is restored.
             if  (oldConfig != null)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -40,7 +41,7 @@ public class TimeEpisode : ILevelOwner
 		episode.Owner = scenario;
 		episode.Config = config;
 		// With no saved value the countdown starts from now.
-		episode.UpdatedTime = DateTime.Parse(PlayerPrefs.GetString("User.Player.TimeEpisodeUpdated.Time",DateTime.UtcNow.ToString()));
+		episode.UpdatedTime = DateTime.Parse(PlayerPrefs.GetString("User.Player.TimeEpisodeUpdated.Time",DateTime.UtcNow.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 		List<Level> levels = new List<Level>();
 		foreach(TimeEpisodeLevel l in config.levels)
 		{
@@ -162,7 +163,7 @@ public class TimeEpisode : ILevelOwner
 		{
 			updatedTime = value;
 			// Every assignment is written to PlayerPrefs at once.
-			PlayerPrefs.SetString("User.Player.TimeEpisodeUpdated.Time",updatedTime.ToString());
+			PlayerPrefs.SetString("User.Player.TimeEpisodeUpdated.Time",updatedTime.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 

@@ -11,7 +11,9 @@ public class UnlimitedShotsLabelView : MonoBehaviour {
 		// English fallback, used when the localization term cannot be found.
 		string resultUnlimittedShotsLabel = "Unlimited shots {0}h.";
 		string unlimittedShotLabelKey = "UnlimitedShots_Label";
-		I2.Loc.LocalizationManager.TryGetTermTranslation(unlimittedShotLabelKey, out resultUnlimittedShotsLabel);
+		string translation;
+		if (I2.Loc.LocalizationManager.TryGetTermTranslation(unlimittedShotLabelKey, out translation))
+			resultUnlimittedShotsLabel = translation;
 
 		// The translated text needs a {0} slot for the hours value.
 		labelText.text = string.Format(resultUnlimittedShotsLabel, hours);

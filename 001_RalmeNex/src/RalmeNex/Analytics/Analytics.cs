@@ -19,11 +19,11 @@ namespace RalmeNex.Analytics
         public static AnalyticsData Data { get { return data; } }
 
         /// <summary>
-        /// Serializes with JsonUtility, so only what that serializer accepts appears in the output.
+        /// Serializes with Json.NET, which also writes the property-based sections and the dates.
         /// </summary>
         public static string ToJSON()
         {
-            return JsonUtility.ToJson(Data);
+            return Newtonsoft.Json.JsonConvert.SerializeObject(Data);
         }
 
         public static void LogTechnicalData(string version, string platform, string device)

@@ -94,12 +94,14 @@ namespace RalmeNex.FirebaseCloud
             // not awaited, and User changes only through StateChanged.
             Firebase.Auth.Credential credential = Firebase.Auth.FacebookAuthProvider.GetCredential(network.AccessToken);
             
-            auth.SignInWithCredentialAsync(credential);
+            if (auth != null)
+                auth.SignInWithCredentialAsync(credential);
         }
 
         public void OnLogout(ISocialNetwork network)
         {
-            auth.SignOut();
+            if (auth != null)
+                auth.SignOut();
         }
     }
 }

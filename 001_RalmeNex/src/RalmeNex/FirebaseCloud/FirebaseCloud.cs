@@ -66,18 +66,18 @@ namespace RalmeNex.FirebaseCloud
         { }
 
         /// <summary>
-        /// A call at or after offlineTill connects and moves the deadline one minute on; any
-        /// earlier call disconnects. Called every frame, the database goes online for one frame and
-        /// stays offline until the minute passes.
+        /// A call at or after offlineTill connects and moves the deadline two minutes on; calls
+        /// stay online for the first minute and disconnect in the second. Called every frame, the
+        /// database is online for one minute, then offline until the next window.
         /// </summary>
         public void UpdateOnlineState()
         {
             if (System.DateTime.UtcNow.CompareTo(offlineTill) >= 0)
             {
                 FirebaseDatabase.DefaultInstance.GoOnline();
-                offlineTill = DateTime.UtcNow.AddMinutes(ONLINE_SYNC_INTERVAL);
+                offlineTill = DateTime.UtcNow.AddMinutes(2 * ONLINE_SYNC_INTERVAL);
             }
-            else
+            else if (System.DateTime.UtcNow.CompareTo(offlineTill.AddMinutes(-ONLINE_SYNC_INTERVAL)) >= 0)
             {
                 FirebaseDatabase.DefaultInstance.GoOffline();
             }

@@ -103,7 +103,7 @@ namespace RalmeNex.Utils.Network
 
 			List<string> processedRequests = new List<string>();
 			
-			foreach(var requestPair in wwwRequests)
+			foreach(var requestPair in new List<KeyValuePair<string, WWWRequest>>(wwwRequests))
 			{
 				WWWRequest request = requestPair.Value;
 				if(request.www.isDone)
@@ -112,18 +112,19 @@ namespace RalmeNex.Utils.Network
 					Texture2D resultTexture = string.IsNullOrEmpty(request.www.error) ? request.www.texture : null;
 					if(resultTexture != null)
 					{
-						cachedTextures.Add(request.www.url, request.www.texture);
+						cachedTextures.Add(request.www.url, resultTexture);
 					}
 					foreach(Action<Texture2D> callback in request.Callbacks)
 						if(callback != null)
 							callback(resultTexture);
 
+					request.www.Dispose();
 					processedRequests.Add(requestPair.Key);
 				}
 			}
 
-			// Removal waits until after the loop because changing a dictionary while enumerating
-			// it throws.
+			// The loop runs over a copy, so a callback may add a request; removal waits until after
+			// it.
 			foreach(string url in processedRequests)
 				wwwRequests.Remove(url);
 		}
