@@ -192,16 +192,9 @@ public class BriefingAndResultTests : GameTest
         Assert.Equal("Unlimited shots 2h.", ((ComboShopItemController)Screen<ShopViewController>().specialOfferController).unlimitedLivesView.labelText.text);
         Back();
 
-        LevelDescriptionViewController briefing = OpenBriefing("Level_1_1");
-        Assert.Equal("Get 200 likes in 12 taps", briefing.taskDescriptionText.text);
-        Game game = PlayLevel(briefing, User.Player.GameScenario.GetLevelById("Level_1_1"));
-        Assert.Equal("Taps: 12", Screen<GameViewController>().stepText.text);
-        game.Progress.AddScore(600);
-        while (!game.Progress.IsFinished)
-            game.Progress.NextStep();
-        game.QuitGame();
-        RunUntil(() => Current is LevelResultViewController);
-        LevelResultViewController result = (LevelResultViewController)Current;
+        Assert.Equal("Get 200 likes in 12 taps", OpenBriefing("Level_1_1").taskDescriptionText.text);
+        LevelResultViewController result = PlayToResult(menu, "Level_1_1", 600);
+        Assert.Equal("Taps: 0", Screen<GameViewController>().stepText.text);
         RunUntil(() => result.continueBtn.gameObject.activeSelf, 20000);
         Assert.Equal("You got " + User.Player.Inventory.Followers.Count + " new followers", result.newFollowersText.text);
 
