@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
 
-// The in-game tutorial, the settings screen's links and VK community, leaderboards and achievements (jobs 18, 10, 13).
+// The in-game tutorial, the settings screen's links and VK community, leaderboards and achievements.
 public class MenuExtrasTests : GameTest
 {
     const string Account = "{\"vk\":{\"id\":7,\"first_name\":\"Ann\",\"last_name\":\"Lee\"},\"playGames\":{\"id\":\"g1\"}}";

@@ -7,7 +7,7 @@ using Xunit;
 using RealDateTime = RalmeNex.RealDateTime;
 
 /// <summary>
-/// One test per model rule the jobs rest on, driven as the game drives them.
+/// One test per model rule the game rests on, driven as the game drives them.
 /// </summary>
 public class ModelTests : GameTest
 {

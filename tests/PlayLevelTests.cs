@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 4 (play a level) through the game screen as the program builds it, then the rules of Combo,
+/// Playing a level through the game screen as the program builds it, then the rules of Combo,
 /// CupController and each ball type on a small cup laid out in the built Game.
 /// </summary>
 public class PlayLevelTests : GameTest

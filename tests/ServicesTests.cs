@@ -14,8 +14,7 @@ using RealDateTime = RalmeNex.RealDateTime;
 using UnityEvents = UnityEngine.Analytics.UnityAnalyticsStandIn;
 using FirebaseEvents = Firebase.Analytics.FirebaseAnalyticsStandIn;
 
-// Remote config, analytics, real time, notifications, the rate prompt and photo bundles (jobs 14, 15, 16, 19,
-// 20, 21).
+// Remote config, analytics, real time, notifications, the rate prompt and photo bundles.
 public class ServicesTests : GameTest
 {
     static RealMoneyShopItem WalletSmall { get { return Resources.Load<RealMoneyShopItem>("Items/Wallet_Small"); } }

@@ -9,7 +9,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>
-/// Jobs 7 (coin shop, top-up), 8 (real-money items, restore) and 9 (ads): screens driven as the host
+/// The coin shop and top-up, real-money items and restore, and ads: screens driven as the host
 /// drives them, model rules through the shop items and services the screens call.
 /// </summary>
 public class ShopAndAdsTests : GameTest

@@ -11,7 +11,7 @@ using RalmeNex.VKontakte;
 using UnityEngine;
 using Xunit;
 
-// Social logins, invites, shares, leaderboards and cloud progress (jobs 1, 5, 11, 12, 13).
+// Social logins, invites, shares, leaderboards and cloud progress.
 public class SocialAndCloudTests : GameTest
 {
     const string Account = "{\"vk\":{\"id\":7,\"first_name\":\"Ann\",\"last_name\":\"Lee\",\"friends\":[" +

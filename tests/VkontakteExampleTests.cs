@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The VK plugin example screen on the VK stand-in (job 23).
+// The VK plugin example screen on the VK stand-in.
 public class VkontakteExampleTests : GameTest
 {
     static string Message

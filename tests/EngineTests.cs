@@ -3,9 +3,9 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The game's own MonoBehaviours and saved objects run under the engine stand-in as the jobs need them.
+/// The game's own MonoBehaviours and saved objects run under the engine stand-in as the game needs them.
 /// </summary>
-public class EngineJobTests : GameTest
+public class EngineTests : GameTest
 {
     [Fact]
     public void AutoDestroy_EffectCloneIsRemovedAfterItsTimeNotBefore()
