@@ -62,10 +62,10 @@ public class FreeShopItemController : ShopItemController
             yield return null;
             // This is the time remaining; minutes and seconds come without hours, so a cooldown of
             // an hour or more wraps the display.
-            TimeSpan elapsedTime = availableTime.Subtract(DateTime.UtcNow);
+            TimeSpan remainingTime = availableTime.Subtract(DateTime.UtcNow);
             // Minus signs are stripped for the last frame, when the deadline has just passed and
             // the span is slightly negative.
-            disableForSecondsText.text = string.Format("{0}:{1}",  elapsedTime.Minutes.ToString("D2").Replace("-", string.Empty), elapsedTime.Seconds.ToString("D2").Replace("-", string.Empty));
+            disableForSecondsText.text = string.Format("{0}:{1}",  remainingTime.Minutes.ToString("D2").Replace("-", string.Empty), remainingTime.Seconds.ToString("D2").Replace("-", string.Empty));
         }
         // Once the cooldown ends, the price is fetched again and the buy button re-enabled.
         UpdatePrice();

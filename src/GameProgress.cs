@@ -32,14 +32,14 @@ public class GameProgress
     {
         get
         {
-            int progressSum = Tasks.Count + 1;
+            int shareCount = Tasks.Count + 1;
             float progress = RatingProgress;
             foreach (LevelTask task in Tasks)
             {
                 progress += task.Progress;
             }
 
-            return progress / progressSum;
+            return progress / shareCount;
         }
     }
 

@@ -103,9 +103,9 @@ public class GameScenarioUtils
 			if (type == ballType)
 				return true;
 		}
-		foreach (var type in levelGameConfig.specialBalls)
+		foreach (var specialBall in levelGameConfig.specialBalls)
 		{
-			if (type.ballType == ballType)
+			if (specialBall.ballType == ballType)
 				return true;
 		}
 		// These two single fields always hold some type, so every level counts its default and

@@ -59,10 +59,10 @@ public class IAPUnityCrossPlatform : IAPPlatform, IStoreListener
 			return;
 		}
 		
-		var productId = controller.products.WithID (product.ProductID);
+		var storeProduct = controller.products.WithID (product.ProductID);
 		// For an unknown product the callback is never called.
-		if (productId != null) {
-			Money money = new Money(productId.metadata.localizedPrice.ToString(), MoneyType.Real, productId.metadata.isoCurrencyCode);
+		if (storeProduct != null) {
+			Money money = new Money(storeProduct.metadata.localizedPrice.ToString(), MoneyType.Real, storeProduct.metadata.isoCurrencyCode);
 			if (callback != null) {
 				callback (money);
 			}

@@ -60,14 +60,14 @@ public class LevelGameConfig
         {
             // Spacing between award scores: count 3 from 100 to 300 gives a step of 100, awarding
             // balls at scores above 100, 200 and 300.
-            int i = ball.count;
+            int step = ball.count;
             if (ball.count > 1)
-                i = Mathf.CeilToInt((float)(ball.maxScore - ball.minScore) / (ball.count - 1));
+                step = Mathf.CeilToInt((float)(ball.maxScore - ball.minScore) / (ball.count - 1));
             // Balls already earned by lastScore are subtracted so each call adds only those
             // crossed since then.
-            int lowerCount = Mathf.CeilToInt((float)Mathf.Clamp(lastScore - ball.minScore, 0, Int32.MaxValue) / i);
+            int lowerCount = Mathf.CeilToInt((float)Mathf.Clamp(lastScore - ball.minScore, 0, Int32.MaxValue) / step);
             lowerCount = Mathf.Clamp(lowerCount, 0, lowerCount);
-            int upperCount = Mathf.CeilToInt((float)Mathf.Clamp(score - ball.minScore, 0, Int32.MaxValue) / i);
+            int upperCount = Mathf.CeilToInt((float)Mathf.Clamp(score - ball.minScore, 0, Int32.MaxValue) / step);
             // Only the new total is capped at count; with count 1 the step equals 1, so every
             // point over minScore up to one ball counts.
             upperCount = Mathf.Clamp(upperCount, 0, ball.count);

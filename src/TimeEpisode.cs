@@ -187,11 +187,11 @@ public class TimeEpisode : ILevelOwner
 	/// </summary>
 	public void Update()
 	{
-		bool returnNextUpdateTime = true;
+		bool previousCompleted = true;
 		//Find current level
 		foreach(Level l in Levels)
 		{
-			if(!returnNextUpdateTime)
+			if(!previousCompleted)
 			{
 				Debug.Log("All availables levels are completed");
 				return;
@@ -217,7 +217,7 @@ public class TimeEpisode : ILevelOwner
 				return;
 			}
 
-			returnNextUpdateTime = l.IsCompleted;
+			previousCompleted = l.IsCompleted;
 		}
 	}
 }

@@ -30,26 +30,26 @@ public class VkontakteExample : MonoBehaviour {
 	
 	//Login to VK
 	public void VKLogin() {
-		VK.Login(msg2 => {
+		VK.Login(result => {
 			
-			if(msg2.user != null)
+			if(result.user != null)
 			{
-				textMessage.text = "user: " + msg2.user.first_name + "\n";
+				textMessage.text = "user: " + result.user.first_name + "\n";
 			} else {
 				// Clears old text so the appends below start fresh.
 				textMessage.text = string.Empty;
 			}
 			
-			if(msg2.token != null)
+			if(result.token != null)
 			{
-				textMessage.text += "AccessToken: " + msg2.token.accessToken + "\n " +
-					"expiresIn:" + msg2.token.expiresIn +
+				textMessage.text += "AccessToken: " + result.token.accessToken + "\n " +
+					"expiresIn:" + result.token.expiresIn +
 					"\n";
 			}
 			
-			if(msg2.error != null)
+			if(result.error != null)
 			{
-				textMessage.text += "Error: " + msg2.error.code + ":" + msg2.error.failureReason;
+				textMessage.text += "Error: " + result.error.code + ":" + result.error.failureReason;
 			}
 			
 		});
@@ -63,14 +63,14 @@ public class VkontakteExample : MonoBehaviour {
 		parameters.Add("group_id","78616012");
 		parameters.Add("not_sure","0");
 		
-		VK.API(method,parameters,msg3=>
+		VK.API(method,parameters,result=>
 		{
 			// An error takes precedence over any response.
-			if(msg3.error != null)
+			if(result.error != null)
 			{
-				textMessage.text = "Error: " + msg3.error.code + ":" + msg3.error.failureReason;
+				textMessage.text = "Error: " + result.error.code + ":" + result.error.failureReason;
 			} 
-			else if( msg3.response != null)
+			else if( result.response != null)
 			{
 				textMessage.text = "Request completed";
 			} 

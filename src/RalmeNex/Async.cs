@@ -217,8 +217,8 @@ namespace RalmeNex
                         var async = (Async)item;
                         // Added before running the nested flow, so its result reaches lastResult
                         // even when it ends at once.
-                        async.Then (async0 => {
-                            ContinueWithResult (async0.Value);
+                        async.Then (finished => {
+                            ContinueWithResult (finished.Value);
                         });
                         if (!async.completed) {
                             async.RunFlow ();

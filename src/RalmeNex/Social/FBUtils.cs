@@ -20,11 +20,11 @@ namespace RalmeNex.Social
             {
                 return null;
             }
-            foreach (var value in dict.Keys)
+            foreach (var key in dict.Keys)
             {
-                Debug.Log(value);
+                Debug.Log(key);
                 // Values are assumed non-null here; a null value throws.
-                Debug.Log(dict[value].ToString());
+                Debug.Log(dict[key].ToString());
             }
             string id = string.Empty;
             string first_name = string.Empty;
@@ -64,9 +64,7 @@ namespace RalmeNex.Social
                 }
             }
 
-            var result = new FacebookSocialProfile(id, first_name, last_name, imgUrl);
-
-            return result;
+            return new FacebookSocialProfile(id, first_name, last_name, imgUrl);
         }
 
         /// <summary>

@@ -281,10 +281,10 @@ namespace RalmeNex.Social
                     if (result.response != null)
                     {
                         // Check format
-                        var resDict = result.response as List<object>;
+                        var responseList = result.response as List<object>;
                         // users.get returns a list; only its first entry, the current user, is
                         // read.
-                        var vkUser = VKUtils.VKUserFromDict(resDict[0] as Dictionary<string, object>);
+                        var vkUser = VKUtils.VKUserFromDict(responseList[0] as Dictionary<string, object>);
                         if (vkUser != null)
                         {
                             userProfile = new VKSocialProfile(vkUser);
@@ -310,7 +310,7 @@ namespace RalmeNex.Social
 
             // The profile is read again through UserProfile, so it is null if the SDK lost the
             // session meanwhile.
-            yield return Pair.Make(loginState, (ISocialProfile)UserProfile);
+            yield return Pair.Make(loginState, UserProfile);
         }
 
         /// <summary>
