@@ -158,7 +158,7 @@ public class Ball : MonoBehaviour
         GameObject effect = spawnEffect;
         if (effect != null)
         {
-            GameObject effectInstance = Instantiate(effect, GoTransform.position, Quaternion.identity) as GameObject;
+            GameObject effectInstance = Instantiate(effect, GoTransform.position, Quaternion.identity);
             effectInstance.transform.parent = GoTransform.parent;
         }
     }
@@ -168,7 +168,7 @@ public class Ball : MonoBehaviour
         GameObject effect = destroyEffect;
         if (effect != null)
         {
-            GameObject effectInstance = Instantiate(effect, GoTransform.position, Quaternion.identity) as GameObject;
+            GameObject effectInstance = Instantiate(effect, GoTransform.position, Quaternion.identity);
             effectInstance.transform.parent = GoTransform.parent;
 
             BallCrackEffect crackEffect = effectInstance.GetComponentInChildren<BallCrackEffect>();

@@ -44,8 +44,7 @@ public class BundleLoader : MonoBehaviour
     {
         get
         {
-            string localRootUrl = Path.Combine(Application.streamingAssetsPath, Application.platform == RuntimePlatform.IPhonePlayer ? iOSLocalRootUrl : androidLocalRootUrl);
-            return localRootUrl;
+            return Path.Combine(Application.streamingAssetsPath, Application.platform == RuntimePlatform.IPhonePlayer ? iOSLocalRootUrl : androidLocalRootUrl);
         }
     }
     
@@ -53,8 +52,7 @@ public class BundleLoader : MonoBehaviour
     {
         get
         {
-            string remoteRootUrl = Application.platform == RuntimePlatform.IPhonePlayer ? iOSRemoteRootUrl : androidRemoteRootUrl;
-            return remoteRootUrl;
+            return Application.platform == RuntimePlatform.IPhonePlayer ? iOSRemoteRootUrl : androidRemoteRootUrl;
         }
     }
 

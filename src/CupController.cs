@@ -151,7 +151,7 @@ public class CupController : MonoBehaviour
         GameObject effect = ball.replaceEffect;
         if (effect != null)
         {
-            GameObject effectInstance = Instantiate(effect, position, Quaternion.identity) as GameObject;
+            GameObject effectInstance = Instantiate(effect, position, Quaternion.identity);
             effectInstance.transform.parent = transform;
         }
         old.Remove();

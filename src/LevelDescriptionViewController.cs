@@ -181,9 +181,7 @@ public class LevelDescriptionViewController : UIViewController
 		{
 			if (updateShotsTimer >= 1f)
 			{
-				string text = User.Player.Inventory.Lives.IsUnlimited ? "∞" : User.Player.Inventory.Lives.AvailableLivesCount.ToString();
-
-				shotsCountText.text = text;
+				shotsCountText.text = User.Player.Inventory.Lives.IsUnlimited ? "∞" : User.Player.Inventory.Lives.AvailableLivesCount.ToString();
 				updateShotsTimer = 0f;
 			}
 			yield return null;

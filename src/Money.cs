@@ -31,8 +31,7 @@ public class Money
         get{ 
             // The resource name is the enum name plus a suffix, so renaming a MoneyType member
             // needs the sprite renamed too; a missing sprite yields null.
-            Sprite s = Resources.Load<Sprite>(currency.ToString()+"Money_Icon");
-            return s;
+            return Resources.Load<Sprite>(currency.ToString()+"Money_Icon");
         }
     }
     public string PriceFormat{

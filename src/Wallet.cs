@@ -27,7 +27,7 @@ public class Wallet
         int missing = Mathf.RoundToInt(price.amount) - Mathf.RoundToInt(Get(price.currency).amount);
         if (missing > 0)
         {
-            shortage = new Money((float)missing, price.currency);
+            shortage = new Money(missing, price.currency);
             return false;
         }
         shortage = null;

@@ -79,8 +79,7 @@ namespace RalmeNex.RealDateTime
                 long diff = SystemUptime.UptimeTicks - Data.lastSystemUptimeTicks;
                 // diff goes to AddTicks, so UptimeTicks must count 100 ns ticks: 600,000,000
                 // elapsed adds one minute.
-                System.DateTime dt = Data.LastDateTime.AddTicks(diff);
-                return dt;
+                return Data.LastDateTime.AddTicks(diff);
             }
         }
         private void ResetData(System.DateTime dt, long upTime)

@@ -246,7 +246,7 @@ namespace RalmeNex.Social
 					}
 				}
 			}
-			yield return Pair.Make (requestState, UserProfile as ISocialProfile);
+			yield return Pair.Make (requestState, UserProfile);
 		}
 
 		public IEnumerable InviteFriendsAsync()
