@@ -85,7 +85,7 @@ public class BallDislike : Ball
                 BallDislike bd = b as BallDislike;
                 if (!bd.disableOnThisCombo)
                 {
-                    possibleDislikeBalls.Add(b as BallDislike);
+                    possibleDislikeBalls.Add(bd);
                 }
             }
         }
@@ -115,7 +115,7 @@ public class BallDislike : Ball
             PerformGameChanges(game);
             foreach(Ball b in balls)
             {
-                Ball newBall = game.cupController.ReplaceBall(b, game.ballPrefabs.GetPrefab(BallType.Dislike), BallColor.AnyColor);
+                game.cupController.ReplaceBall(b, game.ballPrefabs.GetPrefab(BallType.Dislike), BallColor.AnyColor);
                 break; // replace only one ball
             }
         }

@@ -28,17 +28,15 @@ public class LevelTableController : MonoBehaviour
         this.gameScenario = gameScenario;
         foreach (Episode episode in gameScenario.Episodes)
         {
-            Episode e = episode;
             Button episodeButton = Instantiate(episodeButtonPrefab, container);
             episodeButton.name = "Episode_" + episode.Config.episodeID;
-            episodeButton.onClick.AddListener(() => SelectEpisode(e));
+            episodeButton.onClick.AddListener(() => SelectEpisode(episode));
             episodeButtons.Add(episode, episodeButton);
             foreach (Level level in episode.Levels)
             {
-                Level l = level;
                 Button levelButton = Instantiate(levelButtonPrefab, container);
                 levelButton.name = "Level_" + level.ID;
-                levelButton.onClick.AddListener(() => SelectLevel(l));
+                levelButton.onClick.AddListener(() => SelectLevel(level));
                 levelButtons.Add(level, levelButton);
             }
         }

@@ -70,14 +70,14 @@ public class ScoreCountLabel : MonoBehaviour
     /// </summary>
     private void Centering()
     {
-        float pag = 0;
+        float width = 0;
         foreach (var item in spriteRenderers)
         {
             Transform t = item.transform;
-            t.localPosition = new Vector3(pag, t.localPosition.y, t.localPosition.z);
-            pag += item.sprite.bounds.max.x;
+            t.localPosition = new Vector3(width, t.localPosition.y, t.localPosition.z);
+            width += item.sprite.bounds.max.x;
         }
-        centerHelper.localPosition = new Vector3(-pag / 2, centerHelper.localPosition.y, centerHelper.localPosition.z);
+        centerHelper.localPosition = new Vector3(-width / 2, centerHelper.localPosition.y, centerHelper.localPosition.z);
     }
     public Stack<int> NumbersIn(int value)
     {
